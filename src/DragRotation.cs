@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EscapeSystem;
-using TouchScript.Gestures;
 using UnityEngine;
 
 public class DragRotation : MonoBehaviour

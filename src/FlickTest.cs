@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TouchScript.Gestures;
-using TouchScript.Hit;
 using UnityEngine;
 
 public class FlickTest : MonoBehaviour

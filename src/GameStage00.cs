@@ -1,7 +1,6 @@
 using System.Collections;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
-using EscapeSystem.UpObjInterface;
 using UI;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using EscapeSystem;
 using EscapeSystem.ObjReference;
 using EscapeSystem.ObjReferenceInterface;
-using EscapeSystem.UpObjInterface;
 using UI;
 using UnityEngine;
 using UnityEngine.Events;

@@ -34,7 +34,7 @@ public class GameStage02 : BaseGameManager {
 		// hide both copies together.
 		dirtdishs.Add(GetUpScreen.GetUpObjEvent("机","皿"));
 		washbasin = GetObjReference.GetInstance<WashBasin>();
-		washbasin.OnDrainOutletEvent = new Event.Show(()=>{
+		washbasin.OnDrainOutletEvent = new EscapeSystem.ObjReferenceInterface.Event.Show(()=>{
 			// Washing needs the dish item in hand, an unwashed dish and a full basin; any other
 			// tap on the drain just empties the water.
 			if(Session.GetBoolean("皿(アイテム)",false) && !Session.GetBoolean("皿洗った",false) &&	washbasin.IsFullWater)

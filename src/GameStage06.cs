@@ -1,5 +1,6 @@
 using UnityEngine;
 using EscapeSystem;
+using ObjReferenceInterface = EscapeSystem.ObjReferenceInterface;
 using System;
 
 using System.Collections;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using EscapeSystem;
+using ObjReferenceInterface = EscapeSystem.ObjReferenceInterface;
 using Tenkey.Texture2D;
 using Tenkey.Extention;
 using Tenkey;

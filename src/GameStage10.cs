@@ -125,7 +125,7 @@ public class GameStage10 : BaseGameManager
 
 		GetUpScreen.OnShow += () =>
 		{
-			anklebutton.SetActive( false );
+			anklebutton.IsActive = false;
 		};
 		// Hiding is deferred by CoroutineCommon.Wait, so it happens after AllClose has finished.
 		GetUpScreen.OnAllClose += () =>
@@ -193,7 +193,7 @@ public class GameStage10 : BaseGameManager
 		EscapeSystem.ObjReferenceInterface.Urinal upwc = GetObjReference.GetInstance<EscapeSystem.ObjReferenceInterface.Urinal>();
 		upwc.OnLidEvent = () =>
 		{
-			upwc.LidChange();
+			upwc.LidChange(!upwc.IsOpen);
 			// The sandpaper can be tapped only while the urinal lid is open.
 			itemsndpaper.IsColl = upwc.IsOpen;
 		};
@@ -251,7 +251,7 @@ public class GameStage10 : BaseGameManager
 			// hidden.
 			base.EscapeDoorOpen( true );
 			bg_chain.IsColl = false;
-			GetUIManager.ToolBar.Bottombar.BgUpClose.SetActive( false );
+			GetUIManager.ToolBar.Bottombar.BgUpClose.IsActive = false;
 		}
 	}
 

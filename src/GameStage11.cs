@@ -1,7 +1,6 @@
 using UnityEngine;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
-using ColorflulWindow = ColorflulWindow.Texture2D;
 using System.Collections;
 using System.Collections.Generic;
 using UI;

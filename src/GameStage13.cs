@@ -1,8 +1,6 @@
 using UnityEngine;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
-using Tenkey = Tenkey.Texture2D;
-using ColorflulWindow = ColorflulWindow.Texture2D;
 using System.Collections;
 using System.Collections.Generic;
 using UI;
@@ -23,7 +21,7 @@ public class GameStage13 : BaseGameManager
     Collider2D upmatch_check;
 
     //テンキー
-    Tenkey.Tenkey2DSprite tenkey;
+    Tenkey.Texture2D.Tenkey2DSprite tenkey;
     /// <summary>
     /// The keypad code; the entry must match these digits in this exact order.
     /// </summary>
@@ -58,7 +56,7 @@ public class GameStage13 : BaseGameManager
         tweenlatter.SetFinishEvent(TweenObjExtention.TweenerType.Alpha, LatterTweenFinish);
         
         tenkeyobj = GetBgObj.GetBgObjEvent("扉", "テンキー");
-        tenkey = GetUpScreen.GetUpObjComponent<Tenkey.Tenkey2DSprite>("テンキー", string.Empty);
+        tenkey = GetUpScreen.GetUpObjComponent<Tenkey.Texture2D.Tenkey2DSprite>("テンキー", string.Empty);
         tenkey.Init(TenkeyCheck);
 
         var itemup_match = GetUpScreen.GetUpObj("マッチ棒(アイテム)");

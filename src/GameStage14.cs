@@ -7,6 +7,7 @@ using GameExtention;
 using Tenkey.Extention;
 using Tenkey.Texture2D;
 using EscapeSystem;
+using ObjReferenceInterface = EscapeSystem.ObjReferenceInterface;
 
 /// <summary>
 /// Stage 14 manager: the cloth is polished with toothpaste and rubs the nail, the nail makes a hole

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using GameData.Structure;
 using System.Collections;
 using EscapeSystem;
 using GameExtention;

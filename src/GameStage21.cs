@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GameExtention;
-using GameExtention.TweenObjExtention;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
 using Tenkey.Texture2D;

@@ -3,17 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Tenkey;
-using DesignPattern.Observer;
 using GameExtention;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
-using EscapeSystem.Extentions;
-using GameManager;
-using GameElement;
-using GameElement.Puzzle2D;
 using UI;
 using Tenkey.Extention;
-using MiniGames;
 using UnityEngine.UI;
 
 /// <summary>
@@ -136,7 +130,7 @@ public class GameStage22 : BaseGameManager
 		UrinalTank urinaltank = GetObjReference.GetInstance<UrinalTank>();
 		urinaltank.OnLidEvent = delegate
 		{
-			urinaltank.LidChange();
+			urinaltank.LidChange(!urinaltank.IsLidOpen);
 			if (!Session.GetBoolean("バルブ正解"))
 			{
 				TextWindowShow("ステージ22", "濁った水タンクの水");
@@ -339,7 +333,7 @@ public class GameStage22 : BaseGameManager
 			GetUpScreen.SelectShow("トイレタンク");
 			yield return CoroutineCommon.Wait(0.5f);
 			var tank = GetObjReference.GetInstance<UrinalTank>();
-			tank.LidChange();
+			tank.LidChange(true);
 			EventLock(ToolBarType.All, true);
 			itemcoin.IsColl = true;
 			yield return CoroutineCommon.Wait(0.5f);

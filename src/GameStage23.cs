@@ -2,17 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Tenkey;
-using DesignPattern.Observer;
 using GameExtention;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
-using EscapeSystem.Extentions;
-using GameManager;
-using GameElement;
-using GameElement.Puzzle2D;
 using UI;
 using Tenkey.Extention;
-using MiniGames;
 using UnityEngine.UI;
 
 /// <summary>

@@ -8,7 +8,6 @@ using Tenkey.Extention;
 using EscapeSystem;
 using EscapeSystem.ObjReferenceInterface;
 using UI;
-using UILayer;
 
 /// <summary>
 /// Stage24

@@ -9,7 +9,6 @@ using Tenkey;
 using Tenkey.Texture2D;
 using Tenkey.Extention;
 using UI;
-using UILayer;
 using ActTransmission;
 
 /// <summary>

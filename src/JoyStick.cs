@@ -4,7 +4,6 @@
  * Velocity. Hide clears Velocity, so readers see no input.
  */
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 public class JoyStick : MonoBehaviour {
 

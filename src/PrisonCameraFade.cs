@@ -1,5 +1,3 @@
-using TouchScript.Gestures;
-using TouchScript.Hit;
 using UnityEngine;
 
 /// <summary>

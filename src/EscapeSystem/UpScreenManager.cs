@@ -238,7 +238,7 @@ namespace EscapeSystem
 				if(prefabs[i].body != null)
 				{
 					UpObj.UpObjSystem system = prefabs[i].body.GetComponent<UpObj>().upobjsystem;
-					if(system == UpObj.UpObjSystem.ObjTransform)
+					if(system == UpObj.UpObjSystem.Unity)
 					{
 						screenObj = PublicMethod.PrefabMake((GameObject)prefabs[i].body).GetComponent<UpObj>();
 						screenObj.Parent = CacheTransform;
@@ -269,7 +269,7 @@ namespace EscapeSystem
 
 					// Both paths receive the same event list; only the init routine differs by
 					// system.
-					if(screenObj.upobjsystem == UpObj.UpObjSystem.ObjTransform)
+					if(screenObj.upobjsystem == UpObj.UpObjSystem.Unity)
 					{
 						screenObj.Init(prefabs[i].objevents);
 					}

@@ -1,6 +1,5 @@
 using System;
 using GameExtention;
-using PixelSortInSorting;
 using UI;
 using UnityEngine;
 

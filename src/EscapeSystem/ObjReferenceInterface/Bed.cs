@@ -1,6 +1,5 @@
 using UnityEngine;
 using GameExtention;
-using UILayer;
 
 namespace EscapeSystem.ObjReferenceInterface
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using UILayer;
 
 namespace EscapeSystem.ObjReferenceInterface
 {

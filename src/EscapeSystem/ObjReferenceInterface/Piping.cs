@@ -1,4 +1,3 @@
-using GameExtention.AudioSystem;
 using EscapeSystem.ObjReferenceInterface;
 using EscapeSystem.ObjReferenceInterface.Event;
 

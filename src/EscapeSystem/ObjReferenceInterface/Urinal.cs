@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameExtention.AudioSystem;
+using GameExtention;
 using EscapeSystem.ObjReferenceInterface;
 using EscapeSystem.ObjReferenceInterface.Event;
 

@@ -1,0 +1,32 @@
+// Stand-in for Unity's Debug: log calls are recorded by EngineHost (Logs, Errors, LogWritten, Echo).
+using System;
+
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4,
+    }
+
+    public partial class Debug
+    {
+        public static void Log(object message) => EngineHost.Write(Text(message), LogType.Log);
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogWarning(object message) => EngineHost.Write(Text(message), LogType.Warning);
+        public static void LogWarning(object message, Object context) => LogWarning(message);
+        public static void LogError(object message) => EngineHost.Write(Text(message), LogType.Error);
+        public static void LogError(object message, Object context) => LogError(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception exception) =>
+            EngineHost.Write(exception == null ? "Null exception" : exception.GetType().Name + ": " + exception.Message + "\n" + exception.StackTrace, LogType.Exception);
+        public static void LogException(Exception exception, Object context) => LogException(exception);
+
+        static string Text(object message) => message == null ? "Null" : message.ToString();
+    }
+}
