@@ -58,7 +58,7 @@ public class ClipBoardHelper
     /// <summary>
     /// Reads Build.VERSION.SDK_INT and returns 0 when the Java call throws.
     /// </summary>
-    static int GetAndroidAPILevel()
+    internal static int GetAndroidAPILevel()
     {
         int apilevel = 0;
 

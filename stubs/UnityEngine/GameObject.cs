@@ -112,6 +112,7 @@ namespace UnityEngine
                     if (needed != null && GetComponent(needed) == null && !needed.IsAbstract)
                         AddComponentInternal(needed);
             var c = (Component)Activator.CreateInstance(componentType, true);
+            FillSerializedDefaults(c);
             c.gameObjectField = this;
             components.Add(c);
             EngineHost.RegisterComponent(c);

@@ -209,6 +209,30 @@ namespace UnityEngine
             return fieldCache[type] = list.ToArray();
         }
 
+        // As Unity's serializer leaves them, a new component's serialized fields of a list, array or
+        // [Serializable] class type are never null: an empty list or array, or a new instance (to the
+        // same depth limit of 7). The engine stand-in's own components are left as they are.
+        internal static void FillSerializedDefaults(object target, int depth = 0)
+        {
+            if (depth > 7 || target.GetType().Assembly == typeof(Object).Assembly) return;
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(target) != null) continue;
+                if (t.IsArray)
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsClass && t.IsSerializable && !t.IsAbstract && t != typeof(string)
+                         && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    FillSerializedDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
         static void CopyFields(object from, object to, Dictionary<Object, Object> map, int depth = 0)
         {
             foreach (FieldInfo f in SerializedFields(from.GetType()))
