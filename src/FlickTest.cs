@@ -52,6 +52,7 @@ public class FlickTest : MonoBehaviour
 			return;
 		}
 		this.isrelease = true;
+		this.isdown = false;
 		// Refreshes the tap point before reading it so the release position is current.
 		Singleton<BaseGameManager>.Instance.GetInputEvent.InputUpdate();
 		// Direction snaps to an axis only when the drag lies within about 41 degrees of it (dot
@@ -89,8 +90,8 @@ public class FlickTest : MonoBehaviour
 
 	private IEnumerator IEventStart()
 	{
-		// Update sets isflick true right after starting this coroutine, so once set, later flicks
-		// end here without moving.
+		// Update sets isflick true right after starting this coroutine, so a flick during the
+		// move ends here; the move clears it when done.
 		if (this.isflick)
 		{
 			yield break;
@@ -107,6 +108,7 @@ public class FlickTest : MonoBehaviour
 			diff = Time.realtimeSinceStartup - movestarttime;
 			yield return null;
 		}
+		this.isflick = false;
 		yield return null;
 		yield break;
 	}

@@ -13,8 +13,9 @@ public class RepeatButton : MonoBehaviour {
 
 		get{
 
-			// Without a lock_button this reports true, and Update repeats only while it is false.
-			bool is_lock_button_active = true;
+			// Without a lock_button this reports false, so the button repeats; with one, Update
+			// repeats only while it is hidden.
+			bool is_lock_button_active = false;
 
 			if(lock_button != null)
 				is_lock_button_active = lock_button.activeSelf;

@@ -30,8 +30,8 @@ public class RoteTest : MonoBehaviour
 				// dummypointer is turned to face the hit point; its z angle gives the drag angle.
 				dummypointer.LookAt(hit2d.point, Vector3.forward);
 
-				// The first frame records the start angles, the next applies the change, and then
-				// it resets. Rotation therefore follows only every other frame.
+				// The first frame of a press records the start angles; later frames apply the
+				// change until the button is released.
 				if (mouseisup)
 				{
 					dummyoffset = dummypointer.eulerAngles.z;
@@ -48,11 +48,13 @@ public class RoteTest : MonoBehaviour
 					v.z = euler;
 
 					disc.eulerAngles = v;
-					
-					mouseisup = true;
 				}
 
 			}
+		}
+		else
+		{
+			mouseisup = true;
 		}
 	}
 }

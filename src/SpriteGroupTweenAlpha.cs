@@ -38,9 +38,8 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 		{
 			tween_groups[i].SetColor(startfrom);
 
-			// This reactivates only objects that are already active; inactive sprites stay hidden
-			// during the tween.
-			if (tween_groups[i].gameObject.activeSelf) tween_groups[i].SetActive(true);
+			// Sprites left inactive (e.g. by an earlier fade to 0) are shown again for the tween.
+			if (!tween_groups[i].gameObject.activeSelf) tween_groups[i].SetActive(true);
 
 		}
 		

@@ -235,7 +235,9 @@ namespace EscapeSystem
 				for(int i=0; i < datalist.Count; ++i){
 					keyval.Append(datalist[i].Key).Append("→")
 						.AppendLine(datalist[i].Value.value.ToString());
-					datalist[i].Value.UpdateInit();
+					var data = datalist[i].Value;
+					data.UpdateInit();
+					gamedatas[datalist[i].Key] = data;
 				}
 				File.WriteAllText(filepath, keyval.ToString(), enc_utf8);
 			}

@@ -319,7 +319,7 @@ namespace UI {
 
         private void TextWindowSetting(TextDataAsset.DataObj dataobj) {
             // A line with no chara tag hides every portrait. A line with no name hides the plate
-            // but keeps its old label text.
+            // but keeps its old label text; a named line shows it again.
             if (!string.IsNullOrEmpty(dataobj.charatag)) {
                 chara.Show(textasset, dataobj);
             }
@@ -328,6 +328,7 @@ namespace UI {
             }
 
             if (!string.IsNullOrEmpty(dataobj.charaname)) {
+                nameplate.IsActive = true;
                 nameplate.Label = dataobj.charaname;
             }
             else {

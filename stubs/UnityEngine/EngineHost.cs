@@ -278,8 +278,11 @@ namespace UnityEngine
 
         internal static void Write(string message, LogType type)
         {
-            logs.Add(message);
-            if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) errors.Add(message);
+            lock (logs)
+            {
+                logs.Add(message);
+                if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert) errors.Add(message);
+            }
             if (Echo) Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
             LogWritten?.Invoke(message, type);
         }

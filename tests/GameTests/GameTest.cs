@@ -1,6 +1,8 @@
 // Shared test base: every test starts on a fresh engine with a fresh data folder; tests run one at a time.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -13,10 +15,20 @@ namespace GameTests
 	{
 		protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "gametests-" + Guid.NewGuid().ToString("N"));
 
+		// The game's static flags and values as they stand at launch (e.g. CameraFade.IsFadeLock),
+		// put back before every test so that each test is a new run of the game.
+		static readonly List<(FieldInfo field, object value)> launchStatics = typeof(SceneMerge).Assembly.GetTypes()
+			.Where(type => !type.ContainsGenericParameters)
+			.SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			.Where(field => !field.IsLiteral && !field.IsInitOnly && (field.FieldType.IsValueType || field.FieldType == typeof(string)))
+			.Select(field => (field, field.GetValue(null))).ToList();
+
 		protected GameTest()
 		{
 			EngineHost.Reset();
 			EngineHost.DataPath = DataDir;
+			foreach (var (field, value) in launchStatics) field.SetValue(null, value);
+			Session.AllDelete();
 		}
 
 		public virtual void Dispose()
