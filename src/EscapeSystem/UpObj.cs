@@ -404,7 +404,7 @@ namespace EscapeSystem
 
             if (anima != null)
             {
-                anima.Play(animaname, 0, 0);
+                anima.Play(animaname, layer, 0);
             }
         }
         #endregion

@@ -262,10 +262,10 @@ namespace UI {
                 manager.GetUIManager.ToolBar.IsToolBarActive(ToolBarType.Bottom, true);
             
             //終了
-            if (textdatas.start.action != null)
-                textdatas.start.action();
-            if (textdatas.start.ienumerator != null)
-                yield return StartCoroutine(textdatas.start.ienumerator);
+            if (textdatas.end.action != null)
+                textdatas.end.action();
+            if (textdatas.end.ienumerator != null)
+                yield return StartCoroutine(textdatas.end.ienumerator);
 
             yield return null;
             // Clearing the cached tags lets the same entry be shown again later.

@@ -144,11 +144,14 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
+        // The plural form does not check the object it is called on, only its descendants: called on a
+        // hidden object it still finds the components of that object and its active children (the game
+        // relies on it: every keypad's Init runs on its close-up after the close-up has been hidden).
         public T[] GetComponentsInChildren<T>(bool includeInactive) =>
-            ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+            ComponentsInTree(this, typeof(T), includeInactive).Cast<T>().ToArray();
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) =>
-            ComponentsInChildren(type, includeInactive).ToArray();
+            ComponentsInTree(this, type, includeInactive).ToArray();
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
 

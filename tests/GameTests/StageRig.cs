@@ -19,6 +19,9 @@
 //
 // StageRig.Build<T> builds only (registers the stage and UI scenes and loads the stage scene); RunToInit() runs
 // until IsInit; FinishIntro() advances the "ステージ開始" text until input is unlocked. Start = all three.
+// The default texts read "<level>:<calltag>" (e.g. "ステージ1:ベッド"). Derive test classes from StageTest (it
+// disposes the rig's GameServer). The stage scene is registered with EngineHost.OnSceneLoad, so a reload
+// (Retry) builds it again; Manager and the other handles then refer to the new objects.
 // Handles: Stage, Bg(group, tag), Up(tag, eventtag), UpObj(tag), Ref<T>() (Bed, Desk…), UI, ToolBar, TextWindow,
 // Menu, StageClear, HintButton, Items, Box(uptag), Door, Server. Actions: TapBg / TapUp (a touch through
 // InputEventTrigger at the object's screen position; NGUI and 3D views run their own lists), GoTo(group) and
@@ -746,6 +749,7 @@ namespace GameTests
 
 		public void Dispose()
 		{
+			if (Server != null) ServerExamination.BaseURL = null;
 			Server?.Dispose();
 			Server = null;
 			if (serverRoot != null && Directory.Exists(serverRoot)) Directory.Delete(serverRoot, true);

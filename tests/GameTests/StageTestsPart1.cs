@@ -81,13 +81,19 @@ namespace GameTests
 			rig.Door.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 
 		/// <summary>The door, once the stage is cleared: a tap opens it, its open clip ends, and its clear collider leads to the clear screen.</summary>
-		public static void OpenDoorAndClear(StageRig rig, int stage, string openState = "ドア開く(左)")
+		public static void OpenDoorAndClear(StageRig rig, int stage)
 		{
 			CloseUps(rig);
 			Assert.True(rig.Manager.IsCleared);
 			Assert.Equal(0, PlayerPrefs.GetInt("ステージ" + stage + "_クリア", 0));
 			rig.TapBg("扉", "脱出ドア");
-			Assert.True(DoorState(rig, openState));
+			Assert.True(DoorState(rig, "ドア開く(左)"));
+			Clear(rig, stage);
+		}
+
+		/// <summary>The opened door: its open clip ends, and its clear collider leads to the clear screen (the stage marked cleared, the next one unlocked).</summary>
+		public static void Clear(StageRig rig, int stage)
+		{
 			Assert.Contains("鉄格子", AudioController.Played);
 			rig.Door.gameObject.SendMessage("AnimationEnd");   // the open clip's animation event
 			EngineHost.Step(3);

@@ -123,11 +123,18 @@ namespace GameTests
 			Assert.False(rig.Manager.IsCleared);
 		}
 
-		/// <summary>Reads any text that is up, then taps the background object.</summary>
+		/// <summary>Reads any text that is up, then taps the background object: shown, unlocked, its press and release lists run
+		/// (as InputEventTrigger runs them; a touch would also reach the close-up it opens, whose parts sit at the same spots here).</summary>
 		public static void Bg(StageRig rig, string group, string tag)
 		{
 			Read(rig);
-			rig.TapBg(group, tag);
+			if (rig.CurrentGroup != group) rig.GoTo(group);
+			var ev = rig.Bg(group, tag);
+			Assert.False(rig.Manager.GetBgObj.IsColl);
+			Assert.True(ev.gameObject.activeInHierarchy && ev.IsColl);
+			ev.ButtonDown();
+			ev.ButtonUp();
+			EngineHost.Step();
 		}
 
 		/// <summary>Reads any text that is up, then taps the close-up object.</summary>
@@ -139,6 +146,14 @@ namespace GameTests
 		}
 
 		public static List<string> Read(StageRig rig) => rig.TextWindow.IsActive ? rig.ReadText() : new List<string>();
+
+		/// <summary>Reads every text that comes up until none has come for three seconds (an event's fades and waits included).</summary>
+		public static List<string> ReadAll(StageRig rig)
+		{
+			var lines = new List<string>();
+			while (EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f)) lines.AddRange(rig.ReadText());
+			return lines;
+		}
 
 		/// <summary>Selects an item (its first tap in the tool bar), reading any text first.</summary>
 		public static void Select(StageRig rig, string uptag)
@@ -162,6 +177,15 @@ namespace GameTests
 
 		public static bool DoorState(StageRig rig, string state) =>
 			rig.Door.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
+
+		/// <summary>The locked door: a tap shakes it (its collider off until the shake clip's end event).</summary>
+		public static void AssertDoorShakes(StageRig rig)
+		{
+			Bg(rig, "扉", "脱出ドア");
+			Assert.True(DoorState(rig, "ドア揺れる(左右)"));
+			Assert.False(rig.Manager.IsCleared);
+			rig.Door.gameObject.SendMessage("TapAnimaFinish");
+		}
 
 		/// <summary>The door, once the stage is cleared: a tap opens it, its open clip ends, and its clear collider leads to the clear screen.</summary>
 		public static void OpenDoorAndClear(StageRig rig, int stage)

@@ -73,5 +73,18 @@ namespace GameTests
 			up.Show("机");
 			Assert.False(stick.IsActive);
 		}
+			[Fact]
+		public void AViewsAnimationPlaysAndResetsOnTheLayerAsked()
+		{
+			var rig = StageRig.Start<GameStage00>("Stage00", r => r.Up("箱").Setup("", body => body.AddComponent<Animator>()));
+			var up = rig.Manager.GetUpScreen;
+			var anima = up.GetUpObj("箱").GetAnimator;
+
+			up.UpObjAnimationPlay("箱", 1, "開く");
+			Assert.True(anima.GetCurrentAnimatorStateInfo(1).IsName("開く"));
+			up.UpObjAnimationReset("箱", 1);
+			Assert.True(anima.GetCurrentAnimatorStateInfo(1).IsName("リセット"));
+			Assert.False(anima.GetCurrentAnimatorStateInfo(0).IsName("リセット"));
+		}
 	}
 }
