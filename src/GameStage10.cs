@@ -401,8 +401,7 @@ public class GameStage10 : BaseGameManager
 		tweenfetters[ 0 ].IsActive = false;
 		bg_chain.IsActive = true;
 
-		// The returned wait is not yielded, so it does not delay the text below.
-		CoroutineCommon.Wait( 0.25f );
+		yield return CoroutineCommon.Wait( 0.25f );
 
 		yield return TextWindowShow( "ステージ11", "足枷外れた" );
 

@@ -98,7 +98,7 @@ public class GameStage11 : BaseGameManager
         var itemup_clothes = GetUpScreen.GetUpObj("服(アイテム)");
         itemup_clothes.AddShowEvent(() =>
         {
-            string key = Session.GetBoolean("服着た") ? "服_染める" : "服";
+            string key = upclothes[1].IsColl ? "服_染める" : "服";
             TextWindowShow("ステージ12", key);
         });
 

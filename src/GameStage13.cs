@@ -280,7 +280,7 @@ public class GameStage13 : BaseGameManager
 
     public void OnMatchDown()
     {
-        if(!isdrag) return;
+        if(isdrag) return;
         isdrag = true;
 
         offset = upmatch.Position - InputEventTrigger.UpTapPoint;
@@ -290,7 +290,7 @@ public class GameStage13 : BaseGameManager
     bool ishit;
     public void OnMatchDrag()
     {
-        if(isdrag) return;
+        if(!isdrag) return;
 
         var point = InputEventTrigger.UpTapPoint + offset;
         // The match slides only along x; y and z stay at its current position.

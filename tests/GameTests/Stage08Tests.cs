@@ -1,6 +1,5 @@
 // S08: a battery in the radio, its knobs set to 0,2,4, and the can lid files through the bars; the stage
 // clears through the clear object behind them, never through the door.
-using System.Linq;
 using Tenkey.Texture2D;
 using UnityEngine;
 using Xunit;

@@ -43,7 +43,7 @@ namespace GameTests
 			StagePart1.CloseUps(rig);
 			foreach (string item in new[] { "服(アイテム)", "パンツ(アイテム)", "靴下(アイテム)" }) Assert.NotNull(rig.Box(item));
 
-			// Switches 1 and 5 on is refused; switch 6 too is the code.
+			// Switches 1 and 5 alone are refused; with 6 as well they are the code.
 			var pad = StagePart3.OpenKeypad<St16_Tenkey2D>(rig);
 			foreach (string key in new[] { "1", "5" }) { pad.OnTenKey(StagePart1.Key(pad, key)); EngineHost.Step(10); }
 			pad.OnEnterKey(StagePart1.Key(pad, "Enter"));

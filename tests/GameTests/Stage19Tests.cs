@@ -82,11 +82,11 @@ namespace GameTests
 			Assert.NotNull(rig.Box("置物(アイテム)"));
 			Assert.Equal(new[] { "置物" }, rig.ReadText());
 
-			// A wrong first turn (right) is dropped; left, right, left, left, right opens the ornament.
+			// A wrong first turn (right) is dropped: the ornament opens only after all of left, right, left, left, right.
 			var key = rig.Up("置物(アイテム)", "牢屋の鍵");
 			rig.TapUp("置物(アイテム)", "右");
 			EngineHost.Run(0.7f);
-			Assert.Empty(Get<System.Collections.Generic.List<int>>(rig.Stage, "turncounts"));
+			Assert.False(rig.Up("置物(アイテム)", "上_回転").IsActive);
 			foreach (string turn in new[] { "左", "右", "左", "左" }) { rig.TapUp("置物(アイテム)", turn); EngineHost.Run(0.7f); }
 			Assert.False(key.IsActive);
 			Assert.False(Session.GetBoolean("正解"));

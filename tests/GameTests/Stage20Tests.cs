@@ -104,7 +104,7 @@ namespace GameTests
 			StagePart4.Enter(rig, door, 8, 1, 7, 2);
 			Assert.True(rig.Manager.IsCleared);
 			EngineHost.Run(0.6f);
-			Assert.Contains("鍵開ける", AudioController.Played);
+			Assert.Equal(2, AudioController.Played.Count(a => a == "鍵開ける"));
 			StagePart4.OpenDoorAndClear(rig, 20);
 		}
 	}

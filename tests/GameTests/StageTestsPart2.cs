@@ -72,13 +72,17 @@ namespace GameTests
 		}
 
 		/// <summary>A drag through the touch input: down at one world point, moves in steps, release at the end.</summary>
-		public static void Drag(Camera camera, Vector3 from, Vector3 to, int steps = 10)
+		public static void Drag(Camera camera, Vector3 from, Vector3 to, int steps = 10) =>
+			Path(camera, Enumerable.Range(0, steps + 1).Select(i => Vector3.Lerp(from, to, i / (float)steps)).ToArray());
+
+		/// <summary>A touch down at the first world point, moved one frame to each next point, and lifted at the last.</summary>
+		public static void Path(Camera camera, params Vector3[] points)
 		{
-			EngineHost.TouchBegin(camera.WorldToScreenPoint(from));
+			EngineHost.TouchBegin(camera.WorldToScreenPoint(points[0]));
 			EngineHost.Step();
-			for (int i = 1; i <= steps; i++)
+			foreach (var p in points.Skip(1))
 			{
-				EngineHost.TouchMove(camera.WorldToScreenPoint(Vector3.Lerp(from, to, i / (float)steps)));
+				EngineHost.TouchMove(camera.WorldToScreenPoint(p));
 				EngineHost.Step();
 			}
 			EngineHost.TouchEnd();
