@@ -120,6 +120,7 @@ namespace GameTests
 			Assert.Equal("不正解", AudioController.Played.Last());
 			EngineHost.Run(0.6f);
 			Assert.False(Lamp(pad, TenkeySystemInfo.Err));
+			Assert.False(pad.IsAnswer);
 			Assert.False(rig.Manager.IsCleared);
 		}
 

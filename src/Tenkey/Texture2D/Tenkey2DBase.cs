@@ -43,7 +43,7 @@ namespace Tenkey.Texture2D
 		{
 			SetEvent (pushedevent);
 			// Buttons are found once at Init; buttons added later are not seen.
-			List<Tenkey2DButton> button = gameObject.GetComponentsInChildren<Tenkey2DButton>(true).ToList();
+			List<Tenkey2DButton> button = gameObject.GetComponentsInChildren<Tenkey2DButton>().ToList();
 			button.ForEach((temp) => {temp.Init();buttons.Add(temp);});
 		}
 		
