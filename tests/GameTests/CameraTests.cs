@@ -1,0 +1,53 @@
+using FxProNS;
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+namespace GameTests
+{
+	public class CameraTests : StageTest
+	{
+		[Fact]
+		public void BloomFollowsTheShownCameraAndBlurCoversTheStageBehindCloseUpsAndTheMenu()
+		{
+			var rig = StageRig.Build<GameStage00>("Stage00");
+			// As a scene leaves them: every effect off until the game switches it on.
+			foreach (var c in rig.Manager.GetComponentsInChildren<MonoBehaviour>(true))
+				if (c is BloomOptimized || c is FxPro || c is Gauss) c.enabled = false;
+			rig.RunToInit();
+			rig.FinishIntro();
+			BloomOptimized Bloom(BaseCamera cam) => Get<BloomOptimized>(cam, "bloom");
+			bool Blur(BaseCamera cam) => Get<Gauss>(cam, "gauss").enabled;
+			// No Android API level here: Unity's bloom, not FxPro.
+			Assert.True(Bloom(rig.BgCam).enabled);
+			Assert.False(Get<FxPro>(rig.BgCam, "fxpro").enabled);
+
+			var up = rig.Manager.GetUpScreen;
+			Bloom(rig.UpCam).threshold = 0.5f;
+			up.Show("机");
+			Assert.False(Bloom(rig.BgCam).enabled);
+			Assert.True(Bloom(rig.UpCam).enabled);
+			Assert.True(rig.BgCam.IsUpEffect && Blur(rig.BgCam));
+
+			// The menu over a close-up keeps the overlay, moves the blur to the close-up camera, and back.
+			rig.Press(rig.ToolBar, "OnHome");
+			Assert.True(rig.BgCam.IsUpEffect && Blur(rig.UpCam) && !Blur(rig.BgCam));
+			rig.Press(rig.Menu, "OnBack");
+			Assert.True(rig.BgCam.IsUpEffect && Blur(rig.BgCam) && !Blur(rig.UpCam));
+
+			rig.UpCam.SetBloomValue(0.9f, 3f, 0f);
+			up.AllClose();
+			Assert.True(Bloom(rig.BgCam).enabled);
+			Assert.False(Bloom(rig.UpCam).enabled);
+			Assert.Equal(0.5f, Bloom(rig.UpCam).threshold);
+			Assert.False(rig.BgCam.IsUpEffect || Blur(rig.BgCam));
+			Assert.Empty(EngineHost.Errors);
+
+			// CameraFOV scales 115° with the screen height (1136 px here) against 960 px.
+			var cam = new GameObject("Camera3D").AddComponent<Camera>();
+			cam.gameObject.AddComponent<CameraFOV>();
+			EngineHost.Step();
+			Assert.Equal(115f * Screen.height / 960f, cam.fieldOfView, 3);
+		}
+	}
+}
