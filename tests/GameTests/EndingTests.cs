@@ -118,9 +118,9 @@ namespace GameTests
 			EndingScene();
 			PlayerPrefs.SetString("reviewurl", "https://store.example/review");
 
-			StagePart4.Bg(rig, "机", "机の下の穴");
-			Assert.Equal(new[] { "机の下の穴" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "机の下の穴", "穴");
+			StagePuzzles.Bg(rig, "机", "机の下の穴");
+			Assert.Equal(new[] { "机の下の穴" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "机の下の穴", "穴");
 			Assert.Equal(Color.black, Get<UnityEngine.UI.Image>(rig.Fade, "fadeimage").material.color);
 			Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "ED", 3f));
 			Assert.Equal(1, PlayerPrefs.GetInt("エンド", 0));

@@ -14,7 +14,7 @@ namespace GameTests
 			for (int i = 0; i < 2; i++)
 			{
 				rig.TapBg("扉", "脱出ドア");
-				Assert.True(StagePart1.DoorState(rig, "ドア揺れる(左右)"));
+				Assert.True(StagePuzzles.DoorState(rig, "ドア揺れる(左右)"));
 				Assert.False(rig.Door.IsColl2D);   // no new shake until the shake clip ends
 				rig.Door.gameObject.SendMessage("TapAnimaFinish");
 				Assert.True(rig.Door.IsColl2D);

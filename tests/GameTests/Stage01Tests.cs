@@ -20,7 +20,7 @@ namespace GameTests
 
 			// Refused: the door without the key only shakes; the key cannot be taken under the pillow.
 			rig.TapBg("扉", "脱出ドア");
-			Assert.True(StagePart1.DoorState(rig, "ドア揺れる(左右)"));
+			Assert.True(StagePuzzles.DoorState(rig, "ドア揺れる(左右)"));
 			Assert.False(rig.Manager.IsCleared);
 			rig.TapBg("ベッド", "牢屋の鍵");
 			Assert.Null(rig.Box("牢屋の鍵(アイテム)"));
@@ -32,14 +32,10 @@ namespace GameTests
 			Assert.NotNull(rig.Box("牢屋の鍵(アイテム)"));
 			Assert.Equal("牢屋の鍵(アイテム)", rig.Manager.GetUpScreen.GetUpScreenName);
 			Assert.Equal(new[] { "鍵だ" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			rig.SelectItem("牢屋の鍵(アイテム)");
-			rig.TapBg("扉", "脱出ドア");
-			Assert.True(rig.Manager.IsCleared);
-			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			Assert.Null(rig.Box("牢屋の鍵(アイテム)"));
-			StagePart1.OpenDoorAndClear(rig, 1);
+			StagePuzzles.UnlockWithKey(rig);
+			StagePuzzles.OpenDoorAndClear(rig, 1);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace GameTests
 				r.Bg("机", "皿:OnGetDirtDish");
 				r.Up("机", "皿:OnGetDirtDish");
 				r.Bg("扉", "テンキー:OnUpTenkey");
-				r.Up("テンキー").Setup("", body => StagePart1.Keypad<Tenkey2DSprite>(body, 4, "1", "2", "4", "9", "Enter", "Clear"));
+				r.Up("テンキー").Setup("", body => StagePuzzles.Keypad<Tenkey2DSprite>(body, 4, "1", "2", "4", "9", "Enter", "Clear"));
 				r.Up("皿(アイテム)", UpKind.Item, "汚れ有り", "汚れ無し");
 				r.Up("洗面台", "皿", "皿の汚れ").Add<TweenAlpha>("皿の汚れ", t => { t.from = 1f; t.to = 0f; t.duration = 0.5f; });
 				r.Item("item_st_2_tableware_01", "item_st_2_tableware_02");
@@ -28,7 +28,7 @@ namespace GameTests
 			rig.TapBg("机", "皿");
 			Assert.Equal(new[] { "汚れた皿" }, rig.ReadText());
 			Assert.False(rig.Bg("机", "皿").IsActive);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("トイレ", "洗面台");
 			rig.ReadText();
@@ -39,24 +39,19 @@ namespace GameTests
 			Assert.Equal(new[] { "綺麗な皿" }, rig.ReadText());
 			Assert.True(Session.GetBoolean("皿洗った"));
 			Assert.Equal("item_st_2_tableware_02", rig.Box("皿(アイテム)").ItemName);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("扉", "テンキー");
 			pad = rig.Manager.GetUpScreen.GetUpObjComponent<Tenkey2DSprite>("テンキー");
 			// Refused: a wrong code flashes the error lamp and leaves the door locked.
-			StagePart1.Enter(pad, 9, 1, 2, 4);
-			Assert.True(StagePart1.Lamp(pad, TenkeySystemInfo.Err));
-			Assert.Contains("不正解", AudioController.Played);
-			Assert.False(rig.Manager.IsCleared);
-			EngineHost.Run(0.6f);
-			for (int i = 0; i < 4; i++) { pad.OnClearKey(StagePart1.Key(pad, "Clear")); EngineHost.Step(10); }
+			StagePuzzles.WrongEntry(rig, pad, 9, 1, 2, 4);
 
-			StagePart1.Enter(pad, 9, 1, 4, 2);
+			StagePuzzles.Enter(pad, 9, 1, 4, 2);
 			Assert.True(rig.Manager.IsCleared);
-			Assert.True(StagePart1.Lamp(pad, TenkeySystemInfo.Success));
+			Assert.True(StagePuzzles.Lamp(pad, TenkeySystemInfo.Success));
 			EngineHost.Run(1f);
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart1.OpenDoorAndClear(rig, 2);
+			StagePuzzles.OpenDoorAndClear(rig, 2);
 		}
 	}
 }

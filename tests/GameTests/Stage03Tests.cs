@@ -33,7 +33,7 @@ namespace GameTests
 			Assert.Equal(new[] { "パイプがある" }, rig.ReadText());
 			rig.TapUp("ゴミ箱", "ハシゴ");
 			Assert.Equal(new[] { "曲がった鉄パイプ" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Refused: the vent is out of reach before the ladder stands under it.
 			rig.TapBg("トイレ", "空気口");
@@ -51,13 +51,9 @@ namespace GameTests
 			rig.TapUp("空気口", "蓋");
 			rig.TapUp("空気口", "牢屋の鍵");
 			Assert.Equal(new[] { "鍵だ" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			rig.SelectItem("牢屋の鍵(アイテム)");
-			rig.TapBg("扉", "脱出ドア");
-			Assert.True(rig.Manager.IsCleared);
-			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			Assert.Null(rig.Box("牢屋の鍵(アイテム)"));
+			StagePuzzles.UnlockWithKey(rig);
 
 			// After the key, a door tap only shakes it; an upward swipe within 3 s opens it.
 			Vector2 door = StageRig.ScreenOf(rig.Bg("扉", "脱出ドア"), rig.BgCam.GetCamera);
@@ -71,12 +67,12 @@ namespace GameTests
 				EngineHost.Step();
 			}
 			rig.Tap(door);
-			Assert.True(StagePart1.DoorState(rig, "ドア揺れる(上下)"));
+			Assert.True(StagePuzzles.DoorState(rig, "ドア揺れる(上下)"));
 			Swipe(-120);   // refused: downward
-			Assert.False(StagePart1.DoorState(rig, "ドア開く(上)"));
+			Assert.False(StagePuzzles.DoorState(rig, "ドア開く(上)"));
 			Swipe(120);
-			Assert.True(StagePart1.DoorState(rig, "ドア開く(上)"));
-			StagePart1.Clear(rig, 3);
+			Assert.True(StagePuzzles.DoorState(rig, "ドア開く(上)"));
+			StagePuzzles.Clear(rig, 3);
 		}
 	}
 }

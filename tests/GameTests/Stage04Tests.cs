@@ -13,7 +13,7 @@ namespace GameTests
 		{
 			var rig = StageRig.Start<GameStage04>("Stage04", r =>
 			{
-				r.Up("テンキー(色)").Setup("", body => StagePart1.Keypad<Tenkey2DColor>(body, 3, "Up_0", "Up_1", "Up_2", "Down_0", "Down_1", "Down_2"));
+				r.Up("テンキー(色)").Setup("", body => StagePuzzles.Keypad<Tenkey2DColor>(body, 3, "Up_0", "Up_1", "Up_2", "Down_0", "Down_1", "Down_2"));
 				r.Up("机の真ん中の引き出し", "ハサミ:OnGetScissors");
 				r.Bg("ベッド", "赤布:OnRedCloth", "緑布:OnGreenCloth", "青布:OnBlueCloth", "服:OnBgClothes");
 				r.Up("服", "試験管:OnGetTestTube", "赤布:OnRedCloth", "緑布:OnGreenCloth", "青布:OnBlueCloth").Setup("試験管", go => go.SetActive(false));
@@ -31,32 +31,24 @@ namespace GameTests
 			rig.TapBg("机", "机の真ん中の引き出し");
 			Assert.Equal("テンキー(色)", rig.Manager.GetUpScreen.GetUpScreenName);
 			var pad = rig.Manager.GetUpScreen.GetUpObjComponent<Tenkey2DColor>("テンキー(色)");
-			void Step(string key, int times)
-			{
-				for (int i = 0; i < times; i++)
-				{
-					if (key.StartsWith("Up")) pad.OnUp(StagePart1.Key(pad, key)); else pad.OnDown(StagePart1.Key(pad, key));
-					EngineHost.Step(10);
-				}
-			}
-			Step("Down_2", 2);
-			Step("Down_0", 3);
-			Step("Down_1", 4);
+			StagePuzzles.Turn(pad, "Down_2", 2);
+			StagePuzzles.Turn(pad, "Down_0", 3);
+			StagePuzzles.Turn(pad, "Down_1", 4);
 			// Refused: colours 3,4,2 leave the drawer locked.
 			Assert.False(pad.IsAnswer);
 			Assert.DoesNotContain("鍵", AudioController.Played);
-			Step("Up_2", 1);
+			StagePuzzles.Turn(pad, "Up_2", 1);
 			Assert.True(pad.IsAnswer);
 			Assert.Contains("鍵", AudioController.Played);
 			EngineHost.Run(1f);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("机", "机の真ん中の引き出し");
 			Assert.Equal("机の真ん中の引き出し", rig.Manager.GetUpScreen.GetUpScreenName);
 			Assert.Equal(new[] { "ハサミだ" }, rig.ReadText());
 			rig.TapUp("机の真ん中の引き出し", "ハサミ");
 			rig.ReadText();
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("ベッド", "服");
 			rig.SelectItem("ハサミ(アイテム)");
@@ -72,12 +64,10 @@ namespace GameTests
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));
 			Assert.Equal(new[] { "鍵が出た" }, rig.ReadText());
 			Assert.Null(rig.Box("試験管(アイテム)"));
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			rig.SelectItem("牢屋の鍵(アイテム)");
-			rig.TapBg("扉", "脱出ドア");
-			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart1.OpenDoorAndClear(rig, 4);
+			StagePuzzles.UnlockWithKey(rig);
+			StagePuzzles.OpenDoorAndClear(rig, 4);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 // S05: the letter goes into the opened envelope, then the door keypad 3,8,9,6.
-using Tenkey.Extention;
 using Tenkey.Texture2D;
 using UnityEngine;
 using Xunit;
@@ -19,7 +18,7 @@ namespace GameTests
 				r.Up("封筒(アイテム)", UpKind.Item, "通常:OnEnvelope", "開ける:OnEnvelope", "手紙入り")
 					.Setup("開ける", go => go.SetActive(false)).Setup("手紙入り", go => go.SetActive(false));
 				r.Up("手紙(アイテム)", UpKind.Item, "手紙:OnLetter");
-				r.Up("テンキー").Setup("", body => StagePart1.Keypad<Tenkey2DSprite>(body, 4, "3", "6", "8", "9", "Enter", "Clear"));
+				r.Up("テンキー").Setup("", body => StagePuzzles.Keypad<Tenkey2DSprite>(body, 4, "3", "6", "8", "9", "Enter", "Clear"));
 				r.Item("item_st_5_letter_01", "item_st_5_letter_02", "item_st_5_letter_03", "item_st_5_letter_04");
 				r.Text("ステージ5", "封筒", "封筒だ");
 				r.Text("ステージ5", "手紙", "手紙だ");
@@ -28,21 +27,21 @@ namespace GameTests
 
 			rig.TapBg("扉", "封筒");
 			Assert.Equal(new[] { "封筒だ" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.TapBg("机", "手紙");
 			Assert.Equal(new[] { "手紙だ" }, rig.ReadText());
 			// Refused: the closed envelope takes no letter.
 			rig.SelectItem("封筒(アイテム)");
 			rig.TapUp("手紙(アイテム)", "手紙");
 			Assert.NotNull(rig.Box("手紙(アイテム)"));
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.SelectItem("封筒(アイテム)");
 			rig.SelectItem("封筒(アイテム)");   // a second tap shows its close-up
 			rig.TapUp("封筒(アイテム)", "通常");
 			Assert.Equal("item_st_5_letter_04", rig.Box("封筒(アイテム)").ItemName);
 			rig.ReadText();
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.SelectItem("手紙(アイテム)");
 			rig.SelectItem("手紙(アイテム)");
 			rig.ReadText();
@@ -52,23 +51,18 @@ namespace GameTests
 			Assert.Null(rig.Box("手紙(アイテム)"));
 			Assert.Equal("item_st_5_letter_03", rig.Box("封筒(アイテム)").ItemName);
 			Assert.True(rig.Up("封筒(アイテム)", "手紙入り").IsActive);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("扉", "テンキー");
 			var pad = rig.Manager.GetUpScreen.GetUpObjComponent<Tenkey2DSprite>("テンキー");
 			// Refused: a wrong code flashes the error lamp.
-			StagePart1.Enter(pad, 3, 8, 6, 9);
-			Assert.True(StagePart1.Lamp(pad, TenkeySystemInfo.Err));
-			Assert.Contains("不正解", AudioController.Played);
-			Assert.False(rig.Manager.IsCleared);
-			EngineHost.Run(0.6f);
-			for (int i = 0; i < 4; i++) { pad.OnClearKey(StagePart1.Key(pad, "Clear")); EngineHost.Step(10); }
+			StagePuzzles.WrongEntry(rig, pad, 3, 8, 6, 9);
 
-			StagePart1.Enter(pad, 3, 8, 9, 6);
+			StagePuzzles.Enter(pad, 3, 8, 9, 6);
 			Assert.True(rig.Manager.IsCleared);
 			EngineHost.Run(1f);
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart1.OpenDoorAndClear(rig, 5);
+			StagePuzzles.OpenDoorAndClear(rig, 5);
 		}
 	}
 }

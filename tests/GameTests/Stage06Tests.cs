@@ -38,15 +38,14 @@ namespace GameTests
 						GameTest.Set(StageRig.Current.Manager, "maskcoll2d", mask);
 					});
 				r.Item("item_st_6_glass", "item_st_6_rope_01", "item_st_6_rope_02", "item_st_6_stone", "item_st_1_key");
-				foreach (string call in new[] { "何かある", "ゴミ箱", "ガラス", "ロープ", "レンガ", "レンガとロープ", "ロープ_外に使用", "鍵" })
-					r.Text("ステージ7", call, call);
+				StagePuzzles.Texts(r, "ステージ7", "何かある", "ゴミ箱", "ガラス", "ロープ", "レンガ", "レンガとロープ", "ロープ_外に使用", "鍵");
 			});
 
 			rig.TapBg("机", "ゴミ箱");
 			Assert.Equal(new[] { "何かある" }, rig.ReadText());
 			rig.TapUp("ゴミ箱", "破片");
 			Assert.Equal(new[] { "ガラス" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("ベッド", "ベッド");
 			rig.ReadText();
@@ -60,7 +59,7 @@ namespace GameTests
 			Assert.Null(rig.Box("破片(アイテム)"));
 			rig.TapUp("ベッド", "ロープ");
 			Assert.Equal(new[] { "ロープ" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("ベッド", "壁の穴");
 			rig.ReadText();
@@ -72,7 +71,7 @@ namespace GameTests
 			Assert.Equal(new[] { "レンガとロープ" }, rig.ReadText());
 			Assert.Null(rig.Box("石(アイテム)"));
 			Assert.Equal("item_st_6_rope_02", rig.Box("ロープ(アイテム)").ItemName);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.SelectItem("ロープ(アイテム)");
 			rig.TapBg("机", "天窓");
@@ -101,12 +100,10 @@ namespace GameTests
 			EngineHost.Run(1f);
 			Assert.False(rope.IsActive);
 			Assert.NotNull(rig.Box("牢屋の鍵(アイテム)"));
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			rig.SelectItem("牢屋の鍵(アイテム)");
-			rig.TapBg("扉", "脱出ドア");
-			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart1.OpenDoorAndClear(rig, 6);
+			StagePuzzles.UnlockWithKey(rig);
+			StagePuzzles.OpenDoorAndClear(rig, 6);
 		}
 	}
 }

@@ -23,12 +23,12 @@ namespace GameTests
 				foreach (string bill in new[] { "お札A", "お札B", "お札C" })
 				{
 					r.Up("天窓", bill + ":down=OnBill_Down,move=OnBill_Drag,moved=OnBill_Release,up=OnBill_Release");
-					sky.Setup(bill, go => { go.GetComponent<SpriteRenderer>().sprite = StagePart2.NewSprite(1f, 0.5f); go.SetActive(false); });
+					sky.Setup(bill, go => { go.GetComponent<SpriteRenderer>().sprite = StagePuzzles.NewSprite(1f, 0.5f); go.SetActive(false); });
 				}
-				r.Up("テンキー").Setup("", body => StagePart2.Keypad<Tenkey2DArrow>(body, 5, "0", "1", "Enter", "Clear"));
+				r.Up("テンキー").Setup("", body => StagePuzzles.Keypad<Tenkey2DArrow>(body, 5, "0", "1", "Enter", "Clear"));
 				foreach (string tag in new[] { "お札", "お札A", "お札B", "お札C" }) r.Up(tag + "(アイテム)", UpKind.Item);
 				r.Item("item_st_7_bill_01", "item_st_7_bill_02", "item_st_7_bill_03");
-				foreach (string call in new[] { "お札", "窓", "紙幣A", "紙幣B", "紙幣C" }) r.Text("ステージ8", call, call);
+				StagePuzzles.Texts(r, "ステージ8", "お札", "窓", "紙幣A", "紙幣B", "紙幣C");
 			});
 			var bills = new[] { rig.Up("天窓", "お札A"), rig.Up("天窓", "お札B"), rig.Up("天窓", "お札C") };
 
@@ -41,7 +41,7 @@ namespace GameTests
 			Assert.Equal(new[] { "お札" }, rig.ReadText());
 			Assert.NotNull(rig.Box("お札A(アイテム)"));
 			Assert.NotNull(rig.Box("お札C(アイテム)"));
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// A held bill is laid in the skylight (A first), deselected, and dragged only inside the window.
 			rig.TapBg("机", "天窓");
@@ -55,32 +55,30 @@ namespace GameTests
 			Assert.False(Session.GetBoolean("お札B(アイテム)"));
 			Assert.NotNull(rig.Box("お札B(アイテム)"));
 			Vector3 start = bills[1].transform.position;
-			StagePart2.Drag(rig.UpCam.GetCamera, start, start + new Vector3(3, 0, 0), 12);
+			StagePuzzles.Drag(rig.UpCam.GetCamera, start, start + new Vector3(3, 0, 0), 12);
 			float right = rig.Up("天窓", "本体").GetComponent<BoxCollider2D>().bounds.max.x;
 			Assert.Equal(right - 0.5f, bills[1].transform.position.x, 3);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			Assert.False(bills[1].IsActive);
 
 			// Refused: the arrows in a wrong order light the error lamp.
 			rig.TapBg("扉", "テンキー");
 			var pad = rig.UpObj("テンキー").GetComponent<Tenkey2DArrow>();
-			StagePart2.Press(pad.OnTenKey, pad, "1", "0", "1", "1", "0");
-			StagePart2.Press(pad.OnEnterKey, pad, "Enter");
-			Assert.True(StagePart2.Lamp(pad, TenkeySystemInfo.Err));
-			Assert.Contains("不正解", AudioController.Played);
-			StagePart2.AssertNotCleared(rig, 7);
-			EngineHost.Run(0.6f);
-			StagePart2.Press(pad.OnClearKey, pad, "Clear", "Clear", "Clear", "Clear", "Clear");
+			StagePuzzles.Press(pad.OnTenKey, pad, "1", "0", "1", "1", "0");
+			StagePuzzles.Press(pad.OnEnterKey, pad, "Enter");
+			StagePuzzles.AssertRefused(rig, pad);
+			StagePuzzles.AssertNotCleared(rig, 7);
+			StagePuzzles.ClearKeys(pad, 5);
 
-			StagePart2.Press(pad.OnTenKey, pad, "0", "1", "1", "1", "0");
-			StagePart2.Press(pad.OnEnterKey, pad, "Enter");
+			StagePuzzles.Press(pad.OnTenKey, pad, "0", "1", "1", "1", "0");
+			StagePuzzles.Press(pad.OnEnterKey, pad, "Enter");
 			Assert.True(rig.Manager.IsCleared);
-			Assert.True(StagePart2.Lamp(pad, TenkeySystemInfo.Success));
+			Assert.True(StagePuzzles.Lamp(pad, TenkeySystemInfo.Success));
 			Assert.False(rig.Bg("扉", "テンキー").IsColl);
 			EngineHost.Run(0.7f);
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
 			Assert.False(rig.Manager.GetUpScreen.IsUp);
-			StagePart2.OpenDoorAndClear(rig, 7);
+			StagePuzzles.OpenDoorAndClear(rig, 7);
 		}
 	}
 }

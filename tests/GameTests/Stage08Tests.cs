@@ -14,7 +14,7 @@ namespace GameTests
 			var rig = StageRig.Start<GameStage08>("Stage08", r =>
 			{
 				r.Bg("扉", "ラジオ:OnUpRadio", "鉄格子(通常):OnUpIronLattice", "鉄格子(開)", "音符")
-					.Setup("鉄格子(開)", go => { StagePart2.Tween<TweenAlpha>(go); go.SetActive(false); })
+					.Setup("鉄格子(開)", go => { StagePuzzles.Tween<TweenAlpha>(go); go.SetActive(false); })
 					.Setup("音符", go => go.SetActive(false));
 				r.Bg("机", "電池:OnGetBattery");
 				r.Up("椅子", "電池:OnGetBattery");
@@ -24,23 +24,22 @@ namespace GameTests
 				r.Up("ラジオの裏", "電池ボックス:OnRadioBatteryBox", "電池").Setup("電池", go => go.SetActive(false));
 				r.Up("ラジオのつまみ").Setup("", body =>
 				{
-					var knob = StagePart2.Keypad<Tenkey2DRotation>(body, 0, "0", "1", "2");
+					var knob = StagePuzzles.Keypad<Tenkey2DRotation>(body, 0, "0", "1", "2");
 					GameTest.Set(knob, "angle", 60f);
 					GameTest.Set(knob, "interval", 0.05f);
 				});
-				r.Up("鉄格子", "柵:OnIronLattice", "開").Setup("開", go => { StagePart2.Tween<TweenAlpha>(go); go.SetActive(false); });
+				r.Up("鉄格子", "柵:OnIronLattice", "開").Setup("開", go => { StagePuzzles.Tween<TweenAlpha>(go); go.SetActive(false); });
 				r.Up("電池(アイテム)", UpKind.Item);
 				r.Up("缶詰の蓋(アイテム)", UpKind.Item);
 				r.Item("item_st_8_lid", "item_st_8_battery");
-				foreach (string call in new[] { "電池", "缶詰の蓋", "缶詰", "鉄格子の柵だ。ひどく錆びている。", "鉄格子_ラジオOFF_蓋使用", "鉄格子_柵無", "ラジオアップ", "電池穴", "ダイヤル", "ラジオ_ON" })
-					r.Text("ステージ9", call, call);
+				StagePuzzles.Texts(r, "ステージ9", "電池", "缶詰の蓋", "缶詰", "鉄格子の柵だ。ひどく錆びている。", "鉄格子_ラジオOFF_蓋使用", "鉄格子_柵無", "ラジオアップ", "電池穴", "ダイヤル", "ラジオ_ON");
 			});
 			Assert.Contains("st_8_radionoiz_loop", AudioController.Played);
 
 			rig.TapBg("机", "電池");
 			Assert.Equal(new[] { "電池" }, rig.ReadText());
 			Assert.False(rig.Bg("机", "電池").IsActive);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.TapBg("机", "ゴミ箱");
 			rig.ReadText();
 			rig.TapUp("ゴミ箱", "缶詰(蓋有り)");
@@ -49,7 +48,7 @@ namespace GameTests
 			Assert.NotNull(rig.Box("缶詰の蓋(アイテム)"));
 			Assert.False(rig.Up("ゴミ箱", "缶詰(蓋有り)").IsActive);
 			Assert.True(rig.Up("ゴミ箱", "缶詰(蓋無し)").IsActive);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Refused: the lid on the bars while the radio is off.
 			rig.TapBg("扉", "鉄格子(通常)");
@@ -57,7 +56,7 @@ namespace GameTests
 			rig.TapUp("鉄格子", "柵");
 			Assert.Equal(new[] { "鉄格子_ラジオOFF_蓋使用" }, rig.ReadText());
 			Assert.NotNull(rig.Box("缶詰の蓋(アイテム)"));
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("扉", "ラジオ");
 			rig.ReadText();
@@ -67,7 +66,7 @@ namespace GameTests
 			rig.TapUp("ラジオの裏", "電池ボックス");
 			Assert.Null(rig.Box("電池(アイテム)"));
 			Assert.True(rig.Up("ラジオの裏", "電池").IsActive);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Refused: the knobs at 0,2,3; one more turn of the last gives 0,2,4 and the radio plays.
 			rig.TapBg("扉", "ラジオ");
@@ -75,30 +74,30 @@ namespace GameTests
 			rig.TapUp("ラジオ", "つまみ");
 			rig.ReadText();
 			var knob = rig.UpObj("ラジオのつまみ").GetComponent<Tenkey2DRotation>();
-			StagePart2.Press(knob.OnKonb, knob, "1", "1", "2", "2", "2");
+			StagePuzzles.Press(knob.OnKonb, knob, "1", "1", "2", "2", "2");
 			Assert.False(knob.IsAnswer);
 			Assert.False(rig.Bg("扉", "音符").IsActive);
-			StagePart2.Press(knob.OnKonb, knob, "2");
+			StagePuzzles.Press(knob.OnKonb, knob, "2");
 			Assert.True(knob.IsAnswer);
-			Assert.Equal(new[] { "ラジオ_ON" }, StagePart2.NextText(rig));
+			Assert.Equal(new[] { "ラジオ_ON" }, StagePuzzles.NextText(rig));
 			Assert.True(rig.Bg("扉", "音符").IsActive);
 			Assert.Contains("st_8_radio_loop", AudioController.Played);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			StagePart2.AssertNotCleared(rig, 8);
+			StagePuzzles.AssertNotCleared(rig, 8);
 			rig.TapBg("扉", "鉄格子(通常)");
 			rig.SelectItem("缶詰の蓋(アイテム)");
 			rig.TapUp("鉄格子", "柵");
 			Assert.Contains("st_9_21_削る", AudioController.Played);
 			Assert.Null(rig.Box("缶詰の蓋(アイテム)"));
-			Assert.Equal(new[] { "鉄格子_柵無" }, StagePart2.NextText(rig));
+			Assert.Equal(new[] { "鉄格子_柵無" }, StagePuzzles.NextText(rig));
 			Assert.True(rig.Manager.IsCleared);
 			Assert.True(rig.Bg("扉", "鉄格子(開)").IsActive);
 			Assert.False(rig.Bg("扉", "脱出ドア").IsColl);
 			Assert.False(rig.Bg("扉", "ラジオ").IsColl);
 			rig.TapBg("扉", "クリア");
-			Assert.False(StagePart2.DoorState(rig, "ドア開く(左)"));
-			StagePart2.AssertClearScreen(rig, 8);
+			Assert.False(StagePuzzles.DoorState(rig, "ドア開く(左)"));
+			StagePuzzles.AssertCleared(rig, 8);
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace GameTests
 				r.Bg("扉", "鍵穴:OnUpKeyHole");
 				var vent = r.Up("空気口", "牢屋の鍵:OnGetKey", "ネジ左上:OnScrewLeftTop", "ネジ左下:OnScrewLeftBottom", "ネジ右上:OnScrewRightTop", "ネジ右下:OnScrewRightBottom");
 				foreach (string screw in new[] { "ネジ左上", "ネジ左下", "ネジ右上", "ネジ右下" })
-					vent.Setup(screw, go => { StagePart2.Tween<TweenRotation>(go, 0.25f); StagePart2.Tween<TweenScale>(go, 0.25f); });
+					vent.Setup(screw, go => { StagePuzzles.Tween<TweenRotation>(go, 0.25f); StagePuzzles.Tween<TweenScale>(go, 0.25f); });
 				r.Up("ベッドの下", "コイン:OnGetCoin", "ピン:OnGetPin");
 				var hole = r.Up("鍵穴", "ゴミ:down=OnKeyHoleDown,move=OnKeyHoleDrag,up=OnKeyHoleRelease", "上:OnKeyHoleArrowUp", "下:OnKeyHoleArrowDown", "左:OnKeyHoleArrowLeft", "右:OnKeyHoleArrowRight");
 				foreach (string arrow in new[] { "上", "下", "左", "右" })
@@ -30,8 +30,7 @@ namespace GameTests
 				r.Up("ピン(アイテム)", UpKind.Item);
 				r.Up("牢屋の鍵(アイテム)", UpKind.Item);
 				r.Item("item_st_9_coin", "item_st_9_pin", "item_st_1_key");
-				foreach (string call in new[] { "空気口_届く", "空気口_届かない", "空気口開かない", "鍵", "コイン_表", "コイン_裏", "安全ピン", "ゴミ箱_移動完了", "空気口開いた", "鍵穴_ゴミ有", "ゴミ取れない", "鍵穴_ゴミ無" })
-					r.Text("ステージ10", call, call);
+				StagePuzzles.Texts(r, "ステージ10", "空気口_届く", "空気口_届かない", "空気口開かない", "鍵", "コイン_表", "コイン_裏", "安全ピン", "ゴミ箱_移動完了", "空気口開いた", "鍵穴_ゴミ有", "ゴミ取れない", "鍵穴_ゴミ無");
 			});
 			var desk = rig.Bg("机", "ゴミ箱");
 			var wc = rig.Bg("トイレ", "ゴミ箱");
@@ -49,20 +48,20 @@ namespace GameTests
 			rig.TapUp("コイン(アイテム)", "表");
 			Assert.Equal(new[] { "コイン_裏" }, rig.ReadText());
 			Assert.True(rig.Up("コイン(アイテム)", "裏").IsActive);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.TapBg("ベッド", "ベッドの下");
 			rig.ReadText();
 			rig.TapUp("ベッドの下", "ピン");
 			Assert.Equal(new[] { "安全ピン" }, rig.ReadText());
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The desk bin carried past the middle shows on the toilet side; from there it glides to the target.
 			rig.GoTo("机");
-			StagePart2.Drag(cam, desk.transform.position, new Vector3(2f, -2f, 0));
+			StagePuzzles.Drag(cam, desk.transform.position, new Vector3(2f, -2f, 0));
 			Assert.True(wc.IsActive);
 			rig.GoTo("トイレ");
-			StagePart2.Drag(cam, wc.transform.position, new Vector3(1.5f, -2.5f, 0), 20);
-			Assert.Equal(new[] { "ゴミ箱_移動完了" }, StagePart2.NextText(rig));
+			StagePuzzles.Drag(cam, wc.transform.position, new Vector3(1.5f, -2.5f, 0), 20);
+			Assert.Equal(new[] { "ゴミ箱_移動完了" }, StagePuzzles.NextText(rig));
 			Assert.False(desk.IsActive);
 			Assert.Equal(rig.Bg("トイレ", "ゴミ箱目標位置").transform.position, wc.transform.position);
 			Assert.False(wc.IsColl);
@@ -87,14 +86,14 @@ namespace GameTests
 			Assert.Equal(new[] { "鍵" }, rig.ReadText());
 			Assert.NotNull(rig.Box("牢屋の鍵(アイテム)"));
 			Assert.False(rig.Bg("トイレ", "キラキラ").gameObject.activeSelf);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Refused: the key in a dirty keyhole only shakes the door.
 			rig.SelectItem("牢屋の鍵(アイテム)");
 			rig.TapBg("扉", "脱出ドア");
-			Assert.True(StagePart2.DoorState(rig, "ドア揺れる(左右)"));
+			Assert.True(StagePuzzles.DoorState(rig, "ドア揺れる(左右)"));
 			rig.Door.gameObject.SendMessage("TapAnimaFinish");
-			StagePart2.AssertNotCleared(rig, 9);
+			StagePuzzles.AssertNotCleared(rig, 9);
 
 			rig.TapBg("扉", "鍵穴");
 			Assert.Equal(new[] { "鍵穴_ゴミ有" }, rig.ReadText());
@@ -111,16 +110,12 @@ namespace GameTests
 			Assert.False(rig.Up("鍵穴", "ゴミ").IsActive);
 			Assert.False(rig.Up("鍵穴", "上").IsActive);
 			Assert.False(rig.Bg("扉", "鍵穴").IsColl);
-			Assert.Equal(new[] { "鍵穴_ゴミ無" }, StagePart2.NextText(rig));
+			Assert.Equal(new[] { "鍵穴_ゴミ無" }, StagePuzzles.NextText(rig));
 			EngineHost.Step(3);
 			Assert.False(rig.Manager.GetUpScreen.IsUp);
 
-			rig.SelectItem("牢屋の鍵(アイテム)");
-			rig.TapBg("扉", "脱出ドア");
-			Assert.True(rig.Manager.IsCleared);
-			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			Assert.Null(rig.Box("牢屋の鍵(アイテム)"));
-			StagePart2.OpenDoorAndClear(rig, 9);
+			StagePuzzles.UnlockWithKey(rig);
+			StagePuzzles.OpenDoorAndClear(rig, 9);
 		}
 	}
 }

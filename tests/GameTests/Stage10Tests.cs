@@ -21,10 +21,10 @@ namespace GameTests
 				r.Bg("トイレ", "隠し穴:OnGetKey").Setup("隠し穴", go => { go.GetComponent<SpriteRenderer>().enabled = false; go.GetComponent<BoxCollider2D>().enabled = false; });
 				r.Bg("扉", "鎖").Setup("鎖", go => go.SetActive(false));
 				r.Up("足枷", "手紙:OnGetLatter", "通常", "外した", "表面", "錠前:OnUpAncleLock", "鉄球:OnUpIronBall")
-					.Setup("通常", go => StagePart2.Tween<TweenAlpha>(go))
-					.Setup("外した", go => { StagePart2.Tween<TweenAlpha>(go); go.GetComponent<TweenAlpha>().from = 0; go.GetComponent<TweenAlpha>().to = 1; go.SetActive(false); })
+					.Setup("通常", go => StagePuzzles.Tween<TweenAlpha>(go))
+					.Setup("外した", go => { StagePuzzles.Tween<TweenAlpha>(go); go.GetComponent<TweenAlpha>().from = 0; go.GetComponent<TweenAlpha>().to = 1; go.SetActive(false); })
 					.Setup("表面", go => go.SetActive(false));
-				r.Up("錠前").Setup("", body => StagePart2.Keypad<Tenkey2DFlick>(body, 3, "0", "1", "2", "OK"));
+				r.Up("錠前").Setup("", body => StagePuzzles.Keypad<Tenkey2DFlick>(body, 3, "0", "1", "2", "OK"));
 				r.Up("トイレ", "サンドペーパー:OnGetSandPaper").Setup("サンドペーパー", go => go.GetComponent<BoxCollider2D>().enabled = false);
 				r.Up("鉄球", "通常:down=OnIronBallDown,move=OnIronBallDrag,up=OnIronBallRelease", "判定", "サンドペーパー")
 					.Setup("通常", go => { go.transform.localPosition = Vector3.zero; go.GetComponent<BoxCollider2D>().size = new Vector2(4, 4); })
@@ -42,8 +42,7 @@ namespace GameTests
 				r.Up("紙やすり(アイテム)", UpKind.Item);
 				r.Up("牢屋の鍵(アイテム)", UpKind.Item);
 				r.Item("item_st_10_origami", "item_st_10_sandpaper", "item_st_1_key");
-				foreach (string call in new[] { "鍵", "紙", "ヤスリ", "足元_足無", "足元_足有", "足首", "鉄球", "鉄球_ヤスリ使用", "足枷取れない", "足枷外れた", "矢印の先_壁の穴", "足枷_装着時" })
-					r.Text("ステージ11", call, call);
+				StagePuzzles.Texts(r, "ステージ11", "鍵", "紙", "ヤスリ", "足元_足無", "足元_足有", "足首", "鉄球", "鉄球_ヤスリ使用", "足枷取れない", "足枷外れた", "矢印の先_壁の穴", "足枷_装着時");
 			});
 			var fetters = rig.ToolBar.Bottombar.BgUpClose;
 			Assert.True(fetters.IsActive);
@@ -63,7 +62,7 @@ namespace GameTests
 			var corner = rig.Up("手紙(アイテム)", "右下").transform;
 			Assert.False(corner.GetChild(0).gameObject.activeSelf);
 			Assert.True(corner.GetChild(1).gameObject.activeSelf);
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			Assert.True(fetters.IsActive);
 
 			rig.Press(rig.ToolBar, "OnBgUpClose");
@@ -71,28 +70,28 @@ namespace GameTests
 			rig.TapUp("足枷", "錠前");
 			Assert.Equal(new[] { "足首" }, rig.ReadText());
 			var lockpad = rig.UpObj("錠前").GetComponent<Tenkey2DFlick>();
-			StagePart2.Press(lockpad.OnTenKey, lockpad, Enumerable.Repeat("0", 5).Concat(Enumerable.Repeat("1", 7)).Concat(Enumerable.Repeat("2", 3)).ToArray());
+			StagePuzzles.Press(lockpad.OnTenKey, lockpad, Enumerable.Repeat("0", 5).Concat(Enumerable.Repeat("1", 7)).Concat(Enumerable.Repeat("2", 3)).ToArray());
 			// Refused: 5,7,3.
-			StagePart2.Press(lockpad.OnEnterKey, lockpad, "OK");
+			StagePuzzles.Press(lockpad.OnEnterKey, lockpad, "OK");
 			Assert.Equal(new[] { "足枷取れない" }, rig.ReadText());
 			Assert.False(Session.GetBoolean("足枷外した"));
-			StagePart2.Press(lockpad.OnTenKey, lockpad, "2");
-			StagePart2.Press(lockpad.OnEnterKey, lockpad, "OK");
+			StagePuzzles.Press(lockpad.OnTenKey, lockpad, "2");
+			StagePuzzles.Press(lockpad.OnEnterKey, lockpad, "OK");
 			Assert.True(Session.GetBoolean("足枷外した"));
 			Assert.All(Untouchable, s => Assert.False(rig.Bg(s.Split('/')[0], s.Split('/')[1]).IsActive));
 			// The fetters fade; a short pause after the fade, then the text.
 			Assert.True(EngineHost.RunUntil(() => !rig.Up("足枷", "通常").IsActive, 3f));
 			Assert.True(rig.Bg("扉", "鎖").IsActive);
 			Assert.False(rig.TextWindow.IsActive);
-			Assert.Equal(new[] { "足枷外れた" }, StagePart2.NextText(rig));
-			StagePart2.CloseUps(rig);
+			Assert.Equal(new[] { "足枷外れた" }, StagePuzzles.NextText(rig));
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("トイレ", "トイレ");
 			rig.ReadText();
 			rig.TapUp("トイレ", "蓋(閉)");
 			rig.TapUp("トイレ", "サンドペーパー");
 			Assert.Equal(new[] { "ヤスリ" }, rig.ReadText());
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.Press(rig.ToolBar, "OnBgUpClose");
 			Assert.Equal(new[] { "足元_足無" }, rig.ReadText());
@@ -100,28 +99,26 @@ namespace GameTests
 			Assert.Equal(new[] { "鉄球" }, rig.ReadText());
 			rig.SelectItem("紙やすり(アイテム)");
 			Vector3 c = rig.Up("鉄球", "判定").transform.position, off = c + new Vector3(1.5f, 0, 0);
-			StagePart2.Path(rig.UpCam.GetCamera, off, c, off, c, off, c, off, c);
+			StagePuzzles.Path(rig.UpCam.GetCamera, off, c, off, c, off, c, off, c);
 			Assert.True(rig.Up("鉄球", "通常").IsActive);
 			Assert.Equal(0.2f, rig.Up("鉄球", "通常").GetComponent<SpriteRenderer>().color.a, 3);
-			StagePart2.Path(rig.UpCam.GetCamera, off, c);
+			StagePuzzles.Path(rig.UpCam.GetCamera, off, c);
 			Assert.False(rig.Up("鉄球", "通常").IsActive);
 			Assert.True(rig.Up("足枷", "表面").IsActive);
 			Assert.Null(rig.Box("紙やすり(アイテム)"));
-			Assert.Equal(new[] { "鉄球_ヤスリ使用" }, StagePart2.NextText(rig));
-			StagePart2.CloseUps(rig);
+			Assert.Equal(new[] { "鉄球_ヤスリ使用" }, StagePuzzles.NextText(rig));
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("トイレ", "隠し穴");
 			Assert.Equal(new[] { "矢印の先_壁の穴" }, rig.ReadText());
 			Assert.Null(rig.Box("牢屋の鍵(アイテム)"));
 			rig.TapBg("トイレ", "隠し穴");
 			Assert.Equal(new[] { "鍵" }, rig.ReadText());
-			StagePart2.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			StagePart2.AssertNotCleared(rig, 10);
-			rig.SelectItem("牢屋の鍵(アイテム)");
-			rig.TapBg("扉", "脱出ドア");
-			Assert.True(rig.Manager.IsCleared);
-			StagePart2.OpenDoorAndClear(rig, 10);
+			StagePuzzles.AssertNotCleared(rig, 10);
+			StagePuzzles.UnlockWithKey(rig);
+			StagePuzzles.OpenDoorAndClear(rig, 10);
 			Assert.False(rig.Bg("扉", "鎖").IsColl);
 			Assert.False(fetters.IsActive);
 		}

@@ -76,24 +76,23 @@ namespace GameTests
 				r.Up("マッチ棒火(アイテム)", UpKind.Item, "マッチ棒火:OnMatchFire");
 				r.Up("手紙(アイテム)", UpKind.Item, "通常:OnLatter").Add<TweenAlpha>("通常", t => { t.from = 1; t.to = 0; t.duration = 0.3f; });
 				r.Item("item_st_13_match_box", "item_st_13_letter_01", "item_st_13_letter_02", "item_st_13_match_01", "item_st_13_match_02");
-				foreach (string call in new[] { "マッチ", "火のついたマッチ", "マッチ箱", "手紙", "炙った手紙", "バルブ_マッチ有", "バルブ_マッチ無", "ゴミ箱", "ゴミ箱_マッチ箱", "手紙を炙る", "火をつけた" })
-					r.Text("ステージ13", call, call);
-				StagePart3.DoorKeypad<Tenkey2DSprite>(r, 3);
+				StagePuzzles.Texts(r, "ステージ13", "マッチ", "火のついたマッチ", "マッチ箱", "手紙", "炙った手紙", "バルブ_マッチ有", "バルブ_マッチ無", "ゴミ箱", "ゴミ箱_マッチ箱", "手紙を炙る", "火をつけた");
+				StagePuzzles.DoorKeypad<Tenkey2DSprite>(r, 3);
 			});
 
 			rig.TapBg("扉", "手紙");
 			Assert.Equal(new[] { "手紙" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.TapBg("机", "ゴミ箱");
 			Assert.Equal(new[] { "ゴミ箱_マッチ箱" }, rig.ReadText());
 			rig.TapUp("ゴミ箱", "マッチ箱");
 			Assert.Equal(new[] { "マッチ箱" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Two laps round the valve drop the match wedged in the pipe into the inventory.
 			rig.TapBg("トイレ", "配管");
 			Assert.Equal(new[] { "バルブ_マッチ有" }, rig.ReadText());
-			StagePart3.Drag(rig, Enumerable.Range(0, 13).Select(i => ValveCentre + Compass[i % 4]).ToArray());
+			StagePuzzles.Drag(rig, Enumerable.Range(0, 13).Select(i => ValveCentre + Compass[i % 4]).ToArray());
 			Assert.True(Session.GetBoolean("バルブゲット"));
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 5f));
 			Assert.False(rig.Up("配管", "マッチ棒").IsActive);
@@ -108,16 +107,16 @@ namespace GameTests
 			Assert.True(match.IsActive);
 			Assert.Equal("マッチ箱(アイテム)", rig.Manager.GetUpScreen.GetUpScreenName);
 			float left = match.transform.position.x;
-			EngineHost.TouchBegin(StagePart3.UpScreen(rig, new Vector3(-1.3f, 0)));
+			EngineHost.TouchBegin(StagePuzzles.UpScreen(rig, new Vector3(-1.3f, 0)));
 			EngineHost.Step();
-			EngineHost.TouchMove(StagePart3.UpScreen(rig, new Vector3(-1.0f, 0)));
+			EngineHost.TouchMove(StagePuzzles.UpScreen(rig, new Vector3(-1.0f, 0)));
 			EngineHost.Step();
 			Assert.Equal(left + 0.3f, match.transform.position.x, 3);
 			EngineHost.TouchEnd();
 			EngineHost.Step(2);
 			Assert.DoesNotContain("st_13_マッチ", AudioController.Played);
 			var strike = Enumerable.Range(0, 7).Select(i => new Vector3(-1.0f + i * 0.3f, 0)).Append(new Vector3(0.5f, 0)).Append(new Vector3(0.8f, 0));
-			StagePart3.Drag(rig, strike.ToArray());
+			StagePuzzles.Drag(rig, strike.ToArray());
 			Assert.Contains("st_13_マッチ", AudioController.Played);
 			Assert.Null(rig.Box("マッチ箱(アイテム)"));
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));
@@ -132,13 +131,13 @@ namespace GameTests
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));
 			Assert.True(Session.GetBoolean("手紙炙った"));
 			Assert.Equal(new[] { "手紙を炙る" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			var pad = StagePart3.OpenKeypad<Tenkey2DSprite>(rig);
-			StagePart3.WrongEntry(rig, pad, 3, 4, 9);
-			StagePart1.Enter(pad, 9, 4, 3);
-			StagePart3.AssertAccepted(rig, pad);
-			StagePart1.OpenDoorAndClear(rig, 13);
+			var pad = StagePuzzles.OpenKeypad<Tenkey2DSprite>(rig);
+			StagePuzzles.WrongEntry(rig, pad, 3, 4, 9);
+			StagePuzzles.Enter(pad, 9, 4, 3);
+			StagePuzzles.AssertAccepted(rig, pad);
+			StagePuzzles.OpenDoorAndClear(rig, 13);
 		}
 	}
 }

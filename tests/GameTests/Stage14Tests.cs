@@ -38,13 +38,12 @@ namespace GameTests
 					r.Up("取手(アイテム)", UpKind.Item);
 					r.Up("牢屋の鍵(アイテム)", UpKind.Item);
 					r.Item("item_st_14_nail_01", "item_st_14_nail_02", "item_st_14_cloth_01", "item_st_14_cloth_02", "item_st_14_paste", "item_st_14_handle", "item_st_1_key");
-					foreach (string call in new[] { "取手のない引き出し", "中央の引き出し", "左の引き出し", "布", "布と歯磨き粉", "錆びた釘", "綺麗な釘",
-						"歯磨き粉", "取手アップ", "釘を磨いた", "綺麗な釘_上", "引き出しに穴を開ける", "取手つける", "鍵" })
-						r.Text("ステージ14", call, call);
+					StagePuzzles.Texts(r, "ステージ14", "取手のない引き出し", "中央の引き出し", "左の引き出し", "布", "布と歯磨き粉", "錆びた釘", "綺麗な釘",
+						"歯磨き粉", "取手アップ", "釘を磨いた", "綺麗な釘_上", "引き出しに穴を開ける", "取手つける", "鍵");
 					r.Up("テンキー").Setup("", body =>
 					{
-						var pad = StagePart1.Keypad<St14_Tenkey2D>(body, 4, StagePart3.NumberKeys);
-						GameTest.Set(pad, "sprites", StagePart3.Sprites(10));
+						var pad = StagePuzzles.Keypad<St14_Tenkey2D>(body, 4, StagePuzzles.NumberKeys);
+						GameTest.Set(pad, "sprites", StagePuzzles.Sprites(10));
 					});
 				});
 
@@ -53,11 +52,11 @@ namespace GameTests
 				rig.ReadText();
 				rig.TapUp("椅子", "錆びた釘");
 				Assert.Equal(new[] { "錆びた釘" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 				rig.TapBg("トイレ", "布");
 				Assert.False(rig.Up("洗面台", "布").IsActive);
 				Assert.Equal(new[] { "布" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 				rig.TapBg("トイレ", "洗面台");
 				rig.ReadText();
 				rig.TapUp("洗面台", "歯磨き粉");
@@ -67,7 +66,7 @@ namespace GameTests
 				Assert.Null(rig.Box("歯磨き粉(アイテム)"));
 				Assert.True(rig.Up("布(アイテム)", "歯磨き粉").IsActive);
 				Assert.Equal(new[] { "布と歯磨き粉" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 
 				// The nail rubbed with the pasted cloth: the rust fades, the polished nail shows, its tip on a tap.
 				rig.SelectItem("釘(アイテム)");
@@ -84,7 +83,7 @@ namespace GameTests
 				rig.TapUp("釘(アイテム)", "磨いた");
 				Assert.True(rig.Up("釘(アイテム)", "頂点").IsActive);
 				Assert.Equal(new[] { "綺麗な釘_上" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 
 				// The centre drawer has no handle; the nail makes a hole in it.
 				rig.TapBg("机", "机の真ん中の引き出し");
@@ -93,26 +92,26 @@ namespace GameTests
 				rig.TapUp("中央の引き出し", "引き出し");
 				Assert.True(rig.Up("中央の引き出し", "穴").IsActive);
 				Assert.Equal(new[] { "引き出しに穴を開ける" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 
 				// The left drawer's keypad: a time that is not the clock is refused, the clock's digits open it.
 				rig.TapBg("机", "机の左の引き出し");
 				var pad = rig.UpObj("テンキー").GetComponent<St14_Tenkey2D>();
 				Assert.True(pad.gameObject.activeInHierarchy);
-				StagePart3.WrongEntry(rig, pad, 9, 9, 9, 9);
+				StagePuzzles.WrongEntry(rig, pad, 9, 9, 9, 9);
 				if (DateTime.Now.Second >= 58) System.Threading.Thread.Sleep(3000);   // not across a minute
 				EngineHost.Step();
 				string clock = rig.UI.GetStatus.GetTime();
 				Assert.Equal(DateTime.Now.ToString("HH:mm"), clock);
-				StagePart1.Enter(pad, clock.Replace(":", "").Select(c => c - '0').ToArray());
-				Assert.True(StagePart1.Lamp(pad, Tenkey.Extention.TenkeySystemInfo.Success));
+				StagePuzzles.Enter(pad, clock.Replace(":", "").Select(c => c - '0').ToArray());
+				Assert.True(StagePuzzles.Lamp(pad, Tenkey.Extention.TenkeySystemInfo.Success));
 				Assert.True(EngineHost.RunUntil(() => !rig.Manager.GetUpScreen.IsUp, 3f));
 				EngineHost.Step(3);
 				rig.TapBg("机", "机の左の引き出し");
 				Assert.Equal(new[] { "左の引き出し" }, rig.ReadText());
 				rig.TapUp("机の左の引き出し", "取手");
 				Assert.Equal(new[] { "取手アップ" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 
 				// The handle fitted in the hole; the drawer opens on the key.
 				rig.TapBg("机", "机の真ん中の引き出し");
@@ -126,12 +125,12 @@ namespace GameTests
 				Assert.Equal("机の真ん中の引き出し", rig.Manager.GetUpScreen.GetUpScreenName);
 				rig.TapUp("机の真ん中の引き出し", "牢屋の鍵");
 				Assert.Equal(new[] { "鍵" }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 
 				rig.SelectItem("牢屋の鍵(アイテム)");
 				rig.TapBg("扉", "脱出ドア");
 				Assert.Contains("扉の鍵開ける", AudioController.Played);
-				StagePart1.OpenDoorAndClear(rig, 14);
+				StagePuzzles.OpenDoorAndClear(rig, 14);
 			}
 			finally { CultureInfo.CurrentCulture = culture; }
 		}

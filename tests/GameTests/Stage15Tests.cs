@@ -18,8 +18,8 @@ namespace GameTests
 				r.Up("本B(アイテム)", UpKind.Item);
 				r.Up("漫画(アイテム)", UpKind.Item, "表紙:OnManga", "中:OnManga").Setup("中", go => go.SetActive(false));
 				r.Item("item_st_15_book_01", "item_st_15_book_02", "item_st_15_book_03");
-				foreach (string call in new[] { "本_1", "本_2", "本_3", "本_3_開く" }) r.Text("ステージ15", call, call);
-				StagePart3.DoorKeypad<Tenkey2DSprite>(r, 3);
+				StagePuzzles.Texts(r, "ステージ15", "本_1", "本_2", "本_3", "本_3_開く");
+				StagePuzzles.DoorKeypad<Tenkey2DSprite>(r, 3);
 			});
 
 			foreach (var (tag, item, text) in new[] { ("本A", "本A(アイテム)", "本_1"), ("本B", "本B(アイテム)", "本_2"), ("漫画", "漫画(アイテム)", "本_3") })
@@ -28,7 +28,7 @@ namespace GameTests
 				Assert.False(rig.Bg("机", tag).IsActive);
 				Assert.NotNull(rig.Box(item));
 				Assert.Equal(new[] { text }, rig.ReadText());
-				StagePart1.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 			}
 			rig.SelectItem("漫画(アイテム)");   // selects it; a second tap opens its close-up
 			rig.SelectItem("漫画(アイテム)");
@@ -37,14 +37,14 @@ namespace GameTests
 			Assert.True(rig.Up("漫画(アイテム)", "中").IsActive);
 			Assert.False(rig.Up("漫画(アイテム)", "表紙").IsActive);
 			Assert.Equal(new[] { "本_3_開く" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			var pad = StagePart3.OpenKeypad<Tenkey2DSprite>(rig);
-			StagePart3.WrongEntry(rig, pad, 4, 8, 0);
-			StagePart1.Enter(pad, 8, 4, 0);
-			StagePart3.AssertAccepted(rig, pad);
+			var pad = StagePuzzles.OpenKeypad<Tenkey2DSprite>(rig);
+			StagePuzzles.WrongEntry(rig, pad, 4, 8, 0);
+			StagePuzzles.Enter(pad, 8, 4, 0);
+			StagePuzzles.AssertAccepted(rig, pad);
 			Assert.False(rig.Bg("扉", "テンキー").IsColl);
-			StagePart1.OpenDoorAndClear(rig, 15);
+			StagePuzzles.OpenDoorAndClear(rig, 15);
 		}
 	}
 }

@@ -20,8 +20,8 @@ namespace GameTests
 				r.Up("パンツ(アイテム)", UpKind.Item);
 				r.Up("靴下(アイテム)", UpKind.Item);
 				r.Item("item_st_11_clothes_01", "item_st_16_pants", "item_st_16_socks");
-				foreach (string call in new[] { "服_内", "ズボン", "靴下" }) r.Text("ステージ16", call, call);
-				StagePart3.DoorKeypad<St16_Tenkey2D>(r, 0, null, "0", "1", "2", "3", "4", "5", "6", "7", "8", "Clear", "Enter");
+				StagePuzzles.Texts(r, "ステージ16", "服_内", "ズボン", "靴下");
+				StagePuzzles.DoorKeypad<St16_Tenkey2D>(r, 0, null, "0", "1", "2", "3", "4", "5", "6", "7", "8", "Clear", "Enter");
 			});
 
 			rig.TapBg("ベッド", "服");
@@ -29,32 +29,32 @@ namespace GameTests
 			rig.TapUp("服(アイテム)", "通常");
 			Assert.True(rig.Up("服(アイテム)", "開ける").IsActive);
 			Assert.Equal(new[] { "服_内" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("ベッド", "ベッドの下");
 			rig.ReadText();
 			rig.TapUp("ベッドの下", "パンツ");
 			Assert.False(rig.Bg("ベッド", "パンツ").IsActive);
 			Assert.Equal(new[] { "ズボン" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.TapBg("トイレ", "靴下");
 			Assert.False(rig.Up("洗面台", "靴下").IsActive);
 			Assert.Equal(new[] { "靴下" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			foreach (string item in new[] { "服(アイテム)", "パンツ(アイテム)", "靴下(アイテム)" }) Assert.NotNull(rig.Box(item));
 
 			// Switches 1 and 5 alone are refused; with 6 as well they are the code.
-			var pad = StagePart3.OpenKeypad<St16_Tenkey2D>(rig);
-			foreach (string key in new[] { "1", "5" }) { pad.OnTenKey(StagePart1.Key(pad, key)); EngineHost.Step(10); }
-			pad.OnEnterKey(StagePart1.Key(pad, "Enter"));
+			var pad = StagePuzzles.OpenKeypad<St16_Tenkey2D>(rig);
+			foreach (string key in new[] { "1", "5" }) { pad.OnTenKey(StagePuzzles.Key(pad, key)); EngineHost.Step(10); }
+			pad.OnEnterKey(StagePuzzles.Key(pad, "Enter"));
 			EngineHost.Step(10);
-			StagePart3.AssertRefused(rig, pad);
-			pad.OnTenKey(StagePart1.Key(pad, "6"));
+			StagePuzzles.AssertRefused(rig, pad);
+			pad.OnTenKey(StagePuzzles.Key(pad, "6"));
 			EngineHost.Step(10);
-			pad.OnEnterKey(StagePart1.Key(pad, "Enter"));
+			pad.OnEnterKey(StagePuzzles.Key(pad, "Enter"));
 			EngineHost.Step(10);
-			StagePart3.AssertAccepted(rig, pad);
-			StagePart1.OpenDoorAndClear(rig, 16);
+			StagePuzzles.AssertAccepted(rig, pad);
+			StagePuzzles.OpenDoorAndClear(rig, 16);
 		}
 	}
 }

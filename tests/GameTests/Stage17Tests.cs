@@ -21,8 +21,8 @@ namespace GameTests
 				r.Up("手紙(アイテム)", UpKind.Item, "切手:OnStamp");
 				r.Up("切手");
 				r.Item("item_st_17_glasses_03", "item_st_17_letter_01");
-				foreach (string call in new[] { "メガネ", "手紙", "メガネ_装着", "手紙_拡大", "ベッド_メガネ使用" }) r.Text("ステージ17", call, call);
-				StagePart3.DoorKeypad<Tenkey2DSprite>(r, 3);
+				StagePuzzles.Texts(r, "ステージ17", "メガネ", "手紙", "メガネ_装着", "手紙_拡大", "ベッド_メガネ使用");
+				StagePuzzles.DoorKeypad<Tenkey2DSprite>(r, 3);
 			});
 
 			rig.TapBg("ベッド", "メガネ");
@@ -36,7 +36,7 @@ namespace GameTests
 			rig.TapBg("ベッド", "ベッドの下");
 			Assert.True(rig.Up("ベッドの下", "メガネ").IsActive);
 			Assert.Equal(new[] { "ベッド_メガネ使用" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("机", "手紙");
 			Assert.False(rig.Up("記事", "手紙").IsActive);
@@ -44,13 +44,13 @@ namespace GameTests
 			rig.TapUp("手紙(アイテム)", "切手");
 			Assert.Equal("切手", rig.Manager.GetUpScreen.GetUpScreenName);
 			Assert.Equal(new[] { "手紙_拡大" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
-			var pad = StagePart3.OpenKeypad<Tenkey2DSprite>(rig);
-			StagePart3.WrongEntry(rig, pad, 3, 4, 4);
-			StagePart1.Enter(pad, 3, 4, 3);
-			StagePart3.AssertAccepted(rig, pad);
-			StagePart1.OpenDoorAndClear(rig, 17);
+			var pad = StagePuzzles.OpenKeypad<Tenkey2DSprite>(rig);
+			StagePuzzles.WrongEntry(rig, pad, 3, 4, 4);
+			StagePuzzles.Enter(pad, 3, 4, 3);
+			StagePuzzles.AssertAccepted(rig, pad);
+			StagePuzzles.OpenDoorAndClear(rig, 17);
 		}
 	}
 }

@@ -41,11 +41,11 @@ namespace GameTests
 				r.Up("ノート(アイテム)").Setup("開く", go => go.SetActive(false));
 				RulerView(r, "石鹸(アイテム)", "OnSoapRulerRelease", "石鹸:OnSoap");
 				r.Item("item_st_18_ruler", "item_st_18_soap", "item_st_18_note_02");
-				foreach (string call in new[] { "定規", "石鹸", "ノート", "ノート開く", "何かある" }) r.Text("ステージ18", call, call);
-				StagePart3.DoorKeypad<St18_Tenkey2D>(r, 4, pad =>
+				StagePuzzles.Texts(r, "ステージ18", "定規", "石鹸", "ノート", "ノート開く", "何かある");
+				StagePuzzles.DoorKeypad<St18_Tenkey2D>(r, 4, pad =>
 				{
 					GameTest.Set(pad, "displays", pad.transform.Find("display").GetComponentsInChildren<SpriteRenderer>(true).ToList());
-					for (int i = 1; i <= 4; i++) GameTest.Set(pad, "digits_" + i, StagePart3.Sprites(10));
+					for (int i = 1; i <= 4; i++) GameTest.Set(pad, "digits_" + i, StagePuzzles.Sprites(10));
 				}, "Up_0", "Up_1", "Up_2", "Up_3", "Down_0", "Down_1", "Down_2", "Down_3", "Enter");
 			});
 
@@ -53,7 +53,7 @@ namespace GameTests
 			Assert.Equal(new[] { "何かある" }, rig.ReadText());
 			rig.TapUp("机の右の引き出し", "定規");
 			Assert.Equal(new[] { "定規" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			rig.TapBg("机", "ノート");
 			Assert.Equal(new[] { "ノート" }, rig.ReadText());
 			rig.TapUp("ノート(アイテム)", "閉じる");
@@ -68,7 +68,7 @@ namespace GameTests
 			rig.TapUp("ノート(アイテム)", "回転");
 			Assert.Equal(270f, noteRuler.transform.localEulerAngles.z, 1);
 			// Closing the note gives the ruler back; laid on the soap, it turns there too.
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 			Assert.False(noteRuler.IsActive);
 			Assert.NotNull(rig.Box("定規(アイテム)"));
 			rig.TapBg("トイレ", "洗面台");
@@ -79,19 +79,19 @@ namespace GameTests
 			rig.TapUp("石鹸(アイテム)", "石鹸");
 			rig.TapUp("石鹸(アイテム)", "回転");
 			Assert.Equal(270f, rig.Up("石鹸(アイテム)", "定規").transform.localEulerAngles.z, 1);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The dials at 0,0,0,0 are refused; 0,1,2,4 open the door.
-			var pad = StagePart3.OpenKeypad<St18_Tenkey2D>(rig);
-			pad.OnEnter(StagePart1.Key(pad, "Enter"));
+			var pad = StagePuzzles.OpenKeypad<St18_Tenkey2D>(rig);
+			pad.OnEnter(StagePuzzles.Key(pad, "Enter"));
 			EngineHost.Step(10);
-			StagePart3.AssertRefused(rig, pad);
+			StagePuzzles.AssertRefused(rig, pad);
 			foreach (var (dial, steps) in new[] { (1, 1), (2, 2), (3, 4) })
-				for (int i = 0; i < steps; i++) { pad.OnDown(StagePart1.Key(pad, "Down_" + dial)); EngineHost.Step(10); }
-			pad.OnEnter(StagePart1.Key(pad, "Enter"));
+				for (int i = 0; i < steps; i++) { pad.OnDown(StagePuzzles.Key(pad, "Down_" + dial)); EngineHost.Step(10); }
+			pad.OnEnter(StagePuzzles.Key(pad, "Enter"));
 			EngineHost.Step(10);
-			StagePart3.AssertAccepted(rig, pad);
-			StagePart1.OpenDoorAndClear(rig, 18);
+			StagePuzzles.AssertAccepted(rig, pad);
+			StagePuzzles.OpenDoorAndClear(rig, 18);
 		}
 	}
 }

@@ -43,8 +43,7 @@ namespace GameTests
 				r.Up("小包(アイテム)", UpKind.Item, "小包:OnParcel");
 				r.Up("牢屋の鍵(アイテム)", UpKind.Item);
 				r.Item("item_st_19_news_01", "item_st_19_news_02", "item_st_19_news_03", "item_st_19_cutter", "item_st_19_parcel_01", "item_st_19_ornament", "item_st_1_key");
-				foreach (string call in new[] { "新聞_1", "置物", "置物_開いた時", "カッター", "袋に入ったカッター", "紙で包まれた置物", "鍵" })
-					r.Text("ステージ19", call, call);
+				StagePuzzles.Texts(r, "ステージ19", "新聞_1", "置物", "置物_開いた時", "カッター", "袋に入ったカッター", "紙で包まれた置物", "鍵");
 			});
 
 			// The cutter out of its bag; its lever slid to the left stop frees the blade and shows the cipher.
@@ -58,11 +57,11 @@ namespace GameTests
 			var lever = rig.Up("カッター(アイテム)", "レバー");
 			var cipher = rig.Up("カッター(アイテム)", "暗号");
 			var x0 = lever.transform.parent.position.x;
-			StagePart3.Drag(rig, Enumerable.Range(0, 14).Select(i => new Vector3(1.6f - i * 0.3f, -1.5f)).ToArray());   // the finger stays on the lever
+			StagePuzzles.Drag(rig, Enumerable.Range(0, 14).Select(i => new Vector3(1.6f - i * 0.3f, -1.5f)).ToArray());   // the finger stays on the lever
 			Assert.Equal(x0 - 2f, lever.transform.position.x, 3);
 			Assert.False(lever.IsColl);
 			Assert.True(cipher.IsColl);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Newspaper A, cut with the cutter selected: its piece leaves and the wrapping's matching hole goes.
 			rig.TapBg("扉", "新聞");
@@ -73,7 +72,7 @@ namespace GameTests
 			Assert.False(rig.Up("包み紙", "新聞A_1").IsActive);
 			Assert.False(rig.Up("新聞A(アイテム)", "1").IsColl);
 			EngineHost.Run(0.5f);
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.TapBg("机", "小包");
 			Assert.Equal(new[] { "紙で包まれた置物" }, rig.ReadText());
@@ -98,12 +97,12 @@ namespace GameTests
 			rig.TapUp("置物(アイテム)", "牢屋の鍵");
 			Assert.Null(rig.Box("置物(アイテム)"));
 			Assert.Equal(new[] { "鍵" }, rig.ReadText());
-			StagePart1.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			rig.SelectItem("牢屋の鍵(アイテム)");
 			rig.TapBg("扉", "脱出ドア");
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart1.OpenDoorAndClear(rig, 19);
+			StagePuzzles.OpenDoorAndClear(rig, 19);
 		}
 	}
 }

@@ -28,42 +28,41 @@ namespace GameTests
 				r.Up("テンキー").Keypad<Tenkey2DSprite>(4, "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "Enter", "Clear");
 				r.Up("テンキー(色)").Keypad<Tenkey2DColor>(3, "Up_0", "Up_1", "Up_2", "Down_0", "Down_1", "Down_2");
 				r.Item("item_st_20_compass_a", "item_st_20_compass_b", "item_st_20_pencil");
-				StagePart4.Texts(r, "ステージ20", "引き出し", "何かある", "コンパスと鉛筆", "コンパスのみ", "鉛筆", "コンパス_小_円", "コンパス_中_円", "コンパス_大_円");
+				StagePuzzles.Texts(r, "ステージ20", "引き出し", "何かある", "コンパスと鉛筆", "コンパスのみ", "鉛筆", "コンパス_小_円", "コンパス_中_円", "コンパス_大_円");
 			});
 			var up = rig.Manager.GetUpScreen;
 
-			StagePart4.Bg(rig, "机", "コンパス");
+			StagePuzzles.Bg(rig, "机", "コンパス");
 			Assert.Equal("item_st_20_compass_a", rig.Box("コンパス(アイテム)").ItemName);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The centre drawer shows the colour keypad; a wrong colour code leaves it shut (no lamp: nothing happens).
-			StagePart4.Bg(rig, "机", "机の真ん中の引き出し");
+			StagePuzzles.Bg(rig, "机", "机の真ん中の引き出し");
 			Assert.Equal("テンキー(色)", up.GetUpScreenName);
-			var colours = StagePart4.Pad<Tenkey2DColor>(rig, "テンキー(色)");
-			void Step(string key, int times) { for (int i = 0; i < times; i++) StagePart4.Push(rig, colours, "OnDown", key); }
-			Step("Down_0", 4);
-			Step("Down_1", 2);
-			Step("Down_2", 4);
+			var colours = StagePuzzles.Pad<Tenkey2DColor>(rig, "テンキー(色)");
+			StagePuzzles.Turn(colours, "Down_0", 4);
+			StagePuzzles.Turn(colours, "Down_1", 2);
+			StagePuzzles.Turn(colours, "Down_2", 4);
 			Assert.False(colours.IsAnswer);
 			Assert.Equal("テンキー(色)", up.GetUpScreenName);
-			Step("Down_2", 1);
+			StagePuzzles.Turn(colours, "Down_2", 1);
 			Assert.True(colours.IsAnswer);
 			EngineHost.Run(0.6f);
 			Assert.Contains("鍵開ける", AudioController.Played);
 			Assert.Equal("机", up.GetUpScreenName);
-			StagePart4.CloseUps(rig);
-			StagePart4.Bg(rig, "机", "机の真ん中の引き出し");
-			Assert.Equal(new[] { "何かある" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "机の真ん中の引き出し", "鉛筆");
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "机の真ん中の引き出し");
+			Assert.Equal(new[] { "何かある" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "机の真ん中の引き出し", "鉛筆");
 			Assert.NotNull(rig.Box("鉛筆(アイテム)"));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The pencil goes into the compass; each tap on the compass then spreads its legs one step.
 			rig.SelectItem("コンパス(アイテム)");
 			rig.SelectItem("コンパス(アイテム)");
-			Assert.Equal(new[] { "コンパスのみ" }, StagePart4.Read(rig));
-			StagePart4.Select(rig, "鉛筆(アイテム)");
-			StagePart4.Up(rig, "コンパス(アイテム)", "鉛筆無し");
+			Assert.Equal(new[] { "コンパスのみ" }, StagePuzzles.Read(rig));
+			StagePuzzles.Select(rig, "鉛筆(アイテム)");
+			StagePuzzles.Up(rig, "コンパス(アイテム)", "鉛筆無し");
 			Assert.Equal("item_st_20_compass_b", rig.Box("コンパス(アイテム)").ItemName);
 			Assert.Null(rig.Box("鉛筆(アイテム)"));
 			Assert.True(rig.Up("コンパス(アイテム)", "鉛筆有り").IsActive);
@@ -73,39 +72,37 @@ namespace GameTests
 			var circles = new[] { "円(小)", "円(中)", "円(大)" }.Select(c => rig.Up("メモ", c)).ToList();
 			foreach (var (spread, text) in new[] { (1, "コンパス_小_円"), (2, "コンパス_中_円"), (3, "コンパス_大_円") })
 			{
-				StagePart4.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 				rig.SelectItem("コンパス(アイテム)");
 				rig.SelectItem("コンパス(アイテム)");
-				StagePart4.Read(rig);
-				StagePart4.Up(rig, "コンパス(アイテム)", "左");
-				Assert.Equal(-10f * spread, StagePart4.Angle(rig.Up("コンパス(アイテム)", "左")), 3);
-				StagePart4.CloseUps(rig);
-				StagePart4.Bg(rig, "机", "記事");
-				StagePart4.Up(rig, "記事", "メモ");
-				StagePart4.Select(rig, "コンパス(アイテム)");
+				StagePuzzles.Read(rig);
+				StagePuzzles.Up(rig, "コンパス(アイテム)", "左");
+				Assert.Equal(-10f * spread, StagePuzzles.Angle(rig.Up("コンパス(アイテム)", "左")), 3);
+				StagePuzzles.CloseUps(rig);
+				StagePuzzles.Bg(rig, "机", "記事");
+				StagePuzzles.Up(rig, "記事", "メモ");
+				StagePuzzles.Select(rig, "コンパス(アイテム)");
 				rig.Press(rig.Stage, "OnMemo");
 				Assert.True(circles[spread - 1].gameObject.activeSelf);
 				Assert.Equal(spread, circles.Count(c => c.gameObject.activeSelf));
 				Assert.Equal(spread == 3, answer.gameObject.activeSelf);
 				EngineHost.Run(1.5f);
-				Assert.Equal(new[] { text }, StagePart4.Read(rig));
+				Assert.Equal(new[] { text }, StagePuzzles.Read(rig));
 			}
 			Assert.False(rig.Up("記事", "メモ").gameObject.activeSelf);
 			Assert.Contains("st_20_21_書く", AudioController.Played);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Door keypad: 1, 2, 7 without 8 is refused; all four in any order are taken.
-			StagePart4.AssertDoorShakes(rig);
-			StagePart4.Bg(rig, "扉", "テンキー");
-			var door = StagePart4.Pad<Tenkey2DSprite>(rig, "テンキー");
-			StagePart4.Enter(rig, door, 7, 2, 1);
-			StagePart4.AssertRefused(rig, door);
-			StagePart4.Clear(rig, door, 3);
-			StagePart4.Enter(rig, door, 8, 1, 7, 2);
+			StagePuzzles.AssertDoorShakes(rig);
+			StagePuzzles.Bg(rig, "扉", "テンキー");
+			var door = StagePuzzles.Pad<Tenkey2DSprite>(rig, "テンキー");
+			StagePuzzles.WrongEntry(rig, door, 7, 2, 1);
+			StagePuzzles.Enter(door, 8, 1, 7, 2);
 			Assert.True(rig.Manager.IsCleared);
 			EngineHost.Run(0.6f);
 			Assert.Equal(2, AudioController.Played.Count(a => a == "鍵開ける"));
-			StagePart4.OpenDoorAndClear(rig, 20);
+			StagePuzzles.OpenDoorAndClear(rig, 20);
 		}
 	}
 }

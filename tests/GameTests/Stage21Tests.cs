@@ -29,58 +29,52 @@ namespace GameTests
 				r.Up("天窓", "鉄格子:OnWindow").Add<TweenAlpha>("鉄格子", t => { t.from = 1f; t.to = 0f; t.duration = 0.5f; });
 				r.Up("テンキー").Keypad<Tenkey2DSprite>(4, "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "Enter", "Clear");
 				r.Item("item_st_21_note", "item_st_21_pencil_01", "item_st_21_pencil_02", "item_st_21_sharpener", "item_st_21_driver", "item_st_21_blade");
-				StagePart4.Texts(r, "ステージ21", "引き出し", "何かある", "ドライバー", "鉛筆削った", "鉛筆折れてる", "ノート_1p", "ノート_2p", "ノート_3p",
+				StagePuzzles.Texts(r, "ステージ21", "引き出し", "何かある", "ドライバー", "鉛筆削った", "鉛筆折れてる", "ノート_1p", "ノート_2p", "ノート_3p",
 					"ノート_3p_鉛筆使用", "鉛筆削り", "鉛筆削りの刃", "鉛筆削った(イベント)", "刃を取る", "集光口_柵有", "集光口_柵無");
 			});
 			var up = rig.Manager.GetUpScreen;
 
-			StagePart4.Bg(rig, "机", "ノート");
-			Assert.Equal(new[] { "ノート_1p" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
-			StagePart4.Bg(rig, "机", "机");
-			StagePart4.Up(rig, "机", "鉛筆");
-			Assert.Equal(new[] { "鉛筆折れてる" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
-			StagePart4.Bg(rig, "机", "机の真ん中の引き出し");
-			Assert.Equal(new[] { "何かある" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "机の真ん中の引き出し", "鉛筆削り");
-			StagePart4.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "ノート");
+			Assert.Equal(new[] { "ノート_1p" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "机");
+			StagePuzzles.Up(rig, "机", "鉛筆");
+			Assert.Equal(new[] { "鉛筆折れてる" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "机の真ん中の引き出し");
+			Assert.Equal(new[] { "何かある" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "机の真ん中の引き出し", "鉛筆削り");
+			StagePuzzles.CloseUps(rig);
 
 			// The right drawer's keypad: 2,4,7,9 is refused, 2,4,9,7 opens the drawer.
-			StagePart4.Bg(rig, "机", "机の右の引き出し");
+			StagePuzzles.Bg(rig, "机", "机の右の引き出し");
 			Assert.Equal("テンキー", up.GetUpScreenName);
-			var pad = StagePart4.Pad<Tenkey2DSprite>(rig, "テンキー");
-			StagePart4.Enter(rig, pad, 2, 4, 7, 9);
-			StagePart4.AssertRefused(rig, pad);
-			StagePart4.Clear(rig, pad, 2);
-			StagePart4.Enter(rig, pad, 9, 7);
+			var pad = StagePuzzles.Pad<Tenkey2DSprite>(rig, "テンキー");
+			StagePuzzles.Enter(pad, 2, 4, 7, 9);
+			StagePuzzles.AssertRefused(rig, pad);
+			StagePuzzles.ClearKeys(pad, 2);
+			StagePuzzles.Enter(pad, 9, 7);
 			Assert.True(pad.IsAnswer);
 			EngineHost.Run(0.6f);
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart4.CloseUps(rig);
-			StagePart4.Bg(rig, "机", "机の右の引き出し");
-			Assert.Equal(new[] { "何かある" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "机の右の引き出し", "ドライバー");
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "机の右の引き出し");
+			Assert.Equal(new[] { "何かある" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "机の右の引き出し", "ドライバー");
+			StagePuzzles.CloseUps(rig);
 
 			// The sharpener sharpens the pencil, then the driver takes its blade out.
-			rig.SelectItem("鉛筆(アイテム)");
-			rig.SelectItem("鉛筆(アイテム)");
-			StagePart4.Select(rig, "鉛筆削り(アイテム)");
-			StagePart4.Up(rig, "鉛筆(アイテム)", "折れてる");
-			Assert.Equal(new[] { "鉛筆削った", "鉛筆削った(イベント)" }, StagePart4.ReadAll(rig));
+			StagePuzzles.UseOn(rig, "鉛筆(アイテム)", "鉛筆削り(アイテム)", "折れてる");
+			Assert.Equal(new[] { "鉛筆削った", "鉛筆削った(イベント)" }, StagePuzzles.ReadAll(rig));
 			Assert.Equal("item_st_21_pencil_02", rig.Box("鉛筆(アイテム)").ItemName);
 			Assert.Contains("st_21_鉛筆削り", AudioController.Played);
-			StagePart4.CloseUps(rig);
-			rig.SelectItem("鉛筆削り(アイテム)");
-			rig.SelectItem("鉛筆削り(アイテム)");
-			StagePart4.Select(rig, "ドライバー(アイテム)");
-			StagePart4.Up(rig, "鉛筆削り(アイテム)", "鉛筆削り");
-			Assert.Equal(new[] { "鉛筆削りの刃", "刃を取る" }, StagePart4.ReadAll(rig));
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.UseOn(rig, "鉛筆削り(アイテム)", "ドライバー(アイテム)", "鉛筆削り");
+			Assert.Equal(new[] { "鉛筆削りの刃", "刃を取る" }, StagePuzzles.ReadAll(rig));
 			Assert.Null(rig.Box("鉛筆削り(アイテム)"));
 			Assert.Null(rig.Box("ドライバー(アイテム)"));
 			Assert.NotNull(rig.Box("鉛筆削りの刃(アイテム)"));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The sharpened pencil rubs page 3 of the note: ten strokes into its area bring the writing up.
 			rig.SelectItem("ノート(アイテム)");
@@ -90,7 +84,7 @@ namespace GameTests
 			finger.SetValue(null, hit);
 			for (int i = 0; i < 2; i++) rig.Press(rig.Stage, "OnNoteDown");
 			Assert.True(rig.Up("ノート(アイテム)", "3P").IsActive);
-			StagePart4.Select(rig, "鉛筆(アイテム)");
+			StagePuzzles.Select(rig, "鉛筆(アイテム)");
 			rig.Press(rig.Stage, "OnNoteDown");
 			Assert.True(rig.Up("ノート(アイテム)", "鉛筆").IsActive);
 			for (int i = 0; i < 10; i++)
@@ -104,27 +98,27 @@ namespace GameTests
 			Assert.Null(rig.Box("鉛筆(アイテム)"));
 			Assert.Equal(1f, rig.Up("ノート(アイテム)", "こする").GetComponent<SpriteRenderer>().color.a, 3);
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));
-			Assert.Equal(new[] { "ノート_3p_鉛筆使用" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
+			Assert.Equal(new[] { "ノート_3p_鉛筆使用" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
 
 			// The door only shakes: this stage never opens it.
-			StagePart4.AssertDoorShakes(rig);
+			StagePuzzles.AssertDoorShakes(rig);
 
 			// The blade cuts the bars; the desk's clear object then leads to the clear screen.
-			StagePart4.Bg(rig, "机", "天窓");
-			Assert.Equal(new[] { "集光口_柵有" }, StagePart4.Read(rig));
-			StagePart4.Select(rig, "鉛筆削りの刃(アイテム)");
-			StagePart4.Up(rig, "天窓", "鉄格子");
+			StagePuzzles.Bg(rig, "机", "天窓");
+			Assert.Equal(new[] { "集光口_柵有" }, StagePuzzles.Read(rig));
+			StagePuzzles.Select(rig, "鉛筆削りの刃(アイテム)");
+			StagePuzzles.Up(rig, "天窓", "鉄格子");
 			Assert.Contains("st_9_21_削る", AudioController.Played);
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));
-			Assert.Equal(new[] { "集光口_柵無" }, StagePart4.Read(rig));
+			Assert.Equal(new[] { "集光口_柵無" }, StagePuzzles.Read(rig));
 			EngineHost.Step(2);
 			Assert.False(rig.Bg("机", "鉄格子").IsActive);
 			Assert.False(rig.Bg("机", "天窓").IsColl);
 			Assert.True(rig.Bg("机", "クリア").IsActive);
 			Assert.False(rig.Manager.IsCleared);
 			rig.TapBg("机", "クリア");
-			StagePart4.AssertCleared(rig, 21);
+			StagePuzzles.AssertCleared(rig, 21);
 		}
 	}
 }

@@ -30,56 +30,56 @@ namespace GameTests
 				r.Up("テンキー", "カバー:OnUpResetbutton", "リセットボタン:OnUpResetbutton", "登録完了").Hidden("リセットボタン", "登録完了")
 					.Keypad<Tenkey2DSprite>(4, "0", "1", "2", "3", "4", "5", "6", "7", "8", "9", "Enter", "Clear");
 				r.Item("item_st_22_clock", "item_st_9_coin");
-				StagePart4.Texts(r, "ステージ22", "時計_表", "時計_裏", "時計_蓋無", "濁った水タンクの水", "コイン", "登録完了", "間違えた",
+				StagePuzzles.Texts(r, "ステージ22", "時計_表", "時計_裏", "時計_蓋無", "濁った水タンクの水", "コイン", "登録完了", "間違えた",
 					"汚水排出", "ネジ外す", "入力_下_蓋無", "入力_下_蓋有", "リセット完了");
 			});
 			var up = rig.Manager.GetUpScreen;
 
 			// The clock: turned over, then its lid comes off.
-			StagePart4.Bg(rig, "机", "時計");
-			Assert.Equal(new[] { "時計_表" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "時計(アイテム)", "表");
-			Assert.Equal(new[] { "時計_裏" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "時計(アイテム)", "蓋");
-			Assert.Equal(new[] { "時計_蓋無" }, StagePart4.ReadAll(rig));
+			StagePuzzles.Bg(rig, "机", "時計");
+			Assert.Equal(new[] { "時計_表" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "時計(アイテム)", "表");
+			Assert.Equal(new[] { "時計_裏" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "時計(アイテム)", "蓋");
+			Assert.Equal(new[] { "時計_蓋無" }, StagePuzzles.ReadAll(rig));
 			Assert.False(rig.Up("時計(アイテム)", "蓋").IsActive);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The valve: a wrong full sequence is refused ("間違えた") and forgotten; L,L,L,R,R,L drains the tank.
 			void Turns(string sequence)
 			{
 				foreach (char c in sequence)
 				{
-					StagePart4.Up(rig, "配管", c == 'L' ? "左回転" : "右回転");
+					StagePuzzles.Up(rig, "配管", c == 'L' ? "左回転" : "右回転");
 					EngineHost.Run(0.7f);
 				}
 			}
-			StagePart4.Bg(rig, "トイレ", "配管");
-			StagePart4.Read(rig);
+			StagePuzzles.Bg(rig, "トイレ", "配管");
+			StagePuzzles.Read(rig);
 			Turns("LLLRRR");
-			Assert.Equal(new[] { "間違えた" }, StagePart4.Read(rig));
+			Assert.Equal(new[] { "間違えた" }, StagePuzzles.Read(rig));
 			Assert.False(Session.GetBoolean("バルブ正解"));
 			Turns("LLLRRL");
 			Assert.True(Session.GetBoolean("バルブ正解"));
-			Assert.Equal(new[] { "汚水排出" }, StagePart4.ReadAll(rig));
+			Assert.Equal(new[] { "汚水排出" }, StagePuzzles.ReadAll(rig));
 			Assert.Equal("トイレタンク", up.GetUpScreenName);
 			Assert.True(rig.Ref<EscapeSystem.ObjReferenceInterface.UrinalTank>().IsLidOpen);
 			Assert.Equal(0f, rig.Up("トイレタンク", "汚水").GetComponent<SpriteRenderer>().color.a, 3);
-			StagePart4.Up(rig, "トイレタンク", "コイン");
-			Assert.Equal(new[] { "コイン" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.Up(rig, "トイレタンク", "コイン");
+			Assert.Equal(new[] { "コイン" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
 
 			// The coin takes out both screws of the reset button's cover.
-			StagePart4.Bg(rig, "扉", "テンキー");
-			StagePart4.Up(rig, "テンキー", "カバー");
-			Assert.Equal(new[] { "入力_下_蓋有" }, StagePart4.Read(rig));
-			StagePart4.Select(rig, "コイン(アイテム)");
-			StagePart4.Up(rig, "リセットボタン", "ネジ左");
+			StagePuzzles.Bg(rig, "扉", "テンキー");
+			StagePuzzles.Up(rig, "テンキー", "カバー");
+			Assert.Equal(new[] { "入力_下_蓋有" }, StagePuzzles.Read(rig));
+			StagePuzzles.Select(rig, "コイン(アイテム)");
+			StagePuzzles.Up(rig, "リセットボタン", "ネジ左");
 			EngineHost.Run(0.5f);
-			StagePart4.Up(rig, "リセットボタン", "ネジ右");
-			Assert.Equal(new[] { "ネジ外す" }, StagePart4.ReadAll(rig));
+			StagePuzzles.Up(rig, "リセットボタン", "ネジ右");
+			Assert.Equal(new[] { "ネジ外す" }, StagePuzzles.ReadAll(rig));
 			Assert.Null(rig.Box("コイン(アイテム)"));
-			StagePart4.Up(rig, "リセットボタン", "カバー");
+			StagePuzzles.Up(rig, "リセットボタン", "カバー");
 			EngineHost.Step(2);
 			Assert.False(rig.Up("リセットボタン", "カバー").IsActive);
 			var hold = rig.Up("リセットボタン", "ボタン");
@@ -102,24 +102,22 @@ namespace GameTests
 			EngineHost.Step();
 			Assert.True(rig.Up("リセットボタン", "成功").IsActive);
 			Assert.False(failed.activeSelf);
-			Assert.Equal(new[] { "リセット完了" }, StagePart4.ReadAll(rig));
+			Assert.Equal(new[] { "リセット完了" }, StagePuzzles.ReadAll(rig));
 			Assert.Equal("テンキー", up.GetUpScreenName);
 
 			// Registration: the entry becomes the code; the first code is then refused and the new one opens the door.
-			var pad = StagePart4.Pad<Tenkey2DSprite>(rig, "テンキー");
-			StagePart4.Enter(rig, pad, 5, 3, 5);
+			var pad = StagePuzzles.Pad<Tenkey2DSprite>(rig, "テンキー");
+			StagePuzzles.Enter(pad, 5, 3, 5);
 			Assert.True(EngineHost.RunUntil(() => rig.Up("テンキー", "登録完了").IsActive, 2f));
-			Assert.Equal(new[] { "登録完了" }, StagePart4.ReadAll(rig));
+			Assert.Equal(new[] { "登録完了" }, StagePuzzles.ReadAll(rig));
 			Assert.False(Session.GetBoolean("登録モード"));
 			Assert.False(rig.Manager.IsCleared);
-			StagePart4.Enter(rig, pad, 9, 1, 4, 2);
-			StagePart4.AssertRefused(rig, pad);
-			StagePart4.Clear(rig, pad, 4);
-			StagePart4.Enter(rig, pad, 5, 3, 5);
+			StagePuzzles.WrongEntry(rig, pad, 9, 1, 4, 2);
+			StagePuzzles.Enter(pad, 5, 3, 5);
 			Assert.True(rig.Manager.IsCleared);
 			EngineHost.Run(0.6f);
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart4.OpenDoorAndClear(rig, 22);
+			StagePuzzles.OpenDoorAndClear(rig, 22);
 		}
 	}
 }

@@ -30,30 +30,30 @@ namespace GameTests
 				r.Up("テンキー").Keypad<Tenkey2DSprite>(3, keys);
 				r.Up("引き出しテンキー").Keypad<Tenkey2DSprite>(4, keys);
 				r.Item("item_st_23_magnifying_glass", "item_st_21_driver", "item_st_23_lens", "item_st_23_handle", "item_st_23_expansion");
-				StagePart4.Texts(r, "ステージ23", "引き出し", "何かある", "穴", "何かある。", "虫眼鏡", "レンズ", "取手", "ドライバー", "レンズと取手", "地図");
+				StagePuzzles.Texts(r, "ステージ23", "引き出し", "何かある", "穴", "何かある。", "虫眼鏡", "レンズ", "取手", "ドライバー", "レンズと取手", "地図");
 			});
 			var up = rig.Manager.GetUpScreen;
 
-			StagePart4.Bg(rig, "ベッド", "壁の穴");
-			Assert.Equal(new[] { "何かある。" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "壁の穴", "虫眼鏡");
-			Assert.Equal(new[] { "虫眼鏡" }, StagePart4.Read(rig));
+			StagePuzzles.Bg(rig, "ベッド", "壁の穴");
+			Assert.Equal(new[] { "何かある。" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "壁の穴", "虫眼鏡");
+			Assert.Equal(new[] { "虫眼鏡" }, StagePuzzles.Read(rig));
 			Assert.False(rig.Bg("ベッド", "虫眼鏡").IsActive);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The magnifier follows the finger over the map, held inside the map's range, and goes on release.
 			Set(rig.Stage, "upranges", new List<Transform> { new GameObject("min").transform, new GameObject("max").transform });
 			var range = Get<List<Transform>>(rig.Stage, "upranges");
 			range[0].position = new Vector3(99f, -1f, 0f);
 			range[1].position = new Vector3(101f, 1f, 0f);
-			StagePart4.Bg(rig, "机", "地図");
-			Assert.Equal(new[] { "地図" }, StagePart4.Read(rig));
+			StagePuzzles.Bg(rig, "机", "地図");
+			Assert.Equal(new[] { "地図" }, StagePuzzles.Read(rig));
 			var glass = rig.Up("地図", "虫眼鏡");
 			var finger = typeof(InputEventTrigger).GetProperty("UpTapPoint");
 			finger.SetValue(null, new Vector3(100.5f, 0.5f, 0f));
 			rig.Press(rig.Stage, "OnMapDown");
 			Assert.False(glass.IsActive);
-			StagePart4.Select(rig, "虫眼鏡(アイテム)");
+			StagePuzzles.Select(rig, "虫眼鏡(アイテム)");
 			rig.Press(rig.Stage, "OnMapDown");
 			Assert.True(glass.IsActive);
 			Assert.Equal(new Vector2(100.5f, 0.5f), (Vector2)glass.transform.position);
@@ -62,55 +62,47 @@ namespace GameTests
 			Assert.Equal(new Vector2(101f, -1f), (Vector2)glass.transform.position);
 			rig.Press(rig.Stage, "OnMapRelease");
 			Assert.False(glass.IsActive);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The drawer keypad: 6,5,0,7 is refused, 6,5,7,0 opens the drawer with the driver.
-			StagePart4.Bg(rig, "机", "机の真ん中の引き出し");
+			StagePuzzles.Bg(rig, "机", "机の真ん中の引き出し");
 			Assert.Equal("引き出しテンキー", up.GetUpScreenName);
-			var drawer = StagePart4.Pad<Tenkey2DSprite>(rig, "引き出しテンキー");
-			StagePart4.Enter(rig, drawer, 6, 5, 0, 7);
-			StagePart4.AssertRefused(rig, drawer);
-			StagePart4.Clear(rig, drawer, 2);
-			StagePart4.Enter(rig, drawer, 7, 0);
+			var drawer = StagePuzzles.Pad<Tenkey2DSprite>(rig, "引き出しテンキー");
+			StagePuzzles.Enter(drawer, 6, 5, 0, 7);
+			StagePuzzles.AssertRefused(rig, drawer);
+			StagePuzzles.ClearKeys(drawer, 2);
+			StagePuzzles.Enter(drawer, 7, 0);
 			Assert.True(drawer.IsAnswer);
 			EngineHost.Run(0.6f);
-			StagePart4.CloseUps(rig);
-			StagePart4.Bg(rig, "机", "机の真ん中の引き出し");
-			Assert.Equal(new[] { "何かある" }, StagePart4.Read(rig));
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "机の真ん中の引き出し");
+			Assert.Equal(new[] { "何かある" }, StagePuzzles.Read(rig));
 			Assert.Contains("引き出し", AudioController.Played);
-			StagePart4.Up(rig, "机の真ん中の引き出し", "ドライバー");
-			StagePart4.CloseUps(rig);
+			StagePuzzles.Up(rig, "机の真ん中の引き出し", "ドライバー");
+			StagePuzzles.CloseUps(rig);
 
 			// The driver takes the magnifier apart; lens and handle join as the enlarged handle.
-			rig.SelectItem("虫眼鏡(アイテム)");
-			rig.SelectItem("虫眼鏡(アイテム)");
-			StagePart4.Select(rig, "ドライバー(アイテム)");
-			StagePart4.Up(rig, "虫眼鏡(アイテム)", "虫眼鏡");
+			StagePuzzles.UseOn(rig, "虫眼鏡(アイテム)", "ドライバー(アイテム)", "虫眼鏡");
 			Assert.Equal("虫眼鏡分解", up.GetUpScreenName);
 			Assert.Null(rig.Box("虫眼鏡(アイテム)"));
 			Assert.Null(rig.Box("ドライバー(アイテム)"));
-			StagePart4.CloseUps(rig);
-			rig.SelectItem("レンズ(アイテム)");
-			rig.SelectItem("レンズ(アイテム)");
-			StagePart4.Select(rig, "取手(アイテム)");
-			StagePart4.Up(rig, "レンズ(アイテム)", "レンズ");
-			Assert.Equal(new[] { "レンズと取手" }, StagePart4.ReadAll(rig));
+			StagePuzzles.CloseUps(rig);
+			StagePuzzles.UseOn(rig, "レンズ(アイテム)", "取手(アイテム)", "レンズ");
+			Assert.Equal(new[] { "レンズと取手" }, StagePuzzles.ReadAll(rig));
 			Assert.Null(rig.Box("レンズ(アイテム)"));
 			Assert.Equal("item_st_23_expansion", rig.Box("取手拡大(アイテム)").ItemName);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The door keypad: 0,9,7 is refused, 7,9,0 unlocks the door.
-			StagePart4.AssertDoorShakes(rig);
-			StagePart4.Bg(rig, "扉", "テンキー");
-			var door = StagePart4.Pad<Tenkey2DSprite>(rig, "テンキー");
-			StagePart4.Enter(rig, door, 0, 9, 7);
-			StagePart4.AssertRefused(rig, door);
-			StagePart4.Clear(rig, door, 3);
-			StagePart4.Enter(rig, door, 7, 9, 0);
+			StagePuzzles.AssertDoorShakes(rig);
+			StagePuzzles.Bg(rig, "扉", "テンキー");
+			var door = StagePuzzles.Pad<Tenkey2DSprite>(rig, "テンキー");
+			StagePuzzles.WrongEntry(rig, door, 0, 9, 7);
+			StagePuzzles.Enter(door, 7, 9, 0);
 			Assert.True(rig.Manager.IsCleared);
 			EngineHost.Run(0.6f);
 			Assert.Contains("扉の鍵開ける", AudioController.Played);
-			StagePart4.OpenDoorAndClear(rig, 23);
+			StagePuzzles.OpenDoorAndClear(rig, 23);
 		}
 	}
 }

@@ -4,7 +4,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using Tenkey.Extention;
 using Tenkey.Texture2D;
 using UnityEngine;
 using Xunit;
@@ -44,74 +43,67 @@ namespace GameTests
 				r.Up("箱(アイテム)", UpKind.Item, "本体", "開ける:OnGetKey").Hidden("開ける").Keypad<Tenkey2DFlick>(4, "0", "1", "2", "3", "OK");
 				r.Up("牢屋の鍵(アイテム)", UpKind.Item, "鍵");
 				r.Item("item_st_24_shoes", "item_st_24_box", "item_st_24_debris", "item_st_1_key");
-				StagePart4.Texts(r, "ステージ24", "鍵", "ガラスの破片", "靴_表", "靴_裏_めくれ", "箱_開く", "箱", "鏡_破片3枚取った後", "鏡");
+				StagePuzzles.Texts(r, "ステージ24", "鍵", "ガラスの破片", "靴_表", "靴_裏_めくれ", "箱_開く", "箱", "鏡_破片3枚取った後", "鏡");
 			});
 			var up = rig.Manager.GetUpScreen;
-			StagePart4.AssertDoorShakes(rig);
+			StagePuzzles.AssertDoorShakes(rig);
 
-			StagePart4.Bg(rig, "ベッド", "靴");
-			Assert.Equal(new[] { "靴_表" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "靴(アイテム)", "表");
+			StagePuzzles.Bg(rig, "ベッド", "靴");
+			Assert.Equal(new[] { "靴_表" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "靴(アイテム)", "表");
 			Assert.True(rig.Up("靴(アイテム)", "裏").IsActive);
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// Three shards on the mirror: the first is an item; with all three gone the broken mirror shows.
 			for (int i = 1; i <= 3; i++)
 			{
-				StagePart4.Bg(rig, "机", "鏡");
-				Assert.Equal(new[] { "鏡" }, StagePart4.Read(rig));
-				StagePart4.Up(rig, "鏡", "破片" + i);
+				StagePuzzles.Bg(rig, "机", "鏡");
+				Assert.Equal(new[] { "鏡" }, StagePuzzles.Read(rig));
+				StagePuzzles.Up(rig, "鏡", "破片" + i);
 				Assert.False(rig.Up("机", "破片" + i).IsActive);
 				Assert.Equal(i == 3, rig.Bg("机", "鏡割った").IsActive);
-				StagePart4.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 			}
 			Assert.NotNull(rig.Box("鏡の破片(アイテム)"));
-			StagePart4.Bg(rig, "机", "鏡");
-			Assert.Equal(new[] { "鏡_破片3枚取った後" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.Bg(rig, "机", "鏡");
+			Assert.Equal(new[] { "鏡_破片3枚取った後" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
 
 			// The shard peels the sole; the box comes out.
-			rig.SelectItem("靴(アイテム)");
-			rig.SelectItem("靴(アイテム)");
-			StagePart4.Read(rig);
-			StagePart4.Select(rig, "鏡の破片(アイテム)");
-			StagePart4.Up(rig, "靴(アイテム)", "裏");
+			StagePuzzles.UseOn(rig, "靴(アイテム)", "鏡の破片(アイテム)", "裏");
 			Assert.True(rig.Up("靴(アイテム)", "底").IsActive);
 			Assert.Null(rig.Box("鏡の破片(アイテム)"));
-			StagePart4.Up(rig, "靴(アイテム)", "箱");
-			Assert.Equal(new[] { "箱" }, StagePart4.Read(rig));
+			StagePuzzles.Up(rig, "靴(アイテム)", "箱");
+			Assert.Equal(new[] { "箱" }, StagePuzzles.Read(rig));
 			Assert.Equal("箱(アイテム)", up.GetUpScreenName);
 
 			// The flick lock: the clock on the status bar plus 50 minutes, its digits one per display.
-			var pad = StagePart4.Pad<Tenkey2DFlick>(rig, "箱(アイテム)");
+			var pad = StagePuzzles.Pad<Tenkey2DFlick>(rig, "箱(アイテム)");
 			if (DateTime.Now.Second >= 57) Thread.Sleep(4000);   // the code must not change minute while it is typed
 			var shown = TimeSpan.Parse(rig.UI.GetStatus.GetTime());
 			string code = DateTime.Today.Add(shown).AddMinutes(50).ToString("HHmm");
-			void Flick(int display, int steps) { for (int s = 0; s < steps; s++) rig.Press(pad, "OnTenKey", StagePart4.Key(pad, display.ToString())); }
+			void Flick(int display, int steps) { for (int s = 0; s < steps; s++) rig.Press(pad, "OnTenKey", StagePuzzles.Key(pad, display.ToString())); }
 			for (int d = 0; d < 4; d++) Flick(d, code[d] - '0' + (d == 3 ? 1 : 0));
-			StagePart4.Push(rig, pad, "OnEnterKey", "OK");
-			Assert.True(StagePart4.Lamp(pad, TenkeySystemInfo.Err));
-			Assert.Equal("不正解", AudioController.Played.Last());
-			Assert.False(pad.IsAnswer);
-			EngineHost.Run(0.6f);
+			StagePuzzles.Press(pad.OnEnterKey, pad, "OK");
+			StagePuzzles.AssertRefused(rig, pad);
 			Flick(3, 9);
-			StagePart4.Push(rig, pad, "OnEnterKey", "OK");
+			StagePuzzles.Press(pad.OnEnterKey, pad, "OK");
 			Assert.True(pad.IsAnswer, "code " + code);
 			Assert.Contains("鍵開ける", AudioController.Played);
-			Assert.Equal(new[] { "箱_開く" }, StagePart4.ReadAll(rig));
+			Assert.Equal(new[] { "箱_開く" }, StagePuzzles.ReadAll(rig));
 			Assert.False(rig.Up("箱(アイテム)", "本体").IsActive);
-			StagePart4.Up(rig, "箱(アイテム)", "開ける");
-			Assert.Equal(new[] { "鍵" }, StagePart4.Read(rig));
+			StagePuzzles.Up(rig, "箱(アイテム)", "開ける");
+			Assert.Equal(new[] { "鍵" }, StagePuzzles.Read(rig));
 			Assert.Null(rig.Box("箱(アイテム)"));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.CloseUps(rig);
 
 			// The key: the first door tap unlocks it, the next opens it.
-			StagePart4.Select(rig, "牢屋の鍵(アイテム)");
-			StagePart4.Bg(rig, "扉", "脱出ドア");
+			StagePuzzles.Select(rig, "牢屋の鍵(アイテム)");
+			StagePuzzles.Bg(rig, "扉", "脱出ドア");
 			Assert.True(rig.Manager.IsCleared);
 			Assert.Equal("扉の鍵開ける", AudioController.Played.Last());
 			Assert.Null(rig.Box("牢屋の鍵(アイテム)"));
-			StagePart4.OpenDoorAndClear(rig, 24);
+			StagePuzzles.OpenDoorAndClear(rig, 24);
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace GameTests
 			r.Up("新聞(アイテム)", UpKind.Item, "新聞");
 			r.Up("ヒントメモ(アイテム)", UpKind.Item, "表", "裏");
 			r.Item("item_st_25_key", "item_st_25_spanner", "item_st_25_news");
-			StagePart4.Texts(r, "ステージ25", "箱", "箱_左_開いた時", "箱_右_開いた時", "鍵", "スパナ", "新聞", "ベッドの錠前", "ベッドの錠前開けた", "ベッド動かした",
+			StagePuzzles.Texts(r, "ステージ25", "箱", "箱_左_開いた時", "箱_右_開いた時", "鍵", "スパナ", "新聞", "ベッドの錠前", "ベッドの錠前開けた", "ベッド動かした",
 				"ベッドの下_ベッド無_穴", "ベッドの下_ベッド有_穴", "机の下の穴", "タンクの金具", "タンクの金具外した", "タンク移動後", "タンクの奥_穴");
 		}
 
@@ -47,51 +47,49 @@ namespace GameTests
 		{
 			var rig = StageRig.Start<GameStage25>("Stage25", Stage25);
 			var up = rig.Manager.GetUpScreen;
-			StagePart4.AssertDoorShakes(rig);
+			StagePuzzles.AssertDoorShakes(rig);
 
 			// The box keypad: a wrong code is refused; 8,9,0 unlocks the lid with the bed key.
-			StagePart4.Bg(rig, "机", "箱");
-			Assert.Equal(new[] { "箱" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "箱", "蓋開ける");
+			StagePuzzles.Bg(rig, "机", "箱");
+			Assert.Equal(new[] { "箱" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "箱", "蓋開ける");
 			Assert.False(rig.Up("箱", "蓋閉める").IsActive);
-			StagePart4.Up(rig, "箱", "テンキー");
-			var pad = StagePart4.Pad<Tenkey2DSprite>(rig, "テンキー");
-			StagePart4.Enter(rig, pad, 8, 9, 1);
-			StagePart4.AssertRefused(rig, pad);
-			StagePart4.Clear(rig, pad, 1);
-			StagePart4.Enter(rig, pad, 0);
+			StagePuzzles.Up(rig, "箱", "テンキー");
+			var pad = StagePuzzles.Pad<Tenkey2DSprite>(rig, "テンキー");
+			StagePuzzles.Enter(pad, 8, 9, 1);
+			StagePuzzles.AssertRefused(rig, pad);
+			StagePuzzles.ClearKeys(pad, 1);
+			StagePuzzles.Enter(pad, 0);
 			Assert.True(Session.GetBoolean("鍵正解"));
-			Assert.Equal(new[] { "箱_左_開いた時" }, StagePart4.ReadAll(rig));
+			Assert.Equal(new[] { "箱_左_開いた時" }, StagePuzzles.ReadAll(rig));
 			Assert.Equal("箱", up.GetUpScreenName);
-			StagePart4.Up(rig, "箱", "蓋開ける");
-			StagePart4.Up(rig, "箱", "ベッドの鍵");
-			Assert.Equal(new[] { "鍵" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.Up(rig, "箱", "蓋開ける");
+			StagePuzzles.Up(rig, "箱", "ベッドの鍵");
+			Assert.Equal(new[] { "鍵" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
 
 			// Each code is taken once: 8,9,0 again is refused; 2,1,5 opens the drawer with the spanner.
-			StagePart4.Bg(rig, "机", "箱");
-			StagePart4.Up(rig, "箱", "テンキー");
-			StagePart4.Enter(rig, pad, 8, 9, 0);
-			StagePart4.AssertRefused(rig, pad);
-			StagePart4.Clear(rig, pad, 3);
-			StagePart4.Enter(rig, pad, 2, 1, 5);
-			Assert.Equal(new[] { "箱_右_開いた時" }, StagePart4.ReadAll(rig));
+			StagePuzzles.Bg(rig, "机", "箱");
+			StagePuzzles.Up(rig, "箱", "テンキー");
+			StagePuzzles.WrongEntry(rig, pad, 8, 9, 0);
+			StagePuzzles.Enter(pad, 2, 1, 5);
+			Assert.Equal(new[] { "箱_右_開いた時" }, StagePuzzles.ReadAll(rig));
 			Assert.True(rig.Up("箱", "引き出し").IsActive);
-			StagePart4.Up(rig, "箱", "スパナ");
-			Assert.Equal(new[] { "スパナ" }, StagePart4.Read(rig));
-			StagePart4.CloseUps(rig);
+			StagePuzzles.Up(rig, "箱", "スパナ");
+			Assert.Equal(new[] { "スパナ" }, StagePuzzles.Read(rig));
+			StagePuzzles.CloseUps(rig);
 
 			// The bed key opens the two bed locks (a lock without it stays shut); then the bed moves off its hole.
 			foreach (var (bg, view) in new[] { ("鍵左", "ベッドの下の左"), ("鍵右", "ベッドの下の右") })
 			{
-				StagePart4.Bg(rig, "ベッド", bg);
-				Assert.Equal(new[] { "ベッドの錠前" }, StagePart4.Read(rig));
-				StagePart4.Up(rig, view, "錠前");
+				StagePuzzles.Bg(rig, "ベッド", bg);
+				Assert.Equal(new[] { "ベッドの錠前" }, StagePuzzles.Read(rig));
+				StagePuzzles.Up(rig, view, "錠前");
 				EngineHost.Run(1f);
 				Assert.True(rig.Bg("ベッド", bg).IsActive);
-				StagePart4.Select(rig, "ベッドの鍵(アイテム)");
-				StagePart4.Up(rig, view, "錠前");
-				Assert.Equal(new[] { bg == "鍵左" ? "ベッドの錠前開けた" : "ベッド動かした" }, StagePart4.ReadAll(rig));
+				StagePuzzles.Select(rig, "ベッドの鍵(アイテム)");
+				StagePuzzles.Up(rig, view, "錠前");
+				Assert.Equal(new[] { bg == "鍵左" ? "ベッドの錠前開けた" : "ベッド動かした" }, StagePuzzles.ReadAll(rig));
 				Assert.False(rig.Bg("ベッド", bg).IsActive);
 			}
 			Assert.Null(rig.Box("ベッドの鍵(アイテム)"));
@@ -101,20 +99,20 @@ namespace GameTests
 			// The spanner takes out the tank's two bolts; then the tank moves.
 			foreach (string side in new[] { "左", "右" })
 			{
-				StagePart4.Bg(rig, "トイレ", "タンクの" + side);
-				Assert.Equal(new[] { "タンクの金具" }, StagePart4.Read(rig));
-				StagePart4.Select(rig, "スパナ(アイテム)");
-				StagePart4.Up(rig, "トイレタンクの" + side, "ボルト");
-				Assert.Equal(side == "左" ? new[] { "タンクの金具外した" } : new[] { "タンク移動後" }, StagePart4.ReadAll(rig));
+				StagePuzzles.Bg(rig, "トイレ", "タンクの" + side);
+				Assert.Equal(new[] { "タンクの金具" }, StagePuzzles.Read(rig));
+				StagePuzzles.Select(rig, "スパナ(アイテム)");
+				StagePuzzles.Up(rig, "トイレタンクの" + side, "ボルト");
+				Assert.Equal(side == "左" ? new[] { "タンクの金具外した" } : new[] { "タンク移動後" }, StagePuzzles.ReadAll(rig));
 				Assert.True(rig.Up("トイレタンクの" + side, "ネジ無し").IsActive);
-				StagePart4.CloseUps(rig);
+				StagePuzzles.CloseUps(rig);
 			}
 			Assert.Equal(new Vector3(-3f, 0f, 0f), rig.Bg("トイレ", "トイレタンク").transform.localPosition);
 
 			// The hole behind the tank: the true end, cleared and saved, logged, a white fade to the ending scene.
-			StagePart4.Bg(rig, "トイレ", "トイレの穴");
-			Assert.Equal(new[] { "タンクの奥_穴" }, StagePart4.Read(rig));
-			StagePart4.Up(rig, "トイレの穴", "穴");
+			StagePuzzles.Bg(rig, "トイレ", "トイレの穴");
+			Assert.Equal(new[] { "タンクの奥_穴" }, StagePuzzles.Read(rig));
+			StagePuzzles.Up(rig, "トイレの穴", "穴");
 			Assert.Equal(1, PlayerPrefs.GetInt("ステージ25_クリア", 0));
 			Assert.Equal(Color.white, Get<UnityEngine.UI.Image>(rig.Fade, "fadeimage").material.color);
 			var server = rig.Server;

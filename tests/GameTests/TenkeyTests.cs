@@ -1,13 +1,13 @@
 // J15: the number-key puzzles, built the way a close-up prefab holds them (keys with a collider and a
 // "normal" sprite, a display, the error and success lamps) and answered through the handlers the keys
 // are wired to; the checker given to Init does what the stages' checkers do.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Tenkey.Extention;
 using Tenkey.Texture2D;
 using UnityEngine;
 using Xunit;
+using static GameTests.StagePuzzles;
 
 namespace GameTests
 {
@@ -31,62 +31,10 @@ namespace GameTests
 			};
 		}
 
-		static Transform Child(Component parent, string name)
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.transform;
-		}
-
-		/// <summary>A keypad prefab: child "display" with displays renderers (named 0..), lamps [Err, Success] off, and one key per name.</summary>
-		static T Keypad<T>(int displays, params string[] keys) where T : Tenkey2DBase
-		{
-			var pad = new GameObject("テンキー").AddComponent<T>();
-			var display = Child(pad, "display");
-			for (int i = 0; i < displays; i++) Child(display, i.ToString()).gameObject.AddComponent<SpriteRenderer>();
-			var lamps = new List<GameObject> { Child(pad, "err").gameObject, Child(pad, "success").gameObject };
-			lamps.ForEach(lamp => lamp.SetActive(false));
-			foreach (string name in keys)
-			{
-				var key = Child(pad, name);
-				key.gameObject.AddComponent<BoxCollider2D>();
-				var normal = Child(key, "normal");
-				normal.gameObject.AddComponent<SpriteRenderer>();
-				Set(key.gameObject.AddComponent<Tenkey2DButton>(), "normal", normal);
-			}
-			Set(pad, "displayobj", display);
-			Set(pad, "tenkeysysteminfo", lamps);
-			return pad;
-		}
-
-		static List<Sprite> Sprites(string prefix, int count) => Enumerable.Range(0, count).Select(i =>
-		{
-			var sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-			sprite.name = prefix + i;
-			return sprite;
-		}).ToList();
-
-		static Tenkey2DButton Key(Component pad, string name) => pad.transform.Find(name).GetComponent<Tenkey2DButton>();
-
 		static List<SpriteRenderer> Displays(Component pad) =>
 			pad.transform.Find("display").GetComponentsInChildren<SpriteRenderer>(true).OrderBy(r => r.name).ToList();
 
-		static bool Lamp(Tenkey2DBase pad, TenkeySystemInfo lamp) => Get<List<GameObject>>(pad, "tenkeysysteminfo")[(int)lamp].activeSelf;
-
-		/// <summary>Presses a key through the handler it is wired to and waits for the press animation (7 frames) to end.</summary>
-		static void Press(Action<Tenkey2DButton> handler, Tenkey2DButton key, int times = 1)
-		{
-			for (int i = 0; i < times; i++)
-			{
-				handler(key);
-				EngineHost.Step(10);
-			}
-		}
-
-		static void Type(Tenkey2DBase pad, params string[] keys)
-		{
-			foreach (string name in keys) Press(pad.OnTenKey, Key(pad, name));
-		}
+		static void Type(Tenkey2DBase pad, params string[] keys) => Press(pad.OnTenKey, pad, keys);
 
 		/// <summary>The error flash: lamp 0 on, display hidden and keys locked for half a second, then all back.</summary>
 		static void AssertErrorFlash(Tenkey2DBase pad)
@@ -114,7 +62,7 @@ namespace GameTests
 		[Fact]
 		public void ButtonKeypadTakesKeysByNameUpToItsLengthClearsTheLastAndOpensOnTheAnswer()
 		{
-			var pad = Keypad<Tenkey2DBase>(3, "1", "2", "3", "Enter", "Clear");
+			var pad = Keypad<Tenkey2DBase>(new GameObject("テンキー"), 3, "1", "2", "3", "Enter", "Clear");
 			Set(pad, "displaycount", 3);
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 1, 3, 2));
@@ -139,24 +87,24 @@ namespace GameTests
 		[Fact]
 		public void SpriteKeypadShowsNewestFirstAndClearDropsTheNewest()
 		{
-			var pad = Keypad<Tenkey2DSprite>(4, "1", "2", "3", "4", "9", "Enter", "Clear");
+			var pad = Keypad<Tenkey2DSprite>(new GameObject("テンキー"), 4, "1", "2", "3", "4", "9", "Enter", "Clear");
 			Set(pad, "displaycount", 4);
-			Set(pad, "sprites", Sprites("digit", 10));
-			var blank = Sprites("blank", 1)[0];
+			Set(pad, "sprites", Sprites(10, "digit"));
+			var blank = Sprites(1, "blank")[0];
 			Set(pad, "initsprite", blank);
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 9, 1, 4, 2));
 
 			Type(pad, "9", "1", "4", "3");
 			Assert.Equal(new[] { "digit3", "digit4", "digit1", "digit9" }, Displays(pad).Select(d => d.sprite.name));
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			Assert.Equal(new[] { 9, 1, 4, 3 }, door.Entries.Last());
 			AssertErrorFlash(pad);
 
-			Press(pad.OnClearKey, Key(pad, "Clear"));
+			Press(pad.OnClearKey, pad, "Clear");
 			Assert.Equal(new[] { "digit4", "digit1", "digit9", "blank0" }, Displays(pad).Select(d => d.sprite.name));
 			Type(pad, "2");
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			Assert.Equal(new[] { 9, 1, 4, 2 }, door.Entries.Last());
 			AssertSolved(pad, door);
 		}
@@ -164,44 +112,44 @@ namespace GameTests
 		[Fact]
 		public void ArrowKeypadShowsKeyOneMirroredNewestFirst()
 		{
-			var pad = Keypad<Tenkey2DArrow>(5, "0", "1", "Enter", "Clear");
+			var pad = Keypad<Tenkey2DArrow>(new GameObject("テンキー"), 5, "0", "1", "Enter", "Clear");
 			Set(pad, "displaycount", 5);
-			Set(pad, "sprite", Sprites("arrow", 1)[0]);
+			Set(pad, "sprite", Sprites(1, "arrow")[0]);
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 0, 1, 1, 1, 0));
 
 			Type(pad, "0", "1", "1", "1");
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			Assert.Equal(new[] { 0, 1, 1, 1 }, door.Entries.Last());
 			AssertErrorFlash(pad);
 
 			Type(pad, "0");
 			Assert.Equal(new[] { false, true, true, true, false }, Displays(pad).Select(d => d.flipX));
 			Assert.All(Displays(pad), d => Assert.Equal("arrow0", d.sprite.name));
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			AssertSolved(pad, door);
 		}
 
 		[Fact]
 		public void St14KeypadFillsLeftToRight()
 		{
-			var pad = Keypad<St14_Tenkey2D>(4, "1", "2", "3", "4", "Enter", "Clear");
+			var pad = Keypad<St14_Tenkey2D>(new GameObject("テンキー"), 4, "1", "2", "3", "4", "Enter", "Clear");
 			Set(pad, "displaycount", 4);
-			Set(pad, "sprites", Sprites("digit", 10));
-			Set(pad, "initsprite", Sprites("blank", 1)[0]);
+			Set(pad, "sprites", Sprites(10, "digit"));
+			Set(pad, "initsprite", Sprites(1, "blank")[0]);
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 1, 2, 3, 4));
 
 			Type(pad, "1", "2", "4");
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			Assert.Equal(new[] { 1, 2, 4 }, door.Entries.Last());
 			AssertErrorFlash(pad);
 
-			Press(pad.OnClearKey, Key(pad, "Clear"));
+			Press(pad.OnClearKey, pad, "Clear");
 			Assert.Equal("blank0", Displays(pad)[2].sprite.name);
 			Type(pad, "3", "4");
 			Assert.Equal(new[] { "digit1", "digit2", "digit3", "digit4" }, Displays(pad).Select(d => d.sprite.name));
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			AssertSolved(pad, door);
 		}
 
@@ -209,45 +157,45 @@ namespace GameTests
 		public void St16KeypadTogglesEachKeyAndSendsTheOnOffList()
 		{
 			var names = Enumerable.Range(0, 9).Select(i => i.ToString()).Concat(new[] { "Clear", "Enter" }).ToArray();
-			var pad = Keypad<St16_Tenkey2D>(0, names);
+			var pad = Keypad<St16_Tenkey2D>(new GameObject("テンキー"), 0, names);
 			Set(pad, "color", Color.red);
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 0, 1, 0, 0, 0, 1, 1, 0, 0));
 
 			Type(pad, "1", "5", "6", "2");
 			Assert.Equal(Color.red, Key(pad, "2").GetRenderer.color);
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			Assert.Equal(new[] { 0, 1, 1, 0, 0, 1, 1, 0, 0 }, door.Entries.Last());
 			AssertErrorFlash(pad);
 
-			Press(pad.OnClearKey, Key(pad, "Clear"));
+			Press(pad.OnClearKey, pad, "Clear");
 			Assert.All(pad.GetComponentsInChildren<Tenkey2DButton>(), key => Assert.Equal(Color.white, key.GetRenderer.color));
 			Type(pad, "1", "5", "6", "2", "2");
 			Assert.Equal(Color.white, Key(pad, "2").GetRenderer.color);
-			Press(pad.OnEnterKey, Key(pad, "Enter"));
+			Press(pad.OnEnterKey, pad, "Enter");
 			AssertSolved(pad, door);
 		}
 
 		[Fact]
 		public void St18DialsStepUpAndDownWithWrapAndKeepTheDisplayOnSuccess()
 		{
-			var pad = Keypad<St18_Tenkey2D>(4, "Up_0", "Up_1", "Up_2", "Up_3", "Down_0", "Down_1", "Down_2", "Down_3", "Enter");
-			for (int i = 1; i <= 4; i++) Set(pad, "digits_" + i, Sprites("dial" + i + "_", 10));
+			var pad = Keypad<St18_Tenkey2D>(new GameObject("テンキー"), 4, "Up_0", "Up_1", "Up_2", "Up_3", "Down_0", "Down_1", "Down_2", "Down_3", "Enter");
+			for (int i = 1; i <= 4; i++) Set(pad, "digits_" + i, Sprites(10, "dial" + i + "_"));
 			Set(pad, "displays", Displays(pad));
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 0, 1, 2, 4));
 
-			Press(pad.OnDown, Key(pad, "Down_1"));
-			Press(pad.OnDown, Key(pad, "Down_2"), 2);
-			Press(pad.OnUp, Key(pad, "Up_3"));
+			Press(pad.OnDown, pad, "Down_1");
+			Press(pad.OnDown, pad, "Down_2", "Down_2");
+			Press(pad.OnUp, pad, "Up_3");
 			Assert.Equal("dial4_9", Displays(pad)[3].sprite.name);
-			Press(pad.OnEnter, Key(pad, "Enter"));
+			Press(pad.OnEnter, pad, "Enter");
 			Assert.Equal(new[] { 0, 1, 2, 9 }, door.Entries.Last());
 			AssertErrorFlash(pad);
 
-			Press(pad.OnDown, Key(pad, "Down_3"), 5);
+			Press(pad.OnDown, pad, "Down_3", "Down_3", "Down_3", "Down_3", "Down_3");
 			Assert.Equal(new[] { "dial2_1", "dial3_2", "dial4_4" }, Displays(pad).Skip(1).Select(d => d.sprite.name));
-			Press(pad.OnEnter, Key(pad, "Enter"));
+			Press(pad.OnEnter, pad, "Enter");
 			AssertSolved(pad, door, displayHidden: false);
 		}
 
@@ -255,17 +203,17 @@ namespace GameTests
 		public void ColourKeypadReportsTheColourOfEveryDisplayAfterEachStep()
 		{
 			var colours = new List<Color> { Color.white, Color.red, Color.green, Color.black, Color.yellow };
-			var pad = Keypad<Tenkey2DColor>(3, "Up_0", "Up_1", "Up_2", "Down_0", "Down_1", "Down_2");
+			var pad = Keypad<Tenkey2DColor>(new GameObject("テンキー"), 3, "Up_0", "Up_1", "Up_2", "Down_0", "Down_1", "Down_2");
 			Set(pad, "colors", colours);
 			Set(pad, "displays", Displays(pad));
 			var door = new Door();
 			pad.Init(door.Checker(pad, false, 3, 4, 1));
 
-			Press(pad.OnDown, Key(pad, "Down_0"), 3);
-			Press(pad.OnUp, Key(pad, "Up_1"));
+			Press(pad.OnDown, pad, "Down_0", "Down_0", "Down_0");
+			Press(pad.OnUp, pad, "Up_1");
 			Assert.Equal(new[] { 3, 4, 0 }, door.Entries.Last());
 			Assert.False(door.Opened);
-			Press(pad.OnDown, Key(pad, "Down_2"));
+			Press(pad.OnDown, pad, "Down_2");
 			Assert.Equal(new[] { Color.black, Color.yellow, Color.red }, Displays(pad).Select(d => d.color));
 			Assert.Equal(5, door.Entries.Count);
 			AssertSolved(pad, door, displayHidden: true);
@@ -274,8 +222,8 @@ namespace GameTests
 		[Fact]
 		public void FlickKeypadStepsADisplayByTapOrByAFlickUpOrDown()
 		{
-			var pad = Keypad<Tenkey2DFlick>(3, "0", "1", "2", "OK");
-			Set(pad, "sprites", Sprites("mark", 10));
+			var pad = Keypad<Tenkey2DFlick>(new GameObject("テンキー"), 3, "0", "1", "2", "OK");
+			Set(pad, "sprites", Sprites(10, "mark"));
 			Set(pad, "displays", Displays(pad));
 			var door = new Door();
 			pad.Init(door.Checker(pad, true, 5, 7, 4));
@@ -292,37 +240,37 @@ namespace GameTests
 			Type(pad, "0", "0", "0", "0", "0");
 			for (int i = 0; i < 3; i++) Flick("1", -1f);
 			Flick("2", 0.5f);
-			Press(pad.OnEnterKey, Key(pad, "OK"));
+			Press(pad.OnEnterKey, pad, "OK");
 			Assert.Equal(new[] { 5, 7, 0 }, door.Entries.Last());
 			AssertErrorFlash(pad);
 
 			for (int i = 0; i < 4; i++) Flick("2", 1f);
 			Assert.Equal(new[] { "mark5", "mark7", "mark4" }, Displays(pad).Select(d => d.sprite.name));
-			Press(pad.OnEnterKey, Key(pad, "OK"));
+			Press(pad.OnEnterKey, pad, "OK");
 			AssertSolved(pad, door);
 		}
 
 		[Fact]
 		public void RotationKnobsTurnByTheirAngleAndReportTheirSteps()
 		{
-			var pad = Keypad<Tenkey2DRotation>(0, "0", "1", "2");
+			var pad = Keypad<Tenkey2DRotation>(new GameObject("テンキー"), 0, "0", "1", "2");
 			Set(pad, "interval", 0.1f);
 			Set(pad, "angle", 60f);
 			var door = new Door();
 			pad.Init(door.Checker(pad, false, 0, 2, 4));
 
-			Press(pad.OnKonb, Key(pad, "1"), 2);
-			Press(pad.OnKonb, Key(pad, "2"), 3);
+			Press(pad.OnKonb, pad, "1", "1");
+			Press(pad.OnKonb, pad, "2", "2", "2");
 			Assert.Equal(new[] { 0, 2, 3 }, door.Entries.Last());
 			Assert.False(door.Opened);
-			Press(pad.OnKonb, Key(pad, "2"));
+			Press(pad.OnKonb, pad, "2");
 			Assert.Equal(new[] { 0, 2, 4 }, door.Entries.Last());
 			Assert.Equal(240f, Key(pad, "2").Rote.eulerAngles.z, 3);
 			Assert.True(door.Opened);
 			Assert.True(Lamp(pad, TenkeySystemInfo.Success));
 
 			pad.IsNontap = true;
-			Press(pad.OnKonb, Key(pad, "0"));
+			Press(pad.OnKonb, pad, "0");
 			Assert.Equal(6, door.Entries.Count);
 			Assert.Empty(EngineHost.Errors);
 		}
