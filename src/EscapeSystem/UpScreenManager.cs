@@ -227,7 +227,7 @@ namespace EscapeSystem
 			NowUpObjRotation = Quaternion.Euler(upobjrote.y,upobjrote.x,0);
 		}
 		/// <summary>
-		/// Instantiates each prefab either under this transform (ObjTransform) or as an NGUI child
+		/// Instantiates each prefab either under this transform (Unity) or as an NGUI child
 		/// of ngui_upparent; NGUI prefabs are skipped when that parent is missing.
 		/// </summary>
 		private void Create()
