@@ -34,9 +34,9 @@ namespace UI {
             // minutes.
             elapsedtime = 180;
             batteriinfo = new BatteryInfo();
-            // -1 differs from any level read, so the first poll always redraws the label and the
-            // gauge.
-            batteriinfo.level = -1;
+            // Level 0 differs from the default level of 100, so the first poll always redraws the
+            // label and the gauge.
+            batteriinfo.level = 0;
             batteriinfo.status = string.Empty;
 
             androidJavaObject = new AndroidJavaObject("jp.dorlero.batteryplugin.lib.GetBattery");

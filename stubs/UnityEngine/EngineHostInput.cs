@@ -19,6 +19,7 @@ namespace UnityEngine
             Resetting += Random.Clear;
             Resetting += Animation.Clear;
             Resetting += GUIUtility.Clear;
+            Resetting += AndroidJavaObject.Clear;
         }
 
         /// <summary>Puts a finger down; the next frame shows it as Began.</summary>

@@ -41,6 +41,14 @@ namespace GameTests
 			Assert.False(Bloom(rig.UpCam).enabled);
 			Assert.Equal(0.5f, Bloom(rig.UpCam).threshold);
 			Assert.False(rig.BgCam.IsUpEffect || Blur(rig.BgCam));
+
+			// At API level 18 the shown camera's bloom is FxPro's instead.
+			EngineHost.SetAndroidJava("android.os.Build$VERSION", "SDK_INT", 18);
+			up.Show("机");
+			Assert.True(Get<FxPro>(rig.UpCam, "fxpro").enabled && !Bloom(rig.UpCam).enabled);
+			up.AllClose();
+			Assert.True(Get<FxPro>(rig.BgCam, "fxpro").enabled && !Bloom(rig.BgCam).enabled);
+			Assert.False(Get<FxPro>(rig.UpCam, "fxpro").enabled);
 			Assert.Empty(EngineHost.Errors);
 
 			// CameraFOV scales 115° with the screen height (1136 px here) against 960 px.

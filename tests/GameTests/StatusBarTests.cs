@@ -30,12 +30,17 @@ namespace GameTests
 			Assert.Equal(clock.text, status.GetTime());
 			Assert.Contains(status.GetAddTime(90), new[] { later, Clock(90) });
 
-			// Off Android the battery plugin reads 0: the first poll draws it as an empty red gauge.
-			Assert.Equal("0", percent.text);
-			Assert.Equal(Color.red, gauge.color);
-			Assert.Equal(0f, gauge.fillAmount);
-			Assert.True(status.GetBatteryLevel(0, 30));
-			Assert.False(status.GetBatteryLevel(30, 50));
+			// The battery plug-in's reading, polled every 180 seconds: 80 is a green gauge, 20 a red one.
+			const string plugin = "jp.dorlero.batteryplugin.lib.GetBattery";
+			foreach (int reading in new[] { 80, 20 })
+			{
+				EngineHost.SetAndroidJava(plugin, "BatteryLevel", reading);
+				EngineHost.Run(181f);
+				Assert.Equal(reading.ToString(), percent.text);
+				Assert.Equal(reading == 80 ? Color.green : Color.red, gauge.color);
+				Assert.Equal(reading / 100f, gauge.fillAmount);
+				Assert.Equal(reading == 20, status.GetBatteryLevel(0, 30));
+			}
 		}
 	}
 }
