@@ -207,8 +207,8 @@ public class GameStage11 : BaseGameManager
     {
         GetUIManager.GetTextWindow.OnClose();
         GetItem.ItemUsed("服(アイテム)");
-        // This flag gates the door and picks the clothes description, so it must be set before the
-        // coroutine runs.
+        // This flag gates the door (the clothes description follows the dyed clothes instead), so it
+        // must be set before the coroutine runs.
         Session.SetBoolean("服着た");
 
         EventLock(ToolBarType.All, true);

@@ -456,7 +456,7 @@ public class GameStage25 : BaseGameManager
 		else
 		{
 			yield return CoroutineCommon.Wait(0.5f);
-			yield return TextWindowShow(textleveltag, "タンクの金具外した");
+			yield return TextWindowShow(textleveltag, "ベッドの錠前開けた");
 			yield return null;
 			EventLock(ToolBarType.All, false);
 		}

@@ -37,7 +37,9 @@ namespace GameExtention{
 		public void SetABData(string abtag,string spritename){
 			abdatas.Add(new ABDataObj(abtag,spritename));
 		}
+		Dictionary<string,UnityEngine.Object> assets = new Dictionary<string,UnityEngine.Object>();
 		public void AddData(string key,UnityEngine.Object value){
+			assets[key] = value;
 		}
 
 		/// <summary>
@@ -50,7 +52,8 @@ namespace GameExtention{
 		}
 
 		public UnityEngine.Object GetAsset(string assettag){
-			return null;
+			UnityEngine.Object asset;
+			return assets.TryGetValue(assettag,out asset) ? asset : null;
 		}
 			
 	}

@@ -19,7 +19,6 @@ namespace GameTests
 		[Fact]
 		public void TheUtilityLoadsTheManifestFromTheBundleServerAndClosesTheProgressBar()
 		{
-			typeof(AssetBundleUtility).GetProperty("IsLoaded").SetValue(null, false);
 			var body = new GameObject("body");
 			var label = new GameObject("label").AddComponent<UILabel>();
 			var fill = new GameObject("fill").AddComponent<UISprite>();
@@ -31,7 +30,8 @@ namespace GameTests
 			Set(bar, "progressbar", fill);
 			var utility = go.AddComponent<AssetBundleUtility>();
 			Set(utility, "dlprogressbar", bar);
-			Set(utility, "data", Data("stage_bg", "wall"));
+			var data = Data("stage_bg", "wall");
+			Set(utility, "data", data);
 			go.SetActive(true);
 
 			bar.ProgressUpdate(1, 5);
@@ -47,13 +47,20 @@ namespace GameTests
 			Assert.Equal("AssetBundleUtility", go.name);
 			Assert.Equal("stage_bg", AssetBundleUtility.GetAssetBundleTag("wall"));
 			Assert.Equal("", AssetBundleUtility.GetAssetBundleTag("floor"));
+			var wall = new Texture2D(1, 1);
+			var door = new Texture2D(1, 1);
+			data.AddData("wall", wall);
+			data.AddData("door", door);
+			Assert.Same(wall, AssetBundleUtility.GetAsset("wall"));
+			Assert.Same(door, AssetBundleUtility.GetAsset("door"));
+			Assert.Null(AssetBundleUtility.GetAsset("floor"));
 			AssetBundleUtility.AysncLoad();
 			Assert.Contains("アセットバンドルの読み込みは既に終了しています。", EngineHost.Logs);
 			Assert.Empty(EngineHost.Errors);
 		}
 
 		[Fact]
-		public void TheDataManagerFillsEachSpriteFromItsBundleTag()
+		public void TheDataManagerFillsEachSpriteFromItsBundleTagUpToOneThatNoTagLists()
 		{
 			var root = new GameObject("ABDataManager");
 			root.SetActive(false);
@@ -71,17 +78,23 @@ namespace GameTests
 			}
 			var door = Child("b_door", "door");
 			var unnamed = Child("a_unnamed", null);
+			// No tag lists "window": the filling stops there, and it and the later sprite keep their image.
+			var window = Child("c_window", "window");
+			var later = Child("d_later", "door");
+			var image = window.sprite = later.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 			root.SetActive(true);
 
 			manager.Init();
-			Assert.True(EngineHost.RunUntil(() => door.sprite != null && unnamed.sprite != null, 1f));
+			Assert.True(EngineHost.RunUntil(() => EngineHost.Errors.Count > 0, 1f));
+			Assert.Equal(new[] { "アセットバンドルタグ[]/ファイル名[window.png]が読み込めませんでした！" }, EngineHost.Errors);
+			Assert.Same(image, window.sprite);
+			Assert.Same(image, later.sprite);
 
 			Assert.Equal("/Assets/StreamingAssets/AssetBundles/Android/", AssetBundleManager.BaseDownloadingURL);
 			Assert.Equal("door.png", door.sprite.name);
 			Assert.Equal("Dummy.png", unnamed.sprite.name);
 			Assert.Contains("AssetBundleManager: load Dummy.png from tag_dummy", EngineHost.Logs);
 			Assert.Contains("AssetBundleManager: load door.png from tag_door", EngineHost.Logs);
-			Assert.Empty(EngineHost.Errors);
 		}
 	}
 }

@@ -26,7 +26,6 @@ namespace GameTests
 		/// The body starts visible, as left in a scene, so Awake hides it.</summary>
 		public static CameraFade Fade()
 		{
-			CameraFade.IsFadeLock = false;
 			var root = new GameObject("Fade");
 			root.SetActive(false);
 			var fade = root.AddComponent<CameraFade>();

@@ -49,7 +49,8 @@ namespace GameTests
 			rig.Arrow(true);
 			Assert.Equal("トイレ", rig.CurrentGroup);
 		}
-			[Fact]
+
+		[Fact]
 		public void BedDeskAndVentShowTheirCloseUpsAndTextsAndTheirPartsToggle()
 		{
 			var rig = StageRig.Start<GameStage00>("Stage00");

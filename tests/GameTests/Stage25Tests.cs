@@ -39,7 +39,7 @@ namespace GameTests
 			r.Up("ヒントメモ(アイテム)", UpKind.Item, "表", "裏");
 			r.Item("item_st_25_key", "item_st_25_spanner", "item_st_25_news");
 			StagePuzzles.Texts(r, "ステージ25", "箱", "箱_左_開いた時", "箱_右_開いた時", "鍵", "スパナ", "新聞", "ベッドの錠前", "ベッドの錠前開けた", "ベッド動かした",
-				"ベッドの下_ベッド無_穴", "ベッドの下_ベッド有_穴", "机の下の穴", "タンクの金具", "タンクの金具外した", "タンク移動後", "タンクの奥_穴");
+				"ベッドの下_ベッド無_穴", "ベッドの下_ベッド有_穴", "机の下の穴", "タンクの金具", "タンク移動後", "タンクの奥_穴");
 		}
 
 		[Fact]
@@ -103,7 +103,7 @@ namespace GameTests
 				Assert.Equal(new[] { "タンクの金具" }, StagePuzzles.Read(rig));
 				StagePuzzles.Select(rig, "スパナ(アイテム)");
 				StagePuzzles.Up(rig, "トイレタンクの" + side, "ボルト");
-				Assert.Equal(side == "左" ? new[] { "タンクの金具外した" } : new[] { "タンク移動後" }, StagePuzzles.ReadAll(rig));
+				Assert.Equal(side == "左" ? new[] { "ベッドの錠前開けた" } : new[] { "タンク移動後" }, StagePuzzles.ReadAll(rig));
 				Assert.True(rig.Up("トイレタンクの" + side, "ネジ無し").IsActive);
 				StagePuzzles.CloseUps(rig);
 			}

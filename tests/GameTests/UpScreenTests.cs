@@ -73,7 +73,8 @@ namespace GameTests
 			up.Show("机");
 			Assert.False(stick.IsActive);
 		}
-			[Fact]
+
+		[Fact]
 		public void AViewsAnimationPlaysAndResetsOnTheLayerAsked()
 		{
 			var rig = StageRig.Start<GameStage00>("Stage00", r => r.Up("箱").Setup("", body => body.AddComponent<Animator>()));

@@ -1,6 +1,6 @@
 // Stand-in for Unity's AssetBundleManager sample (namespace AssetBundles): no bundles are
 // downloaded; every operation finishes one frame after it is first yielded on, and an asset
-// load hands back a blank placeholder object named as asked.
+// load hands back a blank placeholder object named as asked (none without a bundle name).
 using System;
 using UnityEngine;
 
@@ -26,8 +26,10 @@ namespace AssetBundles
 			return new AssetBundleLoadManifestOperation();
 		}
 
+		/// <summary>Null for an empty bundle name: no bundle holds the asset.</summary>
 		public static AssetBundleLoadAssetOperation LoadAssetAsync(string assetBundleName, string assetName, Type type)
 		{
+			if (string.IsNullOrEmpty(assetBundleName)) return null;
 			Debug.Log("AssetBundleManager: load " + assetName + " from " + assetBundleName);
 			return new AssetBundleLoadAssetOperation(assetName);
 		}

@@ -51,11 +51,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { mCallback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-	public bool isValid
-	{
-		get { return mCallback != null || (target != null && !string.IsNullOrEmpty(methodName)); }
-	}
-
 	/// <summary>Runs the callback, or the target's method by name. An exception thrown by the
 	/// method reaches the caller as itself. Returns false when there was nothing to run.</summary>
 	public bool Execute()
