@@ -29,6 +29,7 @@ namespace GameExtention{
 
 	public class AssetBundleData : ScriptableObject {
 		[SerializeField] List<ABDataObj> abdatas = new List<ABDataObj>();
+		Dictionary<string,UnityEngine.Object> assets = new Dictionary<string,UnityEngine.Object>();
 		public void EditorClear(){
 			abdatas.Clear();
 		}
@@ -37,7 +38,6 @@ namespace GameExtention{
 		public void SetABData(string abtag,string spritename){
 			abdatas.Add(new ABDataObj(abtag,spritename));
 		}
-		Dictionary<string,UnityEngine.Object> assets = new Dictionary<string,UnityEngine.Object>();
 		public void AddData(string key,UnityEngine.Object value){
 			assets[key] = value;
 		}

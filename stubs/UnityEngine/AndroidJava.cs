@@ -1,5 +1,5 @@
-// Stand-in for Unity's Android Java bridge: this is no Android device, so no Java runs. A static
-// field or method answers what the host set for its class and member (EngineHost.SetAndroidJava),
+// Stand-in for Unity's Android Java bridge: this is no Android device, so no Java runs. A Java field
+// or method answers what the host set for its class and member (EngineHost.SetAndroidJava),
 // else the type's default, or a new object where an AndroidJavaObject is asked for; a runnable
 // handed to Call is run at once. Every call is recorded (EngineHost.AndroidJavaCalls).
 using System;

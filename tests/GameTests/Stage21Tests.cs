@@ -90,7 +90,7 @@ namespace GameTests
 			rig.TapUp("ノート(アイテム)", "3P");
 			Assert.True(rig.Up("ノート(アイテム)", "鉛筆").IsActive);
 			Vector3 hit = rig.Up("ノート(アイテム)", "判定").transform.position, off = hit + new Vector3(1.5f, 0f, 0f);
-			StagePuzzles.Path(rig.UpCam.GetCamera, new[] { hit }.Concat(Enumerable.Repeat(new[] { off, hit }, 10).SelectMany(s => s)).ToArray());
+			StagePuzzles.Path(rig.UpCam.GetCamera, Enumerable.Range(0, 21).Select(i => i % 2 == 0 ? hit : off).ToArray());
 			Assert.True(Session.GetBoolean("浮かび上がる"));
 			Assert.Null(rig.Box("鉛筆(アイテム)"));
 			Assert.Equal(1f, rig.Up("ノート(アイテム)", "こする").GetComponent<SpriteRenderer>().color.a, 3);
