@@ -111,9 +111,8 @@ public class BaseCamera : BaseObject {
     }
     public void SetBloomValue(float threshold)
     {
-               // Intensity and softness come from fxpro's current BloomParams, whichever effect is
-               // in use.
-               SetBloomValue(threshold, fxpro.BloomParams.BloomIntensity, fxpro.BloomParams.BloomSoftness);
+               // Intensity and softness stay as the effect in use has them.
+               SetBloomValue(threshold, IsFxProUse() ? fxpro.BloomParams.BloomIntensity : bloom.intensity, fxpro.BloomParams.BloomSoftness);
     }
     /// <summary>
     /// Call only after ImageEffectSwitch: before it the snapshots hold zeros, so threshold 0 and

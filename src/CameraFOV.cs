@@ -22,9 +22,9 @@ public class CameraFOV : MonoBehaviour
 		{
 			return;
 		}
-		// FOV scales with screen height against a 960-pixel reference; at height 960 it stays 115,
-		// at 1920 it becomes 230.
-		viewcamera.fieldOfView = def_fov / (960f / (float)Screen.height);
+		// FOV scales with the screen height, counted on a 640-pixel width, against a 960-pixel
+		// reference: at 640×960 it stays 115, at 640×1136 and 1080×1920 it becomes about 136.
+		viewcamera.fieldOfView = def_fov / (960f / (640f * Screen.height / Screen.width));
 	}
 
 	[HideInInspector]

@@ -159,7 +159,8 @@ public class CameraFade : Singleton<CameraFade>
 	/// <summary>
 	/// Hides any body left visible in the scene and fills fadeimage and textgroup when they are
 	/// unassigned. It also stores the image's starting colour as the static default that every
-	/// overload without a colour argument uses.
+	/// overload without a colour argument uses. A duplicate, destroyed by CheckInstance, leaves
+	/// them as they are.
 	/// </summary>
 	void Awake ()
 	{
@@ -167,6 +168,10 @@ public class CameraFade : Singleton<CameraFade>
 		{
 			gameObject.name = "CameraFade";
 			DontDestroyOnLoad (gameObject);
+		}
+		else
+		{
+			return;
 		}
 
 		if(IsBodyActive)

@@ -90,7 +90,8 @@ public class ClipBoardHelper
 
         try
         {
-            using (AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            // The activity is not disposed here: the runnable below still calls it on the UI thread.
+            AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
             {
                 try
                 {

@@ -42,7 +42,7 @@ public static class MyExtention
         }
         else
         {
-            uisprite.SetColor(Color.gray);
+            uisprite.SetColor(value ? Color.white : Color.gray);
 
             var me = uisprite.cachedTransform;
             for (var y = 0; y < me.childCount; y++)
@@ -51,7 +51,7 @@ public static class MyExtention
                 var childlabel = child.GetComponent<UILabel>();
                 if (childlabel != null)
                 {
-                    childlabel.SetColor(Color.gray);
+                    childlabel.SetColor(value ? Color.white : Color.gray);
                 }
             }
         }
@@ -440,12 +440,12 @@ public static class MyExtention
         return false;
     }
 
-    public static void SetX(this Vector3 _this, float x)
+    public static void SetX(this ref Vector3 _this, float x)
     {
         _this = new Vector3(x, _this.y, _this.z);
     }
 
-    public static void SetY(this Vector3 _this, float y)
+    public static void SetY(this ref Vector3 _this, float y)
     {
         _this = new Vector3(_this.x, y, _this.z);
     }
@@ -711,7 +711,7 @@ public static class MyExtention
     {
         decimal hour = Math.Floor(_this / (60 * 60));
         decimal minute = Math.Floor((_this - hour * 60 * 60) / 60);
-        decimal second = _this % 60;
+        decimal second = Math.Floor(_this % 60);
         var result = string.Format("{0:00}:{1:00}:{2:00}", hour, minute, second);
         return result;
     }
@@ -728,7 +728,7 @@ public static class MyExtention
     {
         double hour = Math.Floor(_this / (60 * 60));
         double minute = Math.Floor((_this - hour * 60 * 60) / 60);
-        double second = _this % 60;
+        double second = Math.Floor(_this % 60);
         var result = string.Format("{0:00}:{1:00}:{2:00}", hour, minute, second);
         return result;
     }

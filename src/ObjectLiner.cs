@@ -61,6 +61,7 @@ public class ObjectLiner : MonoBehaviour {
 				completed_event.StartEvent ();
 			}
 			enabled = false;
+			return;
 		}
 
 

@@ -29,11 +29,12 @@ public class SA_IdFactory {
 	/// <summary>
 	/// Draws eight characters, each chosen at random from the 36 upper-case letters and digits.
 	/// </summary>
+	private static System.Random random = new System.Random();
+
 	public static string RandomString {
 		get {
 			
 			string _chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-			var random = new System.Random();
 			var result = new string(
 			                        System.Linq.Enumerable.Repeat(_chars, 8)
 		                        .Select(s => s[random.Next(s.Length)])

@@ -69,8 +69,8 @@ public class SceneMerge : Singleton<SceneMerge> {
 		int id = -1;
 		string scenename = GetActiveSceneName().Replace("Stage",string.Empty);
 		// The name with every Stage removed is parsed, so Stage03 gives 3; when parsing fails,
-		// TryParse writes 0 into id, so a name such as Home gives 0.
-		int.TryParse(scenename,out id);
+		// id is -1, so a name such as Home gives -1.
+		if (!int.TryParse(scenename,out id)) id = -1;
 		return id;
 	}
 
@@ -268,8 +268,9 @@ public class SceneMerge : Singleton<SceneMerge> {
 		int scenecount = SceneManager.sceneCount;
 
 		// First pass: any open scene whose name is in loadscenes is unloaded, so the loads below
-		// add fresh copies rather than second ones; one frame passes per open scene.
-		for(int i = 0; i < scenecount; i++)
+		// add fresh copies rather than second ones; one frame passes per open scene. The scenes are
+		// walked from the last, as each unload shortens the list.
+		for(int i = scenecount - 1; i >= 0; i--)
 		{
 			var editscene = SceneManager.GetSceneAt(i);
 
@@ -298,15 +299,15 @@ public class SceneMerge : Singleton<SceneMerge> {
 
 		scenecount = SceneManager.sceneCount;
 
-		// Third pass: every open scene not yet stored, the active one included, is added under its
-		// name so GetScene can find it.
+		// Third pass: every open scene not yet stored, the active one included, is stored under its
+		// name so GetScene can find it; a reloaded scene replaces the handle kept for its name.
 		for (int i = 0; i < scenecount; i++)
 		{
 			var scene = SceneManager.GetSceneAt(i);
 
 			if (!scenes.ContainsValue(scene))
 			{
-				scenes.Add(scene.name,scene);
+				scenes[scene.name] = scene;
 
 				yield return null;
 			}

@@ -37,6 +37,7 @@ public class WWWTextureLoader : MonoBehaviour {
 		} else {
 			OnLoad.Invoke(null);
 		}
+		www.Dispose();
 		
 	}
 

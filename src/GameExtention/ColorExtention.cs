@@ -166,9 +166,7 @@ namespace GameExtention{
 		/// <summary>
 		/// 拡張メソッド 色相を代入
 		/// </summary>
-		public static void SetHue(this Color self,float hue){
-			// Color is a struct passed by value, so assigning to self never changes the caller's
-			// colour.
+		public static void SetHue(this ref Color self,float hue){
 			var hsv = self.ToHSV();
 			hsv.Hue = hue;
 			self = hsv.ToColor;
@@ -177,7 +175,7 @@ namespace GameExtention{
 		/// <summary>
 		/// 拡張メソッド 彩度を代入
 		/// </summary>
-		public static void SetSaturation(this Color self,float saturation){
+		public static void SetSaturation(this ref Color self,float saturation){
 			var hsv = self.ToHSV();
 			hsv.Saturation = saturation;
 			self = hsv.ToColor;
@@ -186,7 +184,7 @@ namespace GameExtention{
 		/// <summary>
 		/// 拡張メソッド 明度を代入
 		/// </summary>
-		public static void SetValue(this Color self,float value){
+		public static void SetValue(this ref Color self,float value){
 			var hsv = self.ToHSV();
 			hsv.Value = value;
 			self = hsv.ToColor;

@@ -16,8 +16,8 @@ namespace GameExtention{
 
 		public void ProgressUpdate(int count,int maxcount){
 			// Progress reaches 100% at count = maxcount - 1; for example, count 4 of 5 shows
-			// 100.00%. A maxcount of 1 divides by zero.
-			float progress = (float)count / (float)(maxcount - 1);
+			// 100.00%. With a maxcount of 1 the only item is the last, so it shows 100.00%.
+			float progress = maxcount > 1 ? (float)count / (float)(maxcount - 1) : 1f;
 			if(progresslabel != null){
 				progresslabel.text = progress.ToString("0.00%");
 			}

@@ -37,6 +37,8 @@ namespace GameTests
 			bar.ProgressUpdate(1, 5);
 			Assert.Equal("25.00%", label.text);
 			Assert.Equal(0.25f, fill.fillAmount);
+			bar.ProgressUpdate(0, 1);
+			Assert.Equal("100.00%", label.text);
 
 			AssetBundleUtility.AysncLoad();
 			Assert.Equal("http://assets.example/escapeprison2/import/AssetBundles/", AssetBundleManager.BaseDownloadingURL);

@@ -36,6 +36,8 @@ namespace GameTests
 			Assert.True(rig.BgCam.IsUpEffect && Blur(rig.BgCam) && !Blur(rig.UpCam));
 
 			rig.UpCam.SetBloomValue(0.9f, 3f, 0f);
+			rig.UpCam.SetBloomValue(0.8f);
+			Assert.Equal(3f, Bloom(rig.UpCam).intensity);
 			up.AllClose();
 			Assert.True(Bloom(rig.BgCam).enabled);
 			Assert.False(Bloom(rig.UpCam).enabled);
@@ -51,11 +53,16 @@ namespace GameTests
 			Assert.False(Get<FxPro>(rig.UpCam, "fxpro").enabled);
 			Assert.Empty(EngineHost.Errors);
 
-			// CameraFOV scales 115° with the screen height (1136 px here) against 960 px.
+			// CameraFOV scales 115° with the screen height (1136 px here, on a 640 px width) against 960 px.
 			var cam = new GameObject("Camera3D").AddComponent<Camera>();
 			cam.gameObject.AddComponent<CameraFOV>();
 			EngineHost.Step();
 			Assert.Equal(115f * Screen.height / 960f, cam.fieldOfView, 3);
+			EngineHost.SetScreenSize(1080, 1920);
+			cam = new GameObject("Camera3D").AddComponent<Camera>();
+			cam.gameObject.AddComponent<CameraFOV>();
+			EngineHost.Step();
+			Assert.Equal(115f * 640f * 1920f / 1080f / 960f, cam.fieldOfView, 3);
 		}
 	}
 }

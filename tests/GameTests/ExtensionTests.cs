@@ -63,6 +63,9 @@ namespace GameTests
 			Assert.True(button.gameObject.activeSelf);
 			Assert.Equal(Color.gray, button.color);
 			Assert.Equal(Color.gray, caption.color);
+			button.SetActive(true, true);
+			Assert.Equal(Color.white, button.color);
+			Assert.Equal(Color.white, caption.color);
 			button.SetActive(false, false);
 			Assert.False(button.gameObject.activeSelf);
 
@@ -71,7 +74,23 @@ namespace GameTests
 			sprite.SetColor(0.5f);
 			Assert.Equal(new Color(1f, 0f, 0f, 0.5f), sprite.color);
 			caption.SetColor(0.25f);
-			Assert.Equal(new Color(Color.gray.r, Color.gray.g, Color.gray.b, 0.25f), caption.color);
+			Assert.Equal(new Color(Color.white.r, Color.white.g, Color.white.b, 0.25f), caption.color);
+		}
+
+		[Fact]
+		public void ColourAndVectorSettersChangeTheCallersValue()
+		{
+			var colour = Color.red;
+			colour.SetHue(0.5f);
+			Assert.Equal(new Color(0f, 1f, 1f), colour);
+			colour.SetSaturation(0f);
+			Assert.Equal(Color.white, colour);
+			colour.SetValue(0f);
+			Assert.Equal(Color.black, colour);
+			var position = Vector3.one;
+			position.SetX(2f);
+			position.SetY(3f);
+			Assert.Equal(new Vector3(2f, 3f, 1f), position);
 		}
 
 		[Fact]

@@ -21,7 +21,7 @@ namespace GameTests
 			EngineHost.OnSceneLoad("UI", scene => new GameObject("UI Root"));
 			var merge = new GameObject().AddComponent<SceneMerge>();
 			Set(merge, "scenedata", Stages("Stage00", "Stage01", "Stage06", "Stage07", "Stage08"));
-			merge.loadscenes = new List<string> { "UI" };
+			merge.loadscenes = new List<string> { "UI", "Menu" };
 			EngineHost.Step();
 
 			Assert.Equal("SceneMerge", merge.gameObject.name);
@@ -34,6 +34,13 @@ namespace GameTests
 			var loading = SceneMerge.LoadScenes();
 			Assert.True(EngineHost.RunUntil(() => SceneMerge.GetSceneRootObject("UI").Exists(go => go.name == "UI Root"), 2f));
 			Assert.Equal("UI", SceneMerge.GetScene("UI").name);
+
+			// Loading again, with both open, unloads them and keeps the new ones.
+			EngineHost.Step(5);
+			var old = SceneMerge.GetSceneRootObject("UI")[0];
+			SceneMerge.LoadScenes();
+			Assert.True(EngineHost.RunUntil(() => old == null && SceneMerge.GetSceneRootObject("UI").Exists(go => go.name == "UI Root"), 2f));
+			Assert.DoesNotContain(EngineHost.Errors, e => e.Contains("Exception"));
 		}
 
 		[Fact]
