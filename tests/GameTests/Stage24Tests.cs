@@ -79,7 +79,7 @@ namespace GameTests
 
 			// The flick lock: the clock on the status bar plus 50 minutes, its digits one per display.
 			var pad = StagePuzzles.Pad<Tenkey2DFlick>(rig, "箱(アイテム)");
-			if (DateTime.Now.Second >= 57) Thread.Sleep(4000);   // the code must not change minute while it is typed
+			if (DateTime.Now.Second >= 57) { Thread.Sleep(4000); EngineHost.Step(); }   // the code must not change minute while it is typed; a frame redraws the clock
 			var shown = TimeSpan.Parse(rig.UI.GetStatus.GetTime());
 			string code = DateTime.Today.Add(shown).AddMinutes(50).ToString("HHmm");
 			void Flick(int display, int steps) { for (int s = 0; s < steps; s++) rig.Press(pad, "OnTenKey", StagePuzzles.Key(pad, display.ToString())); }
