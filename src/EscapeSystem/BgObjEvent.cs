@@ -96,8 +96,8 @@ namespace EscapeSystem
 		public Collider GetColl3D{get{ if(coll3d == null){ coll3d = CacheGameObject.GetComponent<Collider>(); } return coll3d;}}
 		public Collider2D GetColl2D{get{ if(coll2d == null){  coll2d = CacheGameObject.GetComponent<Collider2D>(); } return coll2d; }}
 		public bool IsRender{
-			// The getter throws if the object has no Renderer; only the setter checks for null.
-			get{ if(render == null){ render = CacheGameObject.GetComponent<Renderer>(); } return render.enabled; }
+			// Without a Renderer the getter reports false and the setter does nothing.
+			get{ if(render == null){ render = CacheGameObject.GetComponent<Renderer>(); } return render != null && render.enabled; }
 			set{ if(render == null){ render = CacheGameObject.GetComponent<Renderer>();  } if(render != null){ render.enabled = value; } }
 		}
 

@@ -270,11 +270,9 @@ namespace EscapeSystem
 					bggroup.CacheGameObject.SetActive(false);
 				}
 			}
-			// The group is chosen only when none is current yet; otherwise all groups stay hidden.
-			if(nowobj == null){
-				nowobj = bggroups[id].CacheGameObject;
-				nowobj.SetActive(true);
-			}
+			// The requested group is shown and becomes current, whichever group was current before.
+			nowobj = bggroups[id].CacheGameObject;
+			nowobj.SetActive(true);
 		}
 
 

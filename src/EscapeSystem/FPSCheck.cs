@@ -17,7 +17,8 @@ namespace EscapeSystem
 		private void Start()
 		{
 			farencount = 0;
-			prevtime = 0;
+			// Timed from the frame before this one, as the first Update counts this frame.
+			prevtime = Time.realtimeSinceStartup - Time.deltaTime;
 		}
 		
 		private void Update()

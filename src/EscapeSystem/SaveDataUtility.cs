@@ -257,9 +257,14 @@ namespace EscapeSystem
 			string[] loadtxts = File.ReadAllLines(filepath, enc_utf8);
 			Debug.Log ("データ読み込み開始");
 			for(int i=0; i< loadtxts.Length; ++i){
-				// Each line is split on the arrow that WriteFile writes, giving the key first and
-				// the value second.
-				string[] splstrs = loadtxts [i].Split ('→');
+				// Each entry is split on the arrow that WriteFile writes, giving the key first and
+				// the value second. A value that held a line break goes on over the following
+				// lines that have no arrow.
+				string line = loadtxts [i];
+				while (i + 1 < loadtxts.Length && loadtxts [i + 1].IndexOf ('→') < 0) {
+					line += "\n" + loadtxts [++i];
+				}
+				string[] splstrs = line.Split ('→');
 
 				Debug.Log(splstrs[0] + "----->" + splstrs[1]);
 				string key = splstrs [0];

@@ -120,11 +120,12 @@ namespace EscapeSystem
         /// </summary>
         public bool IsRender
         {
-            // The Renderer is fetched on first use and then cached.
+            // The Renderer is fetched on first use and then cached; without one the getter reports
+            // false.
             get
             {
                 if (render == null) { render = CacheGameObject.GetComponent<Renderer>(); }
-                return render.enabled;
+                return render != null && render.enabled;
             }
             set
             {
@@ -238,7 +239,7 @@ namespace EscapeSystem
 
             if (anima != null)
             {
-                anima.Play(animaname, 0, 0);
+                anima.Play(animaname, layer, 0);
             }
         }
 

@@ -443,11 +443,12 @@ namespace EscapeSystem
 					nowobj.Show();	
 				}
 				// Angles are read again after the optional view Show, so joystick rotation
-				// continues from the rotation that Show left; the joystick is enabled only for
-				// Item views.
+				// continues from the rotation that Show left (its yaw into x, its pitch into y);
+				// the joystick is enabled only for Item views.
 				if(nowobj.dimensiontype == UpObj.DimensionType.Three)
 				{
-					upobjrote = nowobj.LocalRotation.eulerAngles;
+					Vector3 angles = nowobj.LocalRotation.eulerAngles;
+					upobjrote = new Vector3(angles.y, angles.x, 0);
 					manager.GetUIManager.ToolBar.JoyStickActive (nowobj.upobjtype == UpObj.UpObjType.Item);
 				}
 

@@ -30,6 +30,13 @@ namespace GameTests
 			rig.Arrow(true);
 			Assert.Equal("机", rig.CurrentGroup);
 			Assert.False(bed.IsPillowUp);
+
+			// The first event background replaces the current one.
+			int toilet = rig.Manager.GetBgObj.GroupList.FindIndex(g => g.Tag == "トイレ");
+			rig.Manager.GetBgObj.FirstEventGroupActive(toilet);
+			Assert.Equal("トイレ", rig.CurrentGroup);
+			Assert.True(rig.Bg("トイレ", "トイレ").gameObject.activeInHierarchy);
+			Assert.False(rig.Bg("机", "机").gameObject.activeInHierarchy);
 		}
 
 		[Fact]

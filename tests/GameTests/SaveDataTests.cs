@@ -39,6 +39,7 @@ namespace GameTests
 			SaveDataUtility.SetInt("エンド", 2);
 			SaveDataUtility.SetFloat("volume", 0.25f);
 			SaveDataUtility.SetString("name", "囚人");
+			SaveDataUtility.SetString("memo", "1行目\n2行目\n");
 			SaveDataUtility.SetVector3("pos", new Vector3(3f, 4.5f, -1f));
 			SaveDataUtility.SetTransform("cell", cell);
 			SaveDataUtility.SetInt("エンド", 1);
@@ -50,6 +51,7 @@ namespace GameTests
 			Assert.Equal(1, SaveDataUtility.GetInt("エンド"));
 			Assert.Equal(0.25f, SaveDataUtility.GetFloat("volume"));
 			Assert.Equal("囚人", SaveDataUtility.GetString("name"));
+			Assert.Equal("1行目\n2行目\n", SaveDataUtility.GetString("memo"));
 			Assert.Equal(new Vector3(3f, 4.5f, -1f), SaveDataUtility.GetVector3("pos"));
 			Assert.Equal(new Vector3(1.5f, -2f, 0f), SaveDataUtility.GetLocalPos("cell", Vector3.zero));
 			Assert.Equal(new Vector3(2f, 2f, 1f), SaveDataUtility.GetLocalScale("cell", Vector3.zero));

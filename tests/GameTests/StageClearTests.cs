@@ -81,5 +81,18 @@ namespace GameTests
 			EngineHost.Run(1f);
 			Assert.Equal("Stage02", SceneManager.GetActiveScene().name);
 		}
+
+		[Fact]
+		public void TheHalfOpenDoorRunsTheCallersStepWhenItsAnimationEnds()
+		{
+			var rig = StageRig.Start<GameStage01>("Stage01", StageLifecycleTests.Stage01);
+			int finished = 0;
+			rig.Door.SetHalfOpen(() => finished++);
+			Assert.True(Playing(rig, "半開き"));
+			rig.Door.gameObject.SendMessage("HalfOpenFinish");   // the clip's animation event
+			Assert.Equal(1, finished);
+			rig.Door.HalfOpenWait();
+			Assert.True(Playing(rig, "半開き(待機)"));
+		}
 	}
 }

@@ -68,6 +68,18 @@ namespace GameTests
 			Assert.True(angles.y > 0.1f, angles.ToString());
 			Assert.Equal(0f, angles.x, 3);
 
+			// A view whose Show tilts it keeps that tilt as the stick turns it.
+			var view = up.GetUpObj("缶詰(アイテム)");
+			view.SetShowEvent(() => view.LocalRotation = Quaternion.Euler(30f, 0f, 0f));
+			up.AllClose();
+			up.Show("缶詰(アイテム)");
+			stick.JoyStickDown();
+			EngineHost.Step(3);
+			stick.JoyStickUp();
+			angles = up.NowUpObjRotation.eulerAngles;
+			Assert.Equal(30f, angles.x, 3);
+			Assert.True(angles.y > 0.1f, angles.ToString());
+
 			up.AllClose();
 			Assert.False(stick.IsActive);
 			up.Show("机");
@@ -86,6 +98,20 @@ namespace GameTests
 			up.UpObjAnimationReset("箱", 1);
 			Assert.True(anima.GetCurrentAnimatorStateInfo(1).IsName("リセット"));
 			Assert.False(anima.GetCurrentAnimatorStateInfo(0).IsName("リセット"));
+
+			// A part of a view does the same.
+			var part = new GameObject("蓋").AddComponent<EscapeSystem.UpObjEvent>();
+			Set(part, "anima", anima = part.gameObject.AddComponent<Animator>());
+			part.AnimationReset(1);
+			Assert.True(anima.GetCurrentAnimatorStateInfo(1).IsName("リセット"));
+			Assert.False(anima.GetCurrentAnimatorStateInfo(0).IsName("リセット"));
+		}
+
+		[Fact]
+		public void APartWithoutARendererReadsAsNotDrawn()
+		{
+			Assert.False(new GameObject("蓋").AddComponent<EscapeSystem.UpObjEvent>().IsRender);
+			Assert.False(new GameObject("枕").AddComponent<EscapeSystem.BgObjEvent>().IsRender);
 		}
 	}
 }

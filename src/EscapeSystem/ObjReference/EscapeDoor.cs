@@ -109,6 +109,7 @@ namespace EscapeSystem.ObjReference
 
 		public void SetHalfOpen(Action finished)
 		{
+			this.halfopenfinished = finished;
 			this.AnimationPlay("半開き");
 		}
 
@@ -129,9 +130,16 @@ namespace EscapeSystem.ObjReference
 			this.AnimationPlay("半開き(待機)");
 		}
 
+		/// <summary>
+		/// The half-open animation's end: runs the callback that SetHalfOpen was given.
+		/// </summary>
 		private void HalfOpenFinish()
 		{
 			this.ishalfopen = true;
+			if (this.halfopenfinished != null)
+			{
+				this.halfopenfinished();
+			}
 		}
 
 		private IEnumerator IFade()
@@ -176,6 +184,8 @@ namespace EscapeSystem.ObjReference
 		private BaseGameManager manager;
 
 		private bool ishalfopen;
+
+		private Action halfopenfinished;
 
 		private float fadetime;
 
