@@ -19,12 +19,13 @@ public class FlickTest : MonoBehaviour
 	private void Awake()
 	{
 		this.self = base.transform;
+		this.interval = Time.deltaTime * 10f;
 	}
 
 	private void Update()
 	{
 		// A release within the interval after the press counts as a flick; interval is ten frame
-		// times, read once at construction.
+		// times, read once in Awake.
 		if (Time.realtimeSinceStartup - this.starttime <= this.interval && this.isrelease)
 		{
 			this.isrelease = false;
@@ -130,5 +131,5 @@ public class FlickTest : MonoBehaviour
 
 	private Vector3 flickdir;
 
-	private float interval = Time.deltaTime * 10f;
+	private float interval;
 }

@@ -182,11 +182,11 @@ public class InputEventTrigger : MonoBehaviour
 			if (upobjlayers.value.HasFlag(layer))
 			{
 				if (Input.GetMouseButtonDown(0))
-					ButtonDown(hit.transform, point);
+					ButtonDown(hit.transform, hit.point);
 				else if (Input.GetMouseButton(0))
 					ButtonMove(hit.transform);
 				else if (Input.GetMouseButtonUp(0))
-					ButtonUp(hit.transform, point);
+					ButtonUp(hit.transform, hit.point);
 			}
 			else
 				ButtonMoved ();
@@ -207,11 +207,11 @@ public class InputEventTrigger : MonoBehaviour
 			if (hitedlayer.value.HasFlag(layer))
 			{
 				if (touch.phase == TouchPhase.Began)
-					ButtonDown(hit.transform, touch.position);
+					ButtonDown(hit.transform, point);
 				else if (touch.phase == TouchPhase.Moved)
 					ButtonMove(hit.transform);
 				else if (touch.phase == TouchPhase.Ended)
-					ButtonUp(hit.transform, touch.position);
+					ButtonUp(hit.transform, point);
 			}
 			else
 				ButtonMoved ();
@@ -231,11 +231,11 @@ public class InputEventTrigger : MonoBehaviour
 			if (upobjlayers.value.HasFlag(layer))
 			{
 				if (touch.phase == TouchPhase.Began)
-					ButtonDown(hit.transform, touch.position);
+					ButtonDown(hit.transform, hit.point);
 				else if (touch.phase == TouchPhase.Moved)
 					ButtonMove(hit.transform);
 				else if (touch.phase == TouchPhase.Ended)
-					ButtonUp(hit.transform, touch.position);
+					ButtonUp(hit.transform, hit.point);
 			}
 			else
 				ButtonMoved ();

@@ -142,14 +142,15 @@ namespace UI {
 
 
         /// <summary>
-        /// Besides stopping the coroutine, this hides the send button and shows the bottom toolbar
-        /// again. It runs even when nothing is playing.
+        /// Besides stopping the coroutine and clearing the line it left, this hides the send button
+        /// and shows the bottom toolbar again. It runs even when nothing is playing.
         /// </summary>
         private void StopCoroutine() {
             if(nowmethod != null) {
                 StopCoroutine(nowmethod);
                 nowmethod = null;
                 IsActive = false;
+                windowlabel.Label = string.Empty;
             }
 
             IsSendButtonColl = false;

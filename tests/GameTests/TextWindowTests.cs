@@ -43,9 +43,13 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void AnUnknownEntryOnlyLogsAnErrorAndATappedTypingLineCompletesAtOnce()
+		public void AnUnknownEntryOnlyLogsAnErrorATappedTypingLineCompletesAtOnceAndANewEntryTypesOnAClearLine()
 		{
-			var rig = StageRig.Start<GameStage00>("Stage00", r => r.Text("ステージ0", "遅い", "ゆっくり話す").dataobjs[0].sendspeed = 0.1f);
+			var rig = StageRig.Start<GameStage00>("Stage00", r =>
+			{
+				r.Text("ステージ0", "遅い", "ゆっくり話す").dataobjs[0].sendspeed = 0.1f;
+				r.Text("ステージ0", "次", "次の話").dataobjs[0].sendspeed = 0.1f;
+			});
 			var window = rig.TextWindow;
 			var label = Get<UITextWindowLabel>(window, "windowlabel");
 
@@ -63,6 +67,11 @@ namespace GameTests
 			Assert.True(window.IsWait);
 			Assert.Equal(new[] { "ゆっくり話す" }, rig.ReadText());
 			Assert.False(window.IsActive);
+
+			rig.Manager.TextWindowShow("ステージ0", "遅い");
+			EngineHost.Step(4);
+			rig.Manager.TextWindowShow("ステージ0", "次");
+			Assert.Equal(new[] { "次の話" }, rig.ReadText());
 		}
 	}
 }

@@ -62,9 +62,10 @@ namespace GameTests
 			stick.JoyStickDown();
 			EngineHost.MousePosition = ui.WorldToScreenPoint(stick.transform.position + new Vector3(1f, 0, 0));
 			EngineHost.Step(3);
-			stick.JoyStickUp();
-			Vector3 angles = up.NowUpObjRotation.eulerAngles;
 			Assert.True(stick.Axis.x > 0);
+			stick.JoyStickUp();
+			Assert.Equal(Vector2.zero, stick.Axis);
+			Vector3 angles = up.NowUpObjRotation.eulerAngles;
 			Assert.True(angles.y > 0.1f, angles.ToString());
 			Assert.Equal(0f, angles.x, 3);
 

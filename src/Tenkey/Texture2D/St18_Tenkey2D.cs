@@ -65,6 +65,8 @@ namespace Tenkey.Texture2D
 			//もう入力できなければ
 			if (IsAnswer)return;
 
+			AudioController.Play("入力");
+
 			key.IsColl = false;
 			
 			// Up steps back one, wrapping from 0 to the last sprite; e.g. with 10 sprites 0
@@ -99,11 +101,10 @@ namespace Tenkey.Texture2D
 			if (tenkeysysteminfo == null)return;
 			if (tenkeysysteminfo.Count == 0)return;
 
-			// Unlike the base, the display stays visible and no open animation plays; animafinish
-			// must not be null.
+			// Unlike the base, the display stays visible and no open animation plays.
 			SetLampActive(TenkeySystemInfo.Success,true);
 
-			animafinish();
+			if (animafinish != null)animafinish();
 		}
 		
 		/// <summary>

@@ -147,7 +147,7 @@ namespace Tenkey.Texture2D
 				if(animafinish != null)openanima.SetOnFinished(() => {animafinish();});
 				openanima.PlayForward();
 			}
-			else animafinish();
+			else if (animafinish != null) animafinish();
 		}
 
 		/// <summary>
@@ -184,8 +184,9 @@ namespace Tenkey.Texture2D
 			if (tenkeysysteminfo == null) return;
 			if (tenkeysysteminfo.Count == 0) return;
 
-			// index cast must fall inside the lamp list or this throws.
-			tenkeysysteminfo[(int)index].SetActive(isactive);
+			// A lamp the list does not hold (success on a one-lamp keypad) is skipped.
+			if ((int)index < tenkeysysteminfo.Count)
+				tenkeysysteminfo[(int)index].SetActive(isactive);
 
 			//当りのLampが付いたらコリジョンを切る
 			if (isactive && index == TenkeySystemInfo.Success)
@@ -209,9 +210,9 @@ namespace Tenkey.Texture2D
 			if (tenkeysysteminfo == null) return;
 			if (tenkeysysteminfo.Count == 0) return;
 
-			// On reopen, input is restored only if the lamp at index 1 is off, so a solved keypad
-			// stays locked.
-			if (!tenkeysysteminfo[1].activeSelf)
+			// On reopen, input is restored only if the lamp at index 1 is off or missing (a
+			// one-lamp keypad), so a solved keypad stays locked.
+			if (tenkeysysteminfo.Count <= 1 || !tenkeysysteminfo[1].activeSelf)
 			{
 				SetLampActive(TenkeySystemInfo.Err,false);
 				SetColl2DEnable(true);

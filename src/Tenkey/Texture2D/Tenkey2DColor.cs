@@ -37,6 +37,7 @@ namespace Tenkey.Texture2D
 		{
 			if (IsAnswer)
 				return;
+			AudioController.Play("入力");
 			key.IsColl = false;
 			StartCoroutine (IOnTenKey (key, () => {
 				int tapcount = tapcounts[key.Number];
