@@ -457,7 +457,7 @@ public class GameStage10 : BaseGameManager
 				ishit = true;
 				swipecount++;
 			}
-			else
+			else if ( !upballsurface.GetColl2D.bounds.Point2DContains( InputEventTrigger.UpTapPoint ) )
 			{
 				ishit = false;
 			}
@@ -466,7 +466,7 @@ public class GameStage10 : BaseGameManager
 			{
 				// Each counted swipe fades the ball by 0.2 alpha; after 5, the alpha has dropped
 				// by 1.0 and the ball is replaced by the exposed surface.
-				upironball.SetColor( upironball.color.a - 0.2f );
+				upironball.SetColor( 1f - 0.2f * swipecount );
 				// Sanding makes the secret hole tappable.
 				itemsecrethole.IsColl = true;
 

@@ -315,7 +315,7 @@ public class GameStage13 : BaseGameManager
             ishit = true;
             dragcount ++;
         }
-        else
+        else if(!upmatch_check.bounds.Point2DContains((Vector2)InputEventTrigger.UpTapPoint))
         {
             ishit = false;
         }

@@ -222,7 +222,7 @@ public class GameStage14 : BaseGameManager
 			GetUpScreen.RemoveUpObj("歯磨き粉(アイテム)");
 		}
 		// 釘あったら
-		else if(Session.GetBoolean("釘(アイテム)",false))
+		else if(Session.GetBoolean("釘(アイテム)",false) && uptoothpaste.IsActive)
 		{
 			// 釘磨いた.
 			Session.SetBoolean("磨いた",true);

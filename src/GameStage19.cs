@@ -365,7 +365,7 @@ public class GameStage19 : BaseGameManager
         if (Session.GetBoolean("正解", false))
             return;
         GetUIManager.GetTextWindow.OnClose();
-        turncounts.Add(righttrun == true ? 0 : 1);
+        turncounts.Add(righttrun == true ? 1 : 0);
         EventLock(ToolBarType.All, true);
         StartCoroutine(IOrnamentRote(righttrun));
     }

@@ -233,12 +233,12 @@ public class GameStage21 : BaseGameManager
 				}
 				ishit = true;
 				swipecount ++;
-			} else {
+			} else if (!_ishit) {
 				ishit = false;
 			}
 
 			if (ishit) {
-				upnoterub.SetColor (upnoterub.color.a + 1f / swipemaxcount);
+				upnoterub.SetColor ((float)swipecount / swipemaxcount);
 				// Finishing consumes the pencil and sets the flag the page-3 text reads.
 				if (swipecount >= swipemaxcount) {
 					//浮かび上がるフラグを立てる

@@ -115,8 +115,11 @@ namespace GameTests
 			EngineHost.TouchEnd();
 			EngineHost.Step(2);
 			Assert.DoesNotContain("st_13_マッチ", AudioController.Played);
-			var strike = Enumerable.Range(0, 7).Select(i => new Vector3(-1.0f + i * 0.3f, 0)).Append(new Vector3(0.5f, 0)).Append(new Vector3(0.8f, 0));
-			StagePuzzles.Drag(rig, strike.ToArray());
+			// A pass that stays on the strip strikes once; the second pass lights the match.
+			var pass = Enumerable.Range(0, 7).Select(i => new Vector3(-1.0f + i * 0.3f, 0)).ToArray();
+			StagePuzzles.Drag(rig, pass.Concat(new[] { 0.9f, 1.0f, 0.9f, 1.0f }.Select(x => new Vector3(x, 0))).Concat(pass.Reverse()).ToArray());
+			Assert.DoesNotContain("st_13_マッチ", AudioController.Played);
+			StagePuzzles.Drag(rig, pass);
 			Assert.Contains("st_13_マッチ", AudioController.Played);
 			Assert.Null(rig.Box("マッチ箱(アイテム)"));
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));

@@ -57,6 +57,15 @@ namespace GameTests
 				Assert.False(rig.Up("洗面台", "布").IsActive);
 				Assert.Equal(new[] { "布" }, rig.ReadText());
 				StagePuzzles.CloseUps(rig);
+				// The nail on the bare cloth does nothing: the paste must go on first.
+				rig.SelectItem("布(アイテム)");
+				rig.SelectItem("布(アイテム)");
+				rig.ReadText();
+				rig.SelectItem("釘(アイテム)");
+				rig.TapUp("布(アイテム)", "布");
+				Assert.False(Session.GetBoolean("磨いた"));
+				Assert.NotNull(rig.Box("布(アイテム)"));
+				StagePuzzles.CloseUps(rig);
 				rig.TapBg("トイレ", "洗面台");
 				rig.ReadText();
 				rig.TapUp("洗面台", "歯磨き粉");

@@ -1,4 +1,4 @@
-// S19: the cutter's lever slid to cut the newspaper, the parcel unwrapped, the ornament turned L,R,L,L,R for the key.
+// S19: the cutter's lever slid to cut the newspaper, the parcel unwrapped, the ornament turned R,L,R,R,L for the key.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -81,15 +81,15 @@ namespace GameTests
 			Assert.NotNull(rig.Box("置物(アイテム)"));
 			Assert.Equal(new[] { "置物" }, rig.ReadText());
 
-			// A wrong first turn (right) is dropped: the ornament opens only after all of left, right, left, left, right.
+			// A wrong first turn (left) is dropped: the ornament opens only after all of right, left, right, right, left.
 			var key = rig.Up("置物(アイテム)", "牢屋の鍵");
-			rig.TapUp("置物(アイテム)", "右");
+			rig.TapUp("置物(アイテム)", "左");
 			EngineHost.Run(0.7f);
 			Assert.False(rig.Up("置物(アイテム)", "上_回転").IsActive);
-			foreach (string turn in new[] { "左", "右", "左", "左" }) { rig.TapUp("置物(アイテム)", turn); EngineHost.Run(0.7f); }
+			foreach (string turn in new[] { "右", "左", "右", "右" }) { rig.TapUp("置物(アイテム)", turn); EngineHost.Run(0.7f); }
 			Assert.False(key.IsActive);
 			Assert.False(Session.GetBoolean("正解"));
-			rig.TapUp("置物(アイテム)", "右");
+			rig.TapUp("置物(アイテム)", "左");
 			Assert.True(EngineHost.RunUntil(() => rig.TextWindow.IsActive, 3f));
 			Assert.True(Session.GetBoolean("正解"));
 			Assert.True(key.IsActive);

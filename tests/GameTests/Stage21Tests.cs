@@ -90,6 +90,10 @@ namespace GameTests
 			rig.TapUp("ノート(アイテム)", "3P");
 			Assert.True(rig.Up("ノート(アイテム)", "鉛筆").IsActive);
 			Vector3 hit = rig.Up("ノート(アイテム)", "判定").transform.position, off = hit + new Vector3(1.5f, 0f, 0f);
+			// A stroke that stays in the area counts once, however long it rubs there.
+			StagePuzzles.Path(rig.UpCam.GetCamera, Enumerable.Range(0, 21).Select(i => i == 0 ? off : hit + Vector3.up * (i % 2) * 0.1f).ToArray());
+			Assert.False(Session.GetBoolean("浮かび上がる"));
+			Assert.Equal(0.1f, rig.Up("ノート(アイテム)", "こする").GetComponent<SpriteRenderer>().color.a, 3);
 			StagePuzzles.Path(rig.UpCam.GetCamera, Enumerable.Range(0, 21).Select(i => i % 2 == 0 ? hit : off).ToArray());
 			Assert.True(Session.GetBoolean("浮かび上がる"));
 			Assert.Null(rig.Box("鉛筆(アイテム)"));
