@@ -85,7 +85,7 @@ namespace UI
             // when this runs.
             stagenumber_label.text = manager.GetUIManager.ToolBar.Topbar.StageNumberLabel;
             IsAnswewr = false;
-            stageid = (int)SceneMerge.GetActiveSceneID();
+            stageid = SceneMerge.GetActiveSceneID();
             hinttag = PublicMethod.StringBuild("hint");
             answertag = PublicMethod.StringBuild("answer");
         }

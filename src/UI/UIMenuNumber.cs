@@ -16,7 +16,7 @@ namespace UI
             // Scene id 7 gives "07". stageids[0] gets the ones digit (7) and stageids[1] gets the
             // tens digit (0), so the list order must be ones first. Ids of 100 or more give three
             // characters, and only the first two are used.
-            string stageid = ((int)SceneMerge.GetActiveSceneID()).ToString("d2");
+            string stageid = SceneMerge.GetActiveSceneID().ToString("d2");
             int stageid1 = 0;
             int stageid2 = 0;
 

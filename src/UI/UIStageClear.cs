@@ -193,7 +193,7 @@ namespace UI
 
             // Same digit split as UIMenuNumber: numbers[0] is the ones digit and numbers[1] is the
             // tens digit.
-            string stageidtext = ((int)SceneMerge.GetActiveSceneID()).ToString("d2");
+            string stageidtext = SceneMerge.GetActiveSceneID().ToString("d2");
             int stageid1 = 0;
             int stageid2 = 0;
 

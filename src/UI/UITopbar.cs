@@ -109,7 +109,7 @@ namespace UI
         
         public void Init(string bgname)
         {
-            int stageid = (int)SceneMerge.GetActiveSceneID();
+            int stageid = SceneMerge.GetActiveSceneID();
 
             if (is1digit)
             {
