@@ -175,8 +175,7 @@ public class InputEventTrigger : MonoBehaviour
 	{
 		RaycastHit hit;
 		Ray ray = upcamera.ScreenPointToRay (point);
-		var flag = Physics.Raycast(ray, out hit, Mathf.Infinity);
-		if (flag)
+		if (Physics.Raycast(ray, out hit, Mathf.Infinity))
 		{
 			var layer = 1 << hit.transform.gameObject.layer;
 			if (upobjlayers.value.HasFlag(layer))
@@ -224,8 +223,7 @@ public class InputEventTrigger : MonoBehaviour
 	{
 		RaycastHit hit;
 		Ray ray = upcamera.ScreenPointToRay(touch.position);
-		var flag = Physics.Raycast(ray, out hit, Mathf.Infinity);
-		if (flag)
+		if (Physics.Raycast(ray, out hit, Mathf.Infinity))
 		{
 			var layer = 1 << hit.transform.gameObject.layer;
 			if (upobjlayers.value.HasFlag(layer))

@@ -135,9 +135,7 @@ public class JoyStick : MonoBehaviour {
         float dx = to.x - from.x;
         float dy = to.y - from.y;
 
-        float rad = Mathf.Atan2(dy, dx);
-
-        return rad;
+        return Mathf.Atan2(dy, dx);
     }
 
 

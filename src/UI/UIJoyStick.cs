@@ -121,8 +121,7 @@ namespace UI {
             float dx = to.x - from.x;
             float dy = to.y - from.y;
 
-            float rad = Mathf.Atan2(dy, dx);
-            return rad;
+            return Mathf.Atan2(dy, dx);
         }
 
     }

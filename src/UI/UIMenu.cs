@@ -291,9 +291,7 @@ namespace UI
         [ EditorCall ] public void OnOtherEscape()
         {
             if (button.escape != null) { button.escape.EventExecute(); }
-            string escape_url = string.Empty;
-
-            escape_url = "https://apps.example/escape";
+            string escape_url = "https://apps.example/escape";
 
             Application.OpenURL( escape_url );
         }

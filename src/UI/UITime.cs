@@ -65,8 +65,7 @@ namespace UI
         /// </summary>
         public string GetAddMinutes(double addminutes)
         {
-            var date = GetNowTime;
-            return date.AddMinutes( addminutes ).ToShortTimeString();
+            return GetNowTime.AddMinutes( addminutes ).ToShortTimeString();
         }
 	}
 }
