@@ -17,7 +17,7 @@ public class DragRotation : MonoBehaviour
 			return;
 		}
 		this.isdown = true;
-		this.LockAtDummy();
+		this.LookAtDummy();
 		this.dummyoffset = this.dummypointer.eulerAngles.z;
 		this.discoffset = this.disc.eulerAngles.z;
 		this.count = 0;
@@ -27,7 +27,7 @@ public class DragRotation : MonoBehaviour
 		}
 	}
 
-	private void LockAtDummy()
+	private void LookAtDummy()
 	{
 		Vector3 target = (this.objetype == DragRotation.ObjType.Up) ? InputEventTrigger.UpTapPoint : InputEventTrigger.BgTapPoint;
 		this.dummypointer.LookAt(target, Vector3.forward);
@@ -39,14 +39,14 @@ public class DragRotation : MonoBehaviour
 		{
 			return;
 		}
-		this.LockAtDummy();
+		this.LookAtDummy();
 		// Disc angle is its start angle plus the pointer's angular change with the sign reversed;
 		// a pointer move from 30 to 10 degrees turns a disc at 0 to 20.
 		float z = this.discoffset + (this.dummyoffset - this.dummypointer.eulerAngles.z);
 		Vector3 eulerAngles = this.disc.eulerAngles;
 		eulerAngles.z = z;
 		this.disc.eulerAngles = eulerAngles;
-		Vector3 vector = (this.objetype == DragRotation.ObjType.Up) ? InputEventTrigger.UpTapPoint : InputEventTrigger.BgTapPoint;
+		Vector3 tappoint = (this.objetype == DragRotation.ObjType.Up) ? InputEventTrigger.UpTapPoint : InputEventTrigger.BgTapPoint;
 		// Until every collider is hit, each frame marks at most the first unhit collider under the
 		// touch.
 		if (!this.collcheck)
@@ -54,7 +54,7 @@ public class DragRotation : MonoBehaviour
 			for (int i = 0; i < this.colls.Count; i++)
 			{
 				DragRotation.CollObj collObj = this.colls[i];
-				if (collObj.GetBounds.Point2DContains(vector) && !collObj.IsHit)
+				if (collObj.GetBounds.Point2DContains(tappoint) && !collObj.IsHit)
 				{
 					collObj.IsHit = true;
 					this.lastcoll = i;
@@ -67,7 +67,7 @@ public class DragRotation : MonoBehaviour
 			// After a full lap, colliders stay disabled until the touch leaves the exit collider
 			// of the last one hit; lastcoll must be a valid index into exitcolls.
 			Bounds bounds = this.exitcolls[this.lastcoll].bounds;
-			if (!bounds.Point2DContains(vector))
+			if (!bounds.Point2DContains(tappoint))
 			{
 				this.collcheck = false;
 				for (int j = 0; j < this.colls.Count; j++)
@@ -78,8 +78,8 @@ public class DragRotation : MonoBehaviour
 		}
 		// All colliders hit counts one lap, then clears the hit marks and disables colliders so
 		// the same lap cannot count twice.
-		int num = this.colls.Count((DragRotation.CollObj element) => element.IsHit);
-		if (num == this.colls.Count)
+		int hitcount = this.colls.Count((DragRotation.CollObj element) => element.IsHit);
+		if (hitcount == this.colls.Count)
 		{
 			this.collcheck = true;
 			this.count++;

@@ -59,26 +59,26 @@ public class FlickTest : MonoBehaviour
 		// Direction snaps to an axis only when the drag lies within about 41 degrees of it (dot
 		// product at least 0.75); otherwise the previous flickdir is kept.
 		Vector3 normalized = (InputEventTrigger.BgTapPoint - this.tappoint).normalized;
-		float num = Vector3.Dot(normalized, Vector3.up);
-		float num2 = Vector3.Dot(normalized, Vector3.down);
-		float num3 = Vector3.Dot(normalized, Vector3.left);
-		float num4 = Vector3.Dot(normalized, Vector3.right);
-		if (num >= 0.75f)
+		float dotup = Vector3.Dot(normalized, Vector3.up);
+		float dotdown = Vector3.Dot(normalized, Vector3.down);
+		float dotleft = Vector3.Dot(normalized, Vector3.left);
+		float dotright = Vector3.Dot(normalized, Vector3.right);
+		if (dotup >= 0.75f)
 		{
 			this.flickdir = Vector3.up;
 			return;
 		}
-		if (num2 >= 0.75f)
+		if (dotdown >= 0.75f)
 		{
 			this.flickdir = Vector3.down;
 			return;
 		}
-		if (num3 >= 0.75f)
+		if (dotleft >= 0.75f)
 		{
 			this.flickdir = Vector3.left;
 			return;
 		}
-		if (num4 >= 0.75f)
+		if (dotright >= 0.75f)
 		{
 			this.flickdir = Vector3.right;
 		}

@@ -17,15 +17,15 @@ namespace UI
             // tens digit (0), so the list order must be ones first. Ids of 100 or more give three
             // characters, and only the first two are used.
             string stageid = SceneMerge.GetActiveSceneID().ToString("d2");
-            int stageid1 = 0;
-            int stageid2 = 0;
+            int ones = 0;
+            int tens = 0;
 
-            int.TryParse(stageid[1].ToString(), out stageid1);
-            int.TryParse(stageid[0].ToString(), out stageid2);
+            int.TryParse(stageid[1].ToString(), out ones);
+            int.TryParse(stageid[0].ToString(), out tens);
 
             // Each digit is padded again, so 7 gives the sprite "menu_number_07".
-            stageids[0].spriteName = SpriteName(stageid1.ToString("d2"));
-            stageids[1].spriteName = SpriteName(stageid2.ToString("d2"));
+            stageids[0].spriteName = SpriteName(ones.ToString("d2"));
+            stageids[1].spriteName = SpriteName(tens.ToString("d2"));
         }
 
         string SpriteName(string spritename)

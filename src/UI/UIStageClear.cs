@@ -194,14 +194,14 @@ namespace UI
             // Same digit split as UIMenuNumber: numbers[0] is the ones digit and numbers[1] is the
             // tens digit.
             string stageidtext = SceneMerge.GetActiveSceneID().ToString("d2");
-            int stageid1 = 0;
-            int stageid2 = 0;
+            int ones = 0;
+            int tens = 0;
 
-            int.TryParse(stageidtext[1].ToString(), out stageid1);
-            int.TryParse(stageidtext[0].ToString(), out stageid2);
+            int.TryParse(stageidtext[1].ToString(), out ones);
+            int.TryParse(stageidtext[0].ToString(), out tens);
 
-            numbers[0].spriteName = PublicMethod.StringBuild("menu_number_", stageid1.ToString("d2"));
-            numbers[1].spriteName = PublicMethod.StringBuild("menu_number_", stageid2.ToString("d2"));
+            numbers[0].spriteName = PublicMethod.StringBuild("menu_number_", ones.ToString("d2"));
+            numbers[1].spriteName = PublicMethod.StringBuild("menu_number_", tens.ToString("d2"));
         }
 
         /// <summary>

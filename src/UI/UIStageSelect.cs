@@ -44,28 +44,28 @@ namespace UI
 
 				if (coll2d == null) coll2d = cache_gameobj.GetComponent<Collider2D>();
 
-				int num = 0;
+				int number = 0;
 
 				// Numbers come from the object name, so "Stage05" gives 5. A name that doesn't
 				// parse gives 0, and OnScene then refuses it.
 				var name = cache_gameobj.name.Replace("Stage", string.Empty);
 
-				int.TryParse(name, out num);
+				int.TryParse(name, out number);
 
-				Number = num;
+				Number = number;
 
 				number_labels.ForEach(number_label => number_label.text = Number.ToString());
 
-				var flag = PlayerPrefs.GetInt(PublicMethod.StringBuild("ステージ", Number, "_解放"), 0) == 1;
+				var unlocked = PlayerPrefs.GetInt(PublicMethod.StringBuild("ステージ", Number, "_解放"), 0) == 1;
 
-				IsButton = flag;
+				IsButton = unlocked;
 
 				var clear = PlayerPrefs.GetInt(PublicMethod.StringBuild("ステージ", Number, "_クリア"), 0) == 1;
 
 				// Each FirstOrDefault result is used without a check, so there must be one label
 				// named "NumberLabel" and one with another name.
-				number_labels.Where(number_label => number_label.name != "NumberLabel").FirstOrDefault().SetActive(!flag);
-				number_labels.Where(number_label => number_label.name == "NumberLabel").FirstOrDefault().SetActive(flag);
+				number_labels.Where(number_label => number_label.name != "NumberLabel").FirstOrDefault().SetActive(!unlocked);
+				number_labels.Where(number_label => number_label.name == "NumberLabel").FirstOrDefault().SetActive(unlocked);
 
 				// A cleared stage shows only options named "Clear"; otherwise every other option
 				// is shown.

@@ -370,12 +370,12 @@ namespace UI {
             CharaSprite c = charas.Where(chara => chara.GetPointTag == dataobj.point).FirstOrDefault();
             if(c != null) {
                 c.IsImgActive = true;
-                TextDataAsset.TextureData textdata = textasset.GetCharaData(dataobj.charatag);
-                c.SetImgSprite = textdata.chara;
+                TextDataAsset.TextureData texturedata = textasset.GetCharaData(dataobj.charatag);
+                c.SetImgSprite = texturedata.chara;
                 // The face layer is shown only when the line has a face tag.
                 c.IsFaceActive = !string.IsNullOrEmpty(dataobj.facetag);
                 if(c.IsFaceActive) {
-                    c.SetFaceSprite = textdata.GetFaceSprite(dataobj.facetag);
+                    c.SetFaceSprite = texturedata.GetFaceSprite(dataobj.facetag);
                 }
             }
         }
