@@ -149,9 +149,9 @@ namespace EscapeSystem
 		/// <returns>The max ID.</returns>
 		public int GetLocationMaxID()
 		{
-			int tmp = locationlist[GetLocationName].Count;
+			int count = locationlist[GetLocationName].Count;
 			// Takes the last ID; throws if the location's list is empty.
-			return locationlist[GetLocationName][tmp - 1];
+			return locationlist[GetLocationName][count - 1];
 		}
 
 		/// <summary>
@@ -224,13 +224,13 @@ namespace EscapeSystem
 				}
 				// Without a location key, only the tag has to match. Every group whose tag matches
 				// is shown, and the last match becomes current.
-				bool start = true;
+				bool ismatch = true;
 				if(!string.IsNullOrEmpty(locationkey)){
-					start = bggroups[i].Location == locationkey;
+					ismatch = bggroups[i].Location == locationkey;
 				}
-				start &= bggroups[i].Tag == stagetag;
-				bggroups[i].CacheGameObject.SetActive(start);
-				if(start){
+				ismatch &= bggroups[i].Tag == stagetag;
+				bggroups[i].CacheGameObject.SetActive(ismatch);
+				if(ismatch){
 					nowobj = bggroups[i].CacheGameObject;
 					GetLocationName = bggroups[i].Location;
 					GetStageTag(i);
@@ -293,11 +293,11 @@ namespace EscapeSystem
 			for(int i = 0; i < bggroups.Count;i++){
 				if(bggroups[i].Tag == stagetag){
 					for(int j = 0; j < bggroups[i].EventList.Count; j++){
-						var tmp = bggroups[i].EventList[j];
+						var objevent = bggroups[i].EventList[j];
 						// A null entry stops the search and returns null without the warning.
-						if(tmp != null){
-							if(tmp.GetEventTag == eventtag){
-								return tmp;
+						if(objevent != null){
+							if(objevent.GetEventTag == eventtag){
+								return objevent;
 							}
 						}else{
 							return null;
@@ -314,9 +314,9 @@ namespace EscapeSystem
 
 		public T GetBgObjEventComponent<T>(string stagetag,string eventtag) where T : Component
 		{
-			var obj = GetBgObjEvent(stagetag,eventtag);
-			if(obj != null){
-				return obj.GetComponent<T>();
+			var objevent = GetBgObjEvent(stagetag,eventtag);
+			if(objevent != null){
+				return objevent.GetComponent<T>();
 			}
 			Debug.LogWarningFormat("{0}に{1}はありません！！",stagetag,eventtag);
 			return null;

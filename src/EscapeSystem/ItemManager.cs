@@ -173,8 +173,8 @@ namespace EscapeSystem
 
 			// Records name and tag of every filled box in bar order, then calls ItemUsed on all
 			// boxes, so the result must reach SetCacheItem or those items are lost.
-			List<ItemBox> notfind_item = itemboxs.Where(itembox => itembox.IsItem).ToList();
-			notfind_item.ForEach(item => cacheinfo.Add(new ItemInfo(item.ItemName, item.ItemUpobjTag)));
+			List<ItemBox> find_item = itemboxs.Where(itembox => itembox.IsItem).ToList();
+			find_item.ForEach(item => cacheinfo.Add(new ItemInfo(item.ItemName, item.ItemUpobjTag)));
 			itemboxs.ForEach(itembox => itembox.ItemUsed());
 
 			return cacheinfo;
@@ -252,13 +252,12 @@ namespace EscapeSystem
 		}
 
 		/// <summary>
-		/// Matches by tag even though the parameter is called itemname, and it does not repack the
-		/// bar.
+		/// Matches by tag, and it does not repack the bar.
 		/// </summary>
-		public void ItemUsedToFrame(params string[] itemname){
+		public void ItemUsedToFrame(params string[] upobjtag){
 			for(int i=0; i < this.itemboxs.Count; ++i){
-				for(int j=0; j < itemname.Length; ++j){
-					if(this.itemboxs[i].ItemUpobjTag == itemname[j]){
+				for(int j=0; j < upobjtag.Length; ++j){
+					if(this.itemboxs[i].ItemUpobjTag == upobjtag[j]){
 						this.itemboxs[i].ItemUsedToFrame();
 					}
 				}

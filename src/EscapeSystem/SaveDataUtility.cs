@@ -151,11 +151,11 @@ namespace EscapeSystem
 				// 0.0), which goes through MultipleReplace and is split on commas into x, y and z.
 				string[] value = gamedatas[key].value.ToString().Split('+');
 				if(!string.IsNullOrEmpty(value[index])){
-					var random = value[index].MultipleReplace(string.Empty, "(", ")", " ")
+					var xyz = value[index].MultipleReplace(string.Empty, "(", ")", " ")
 						.Split(',');
-					float.TryParse(random[0], out output.x);
-					float.TryParse(random[1], out output.y);
-					float.TryParse(random[2], out output.z);
+					float.TryParse(xyz[0], out output.x);
+					float.TryParse(xyz[1], out output.y);
+					float.TryParse(xyz[2], out output.z);
 				}
 			}
 			return output;
@@ -168,12 +168,12 @@ namespace EscapeSystem
 		public static Vector3 GetVector3(string key){
 			Vector3 output = Vector3.zero;
 			if(gamedatas.ContainsKey(key)){
-				var random = gamedatas[key].value.ToString().MultipleReplace(string.Empty, "(", ")", " ")
+				var xyz = gamedatas[key].value.ToString().MultipleReplace(string.Empty, "(", ")", " ")
 					.Split(',');
 
-				float.TryParse(random[0], out output.x);
-				float.TryParse(random[1], out output.y);
-				float.TryParse(random[2], out output.z);
+				float.TryParse(xyz[0], out output.x);
+				float.TryParse(xyz[1], out output.y);
+				float.TryParse(xyz[2], out output.z);
 			}
 
 			return output;

@@ -27,9 +27,9 @@ namespace EscapeSystem
 			{
 				// Returns null when no face has the given tag; on duplicate tags the first entry
 				// wins.
-				var sprite = faces.Where(face=>face.tag == facetag).FirstOrDefault();
-				if(sprite != null)
-					return sprite.face;
+				var facedata = faces.Where(face=>face.tag == facetag).FirstOrDefault();
+				if(facedata != null)
+					return facedata.face;
 				
 				return null;
 			}

@@ -38,18 +38,18 @@ namespace EscapeSystem.ObjReference
 			// "fadetime", by default between 2.8 and 3.0 seconds; a part that fails to parse gives
 			// 0.
 			this.clearanima = (PlayerPrefs.GetString("clearanima", "off") == "on");
-			string @string = PlayerPrefs.GetString("fadetime", "2.8,3.0");
-			float num = 0f;
-			float num2 = 0f;
-			float.TryParse(@string.Split(new char[]
+			string fadetimes = PlayerPrefs.GetString("fadetime", "2.8,3.0");
+			float mintime = 0f;
+			float maxtime = 0f;
+			float.TryParse(fadetimes.Split(new char[]
 			{
 				','
-			})[0], out num);
-			float.TryParse(@string.Split(new char[]
+			})[0], out mintime);
+			float.TryParse(fadetimes.Split(new char[]
 			{
 				','
-			})[1], out num2);
-			this.fadetime = UnityEngine.Random.Range(num, num2);
+			})[1], out maxtime);
+			this.fadetime = UnityEngine.Random.Range(mintime, maxtime);
 			this.manager.GetUIManager.GetStageClear.FadeInit(this.fadetime, new Action(this.ClearButtonAnimaEnd));
 		}
 

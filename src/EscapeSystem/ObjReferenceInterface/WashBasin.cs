@@ -36,9 +36,9 @@ namespace EscapeSystem.ObjReferenceInterface
 			UpObj upobj = manager.GetUpScreen.GetUpObj("洗面台");
 
 			//水
-			UpObjEvent upevent2 = upobj.GetUpObjEvent("水");
+			UpObjEvent upevent = upobj.GetUpObjEvent("水");
 
-			water = upevent2.GetComponent<WashWater>();
+			water = upevent.GetComponent<WashWater>();
 
 			manager.GetCommonMethod.SetEvent("洗面台",new MethodEvent(OnTap));
 			manager.GetCommonMethod.SetEvent("洗面台の蛇口",new MethodEvent(OnFaucet));
