@@ -76,7 +76,6 @@ namespace EscapeSystem
 		/// <summary>
 		public IEnumerator Init(){
 			//ロケーション関連
-			var cachetransform = transform;
             // Groups must be collected before locations are indexed and anchors set, because both
             // read bggroups.
             EditorInit();
@@ -254,8 +253,7 @@ namespace EscapeSystem
             try
             {
                 nowobj = bggroups[id].CacheGameObject;
-                string bgname = PublicMethod.StringBuild(bggroups[id].Location, "の", bggroups[id].Tag);
-                GetBgName = bgname;
+                GetBgName = PublicMethod.StringBuild(bggroups[id].Location, "の", bggroups[id].Tag);
             }
             catch(Exception ext)
             {
@@ -330,8 +328,7 @@ namespace EscapeSystem
             try
             {
                 tag = bggroups[id].Tag;
-                string bgname = PublicMethod.StringBuild(bggroups[id].Location, "の", bggroups[id].Tag);
-                GetBgName = bgname;
+                GetBgName = PublicMethod.StringBuild(bggroups[id].Location, "の", bggroups[id].Tag);
             }
             catch(Exception ext)
             {

@@ -38,8 +38,7 @@ namespace EscapeSystem
 		
 		public float GetFPS(float time)
 		{
-			float fps = this.farencount / time;
-			return fps;
+			return farencount / time;
 		}
         #endregion
 	}

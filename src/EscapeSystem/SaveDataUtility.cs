@@ -268,7 +268,7 @@ namespace EscapeSystem
 
 				Debug.Log(splstrs[0] + "----->" + splstrs[1]);
 				string key = splstrs [0];
-				DataObj val = new DataObj(splstrs [1].ToString());
+				DataObj val = new DataObj(splstrs [1]);
 				val.isupdate = false;
 				// Keys already in memory keep their current values, so Load only adds keys the
 				// dictionary lacks.

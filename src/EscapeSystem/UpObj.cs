@@ -246,8 +246,7 @@ namespace EscapeSystem
         /// </summary>
         void LayerUpdate(string layername)
         {
-            var layer = 0;
-            layer = LayerMask.NameToLayer(layername);
+            var layer = LayerMask.NameToLayer(layername);
             CacheGameObject.layer = layer;
             CacheTransform.GetAllChildren<MeshRenderer>(true).ForEach((obj) => obj.gameObject.layer = layer);
         }

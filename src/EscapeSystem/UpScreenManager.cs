@@ -240,7 +240,7 @@ namespace EscapeSystem
 					UpObj.UpObjSystem system = prefabs[i].body.GetComponent<UpObj>().upobjsystem;
 					if(system == UpObj.UpObjSystem.Unity)
 					{
-						screenObj = PublicMethod.PrefabMake((GameObject)prefabs[i].body).GetComponent<UpObj>();
+						screenObj = PublicMethod.PrefabMake(prefabs[i].body).GetComponent<UpObj>();
 						screenObj.Parent = CacheTransform;
 					}
 					else if(ngui_upparent != null)
@@ -263,8 +263,7 @@ namespace EscapeSystem
 					}
 					else
 					{
-						Vector3 vec = prefabs[i].body.transform.localPosition;
-						screenObj.LocalPosition = vec;
+						screenObj.LocalPosition = prefabs[i].body.transform.localPosition;
 					}
 
 					// Both paths receive the same event list; only the init routine differs by
