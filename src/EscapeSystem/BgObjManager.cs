@@ -215,10 +215,10 @@ namespace EscapeSystem
 		{
 			if(nowobj != null) nowobj.SetActive(false);
 			// Destroyed groups are removed first so the loop never touches a missing object.
-			bggroups.RemoveAll(((bggroup)=>bggroup == null));
+			bggroups.RemoveAll(bggroup=>bggroup == null);
 			for(int i = 0; i < bggroups.Count; i++){
 				if(bggroups[i] == null){
-					Debug.Log(string.Concat("i-------------->",i));
+					Debug.Log("i-------------->" + i);
 					continue;
 				}
 				// Without a location key, only the tag has to match. Every group whose tag matches

@@ -30,7 +30,7 @@ namespace EscapeSystem
 			// 60.00.
 			if(time >= 0.5f)
 			{
-                label.text = this.GetFPS(time).ToString(".00");
+                label.text = GetFPS(time).ToString(".00");
 				farencount = 0;
 				prevtime = Time.realtimeSinceStartup;
 			}

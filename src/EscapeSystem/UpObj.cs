@@ -218,7 +218,7 @@ namespace EscapeSystem
             }
 
             editor_objevents.Clear();
-            foreach (var o in this.CacheTransform.GetAllChildren())
+            foreach (var o in CacheTransform.GetAllChildren())
             {
                 AddList(o);
             }
@@ -252,7 +252,7 @@ namespace EscapeSystem
         }
         public T GetObjComponent<T>() where T : Component
         {
-            return base.gameObject.GetComponent<T>();
+            return gameObject.GetComponent<T>();
         }
         /// <summary>
         /// Runtime setup for Unity input. The edit camera is destroyed first, because the view

@@ -143,7 +143,7 @@ namespace EscapeSystem
         #region ゲーム用メソッド
         public T GetObjComponent<T>() where T : Component
         {
-            return base.gameObject.GetComponent<T>();
+            return gameObject.GetComponent<T>();
         }
         #endregion
 

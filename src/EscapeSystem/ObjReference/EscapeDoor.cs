@@ -41,16 +41,10 @@ namespace EscapeSystem.ObjReference
 			string fadetimes = PlayerPrefs.GetString("fadetime", "2.8,3.0");
 			float mintime = 0f;
 			float maxtime = 0f;
-			float.TryParse(fadetimes.Split(new char[]
-			{
-				','
-			})[0], out mintime);
-			float.TryParse(fadetimes.Split(new char[]
-			{
-				','
-			})[1], out maxtime);
+			float.TryParse(fadetimes.Split(',')[0], out mintime);
+			float.TryParse(fadetimes.Split(',')[1], out maxtime);
 			this.fadetime = UnityEngine.Random.Range(mintime, maxtime);
-			this.manager.GetUIManager.GetStageClear.FadeInit(this.fadetime, new Action(this.ClearButtonAnimaEnd));
+			this.manager.GetUIManager.GetStageClear.FadeInit(this.fadetime, this.ClearButtonAnimaEnd);
 		}
 
 		public void Open(bool isfirst = true)
@@ -149,7 +143,6 @@ namespace EscapeSystem.ObjReference
 			this.manager.GetBgObj.ActiveStage("ステージクリア", "ステージクリア");
 			this.manager.GetUIManager.GetUICamera.cachedCamera.enabled = true;
 			this.manager.GetUIManager.GetStageClear.EventStart();
-			yield break;
 		}
 
 		/// <summary>
