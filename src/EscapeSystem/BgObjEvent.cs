@@ -115,7 +115,7 @@ namespace EscapeSystem
 
 		void Awake(){
 			// Set in Awake from the serialized eventtype: 0 for 2D, 1 for 3D.
-			type = eventtype == EventType.オブジェクト2D ? 0 : 1;
+			type = eventtype == EventType.オブジェクト2D ? IObjectType.ObjType.Object2D : IObjectType.ObjType.Object3D;
 
 		}
 

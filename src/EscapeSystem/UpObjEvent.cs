@@ -177,7 +177,7 @@ namespace EscapeSystem
                 coll2d = CacheGameObject.GetComponent<Collider2D>();
             }
 
-            type = (eventtype == EventType.オブジェクト3D) ? 1 : 0;
+            type = (eventtype == EventType.オブジェクト3D) ? IObjectType.ObjType.Object3D : IObjectType.ObjType.Object2D;
         }
 
 
