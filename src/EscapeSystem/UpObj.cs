@@ -218,7 +218,7 @@ namespace EscapeSystem
             }
 
             editor_objevents.Clear();
-            foreach (var o in this.CacheTransform.GetAllChildren())
+            foreach (var o in CacheTransform.GetAllChildren())
             {
                 AddList(o);
             }
@@ -246,14 +246,13 @@ namespace EscapeSystem
         /// </summary>
         void LayerUpdate(string layername)
         {
-            var layer = 0;
-            layer = LayerMask.NameToLayer(layername);
+            var layer = LayerMask.NameToLayer(layername);
             CacheGameObject.layer = layer;
             CacheTransform.GetAllChildren<MeshRenderer>(true).ForEach((obj) => obj.gameObject.layer = layer);
         }
         public T GetObjComponent<T>() where T : Component
         {
-            return base.gameObject.GetComponent<T>();
+            return gameObject.GetComponent<T>();
         }
         /// <summary>
         /// Runtime setup for Unity input. The edit camera is destroyed first, because the view

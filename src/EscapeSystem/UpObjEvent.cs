@@ -143,7 +143,7 @@ namespace EscapeSystem
         #region ゲーム用メソッド
         public T GetObjComponent<T>() where T : Component
         {
-            return base.gameObject.GetComponent<T>();
+            return gameObject.GetComponent<T>();
         }
         #endregion
 
@@ -177,7 +177,7 @@ namespace EscapeSystem
                 coll2d = CacheGameObject.GetComponent<Collider2D>();
             }
 
-            type = (eventtype == EventType.オブジェクト3D) ? 1 : 0;
+            type = (eventtype == EventType.オブジェクト3D) ? IObjectType.ObjType.Object3D : IObjectType.ObjType.Object2D;
         }
 
 
