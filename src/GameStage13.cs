@@ -310,12 +310,12 @@ public class GameStage13 : BaseGameManager
 
         // Entering the strike area counts once per entry. ishit keeps a pointer that stays inside
         // from counting every frame.
-        if(upmatch_check.bounds.Point2DContains((Vector2)InputEventTrigger.UpTapPoint) && !ishit)
+        if(upmatch_check.bounds.Point2DContains(InputEventTrigger.UpTapPoint) && !ishit)
         {
             ishit = true;
             dragcount ++;
         }
-        else if(!upmatch_check.bounds.Point2DContains((Vector2)InputEventTrigger.UpTapPoint))
+        else if(!upmatch_check.bounds.Point2DContains(InputEventTrigger.UpTapPoint))
         {
             ishit = false;
         }

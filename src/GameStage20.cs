@@ -55,8 +55,8 @@ public class GameStage20 : BaseGameManager
 		yield return StartCoroutine (base.IInit ());
 
 		//机の非表示アイテムと、机の引き出しにある非表示アイテム
-		itemcompasss.Add (GetBgObj.GetBgObjEvent ("机", "コンパス") as IObjEvent);
-		itemcompasss.Add (GetUpScreen.GetUpObjEvent ("机", "コンパス") as IObjEvent);
+		itemcompasss.Add (GetBgObj.GetBgObjEvent ("机", "コンパス"));
+		itemcompasss.Add (GetUpScreen.GetUpObjEvent ("机", "コンパス"));
 		itempencil = GetUpScreen.GetUpObjEvent ("机の真ん中の引き出し", "鉛筆");
 
 		//拡大画像の参照
@@ -69,8 +69,8 @@ public class GameStage20 : BaseGameManager
 		tweenlines.Add (GetUpScreen.GetUpObjComponent<SpriteGroupTweenAlpha> ("メモ", "円(中)"));
 		tweenlines.Add (GetUpScreen.GetUpObjComponent<SpriteGroupTweenAlpha> ("メモ", "円(大)"));
 
-		upmemos.Add (GetUpScreen.GetUpObjEvent ("記事", "メモ") as IObjEvent);
-		upmemos.Add (GetUpScreen.GetUpObjEvent ("記事", "答え") as IObjEvent);
+		upmemos.Add (GetUpScreen.GetUpObjEvent ("記事", "メモ"));
+		upmemos.Add (GetUpScreen.GetUpObjEvent ("記事", "答え"));
 
 		//扉ｍテンキー初期化
 		tenkeyobj = GetBgObj.GetBgObjEvent ("扉", "テンキー");

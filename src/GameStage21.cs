@@ -57,29 +57,29 @@ public class GameStage21 : BaseGameManager
 		yield return StartCoroutine (base.IInit ());
 
 		//机の中から鉛筆と削りと削りの刃、ドライバー
-		itempencil = GetUpScreen.GetUpObjEvent ("机", "鉛筆") as IObjEvent;
-		itemsharpener = GetUpScreen.GetUpObjEvent ("机の真ん中の引き出し", "鉛筆削り")as IObjEvent;
-		itemdriver = GetUpScreen.GetUpObjEvent ("机の右の引き出し", "ドライバー")as IObjEvent;
+		itempencil = GetUpScreen.GetUpObjEvent ("机", "鉛筆");
+		itemsharpener = GetUpScreen.GetUpObjEvent ("机の真ん中の引き出し", "鉛筆削り");
+		itemdriver = GetUpScreen.GetUpObjEvent ("机の右の引き出し", "ドライバー");
 
-		itemnotes.Add (GetBgObj.GetBgObjEvent ("机", "ノート") as IObjEvent);
-		itemnotes.Add (GetUpScreen.GetUpObjEvent ("机", "ノート") as IObjEvent);
+		itemnotes.Add (GetBgObj.GetBgObjEvent ("机", "ノート"));
+		itemnotes.Add (GetUpScreen.GetUpObjEvent ("机", "ノート"));
 
-		uppencils.Add (GetUpScreen.GetUpObjEvent ("鉛筆(アイテム)", "折れてる") as IObjEvent);
-		uppencils.Add (GetUpScreen.GetUpObjEvent ("鉛筆(アイテム)", "削った") as IObjEvent);
+		uppencils.Add (GetUpScreen.GetUpObjEvent ("鉛筆(アイテム)", "折れてる"));
+		uppencils.Add (GetUpScreen.GetUpObjEvent ("鉛筆(アイテム)", "削った"));
 
-		upnotes.Add (GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "1P") as IObjEvent);
-		upnotes.Add (GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "2P") as IObjEvent);
-		upnotes.Add (GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "3P") as IObjEvent);
+		upnotes.Add (GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "1P"));
+		upnotes.Add (GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "2P"));
+		upnotes.Add (GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "3P"));
 		upnote_pen = GetUpScreen.GetUpObjEvent ("ノート(アイテム)", "鉛筆");
 		notehit = GetUpScreen.GetUpObjComponent<Collider2D> ("ノート(アイテム)", "判定");
 		upnoterub = GetUpScreen.GetUpObjComponent<SpriteRenderer> ("ノート(アイテム)", "こする");
 
 		//天窓オブジェクト
-		window = GetUpScreen.GetUpObjEvent ("天窓", "鉄格子") as IObjEvent;
+		window = GetUpScreen.GetUpObjEvent ("天窓", "鉄格子");
 		tweenwindow = new TweenObj (window);
 		tweenwindow.SetFinishEvent (TweenObjExtention.TweenerType.Alpha, WindowTweenFinish);
-		bgwindow = GetBgObj.GetBgObjEvent ("机", "鉄格子") as IObjEvent;
-		clearobj = GetBgObj.GetBgObjEvent ("机", "クリア") as IObjEvent;
+		bgwindow = GetBgObj.GetBgObjEvent ("机", "鉄格子");
+		clearobj = GetBgObj.GetBgObjEvent ("机", "クリア");
 		//机の引き出し
 		tenkey = GetUpScreen.GetUpObjComponent<Tenkey2DSprite> ("テンキー", string.Empty);
 		tenkey.Init(TenkeyCheck);

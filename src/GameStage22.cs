@@ -76,10 +76,10 @@ public class GameStage22 : BaseGameManager
 	{
 		yield return this.StartCoroutine(base.IInit());
 		itemcoin = GetUpScreen.GetUpObjEvent("トイレタンク", "コイン");
-		itemclocks.Add((IObjEvent)GetBgObj.GetBgObjEvent("机", "時計"));
-		itemclocks.Add((IObjEvent)GetUpScreen.GetUpObjEvent("机", "時計"));
-		upclocks.Add((IObjEvent)GetUpScreen.GetUpObjEvent("時計(アイテム)", "表"));
-		upclocks.Add((IObjEvent)GetUpScreen.GetUpObjEvent("時計(アイテム)", "裏"));
+		itemclocks.Add(GetBgObj.GetBgObjEvent("机", "時計"));
+		itemclocks.Add(GetUpScreen.GetUpObjEvent("机", "時計"));
+		upclocks.Add(GetUpScreen.GetUpObjEvent("時計(アイテム)", "表"));
+		upclocks.Add(GetUpScreen.GetUpObjEvent("時計(アイテム)", "裏"));
 		UpObjEvent upobj = GetUpScreen.GetUpObjEvent("時計(アイテム)", "蓋");
 		tweenclocklid = new TweenObj(upobj);
 		this.tweenclocklid.SetFinishEvent(TweenObjExtention.TweenerType.Alpha, ClockLidTweenFinish);
@@ -97,13 +97,13 @@ public class GameStage22 : BaseGameManager
 		{
 			upscrews[i].SetFinishEvent(TweenObjExtention.TweenerType.Rotation, ScrewTweenFinish);
 		}
-		uprebuttons.Add((IObjEvent)GetUpScreen.GetUpObjEvent("テンキー", "カバー"));
-		uprebuttons.Add((IObjEvent)GetUpScreen.GetUpObjEvent("テンキー", "リセットボタン"));
-		uprebuttons.Add((IObjEvent)GetUpScreen.GetUpObjEvent("リセットボタン", "カバー"));
-		uprebuttons.Add((IObjEvent)GetUpScreen.GetUpObjEvent("リセットボタン", "ボタン"));
-		upreinfos.Add((IObjEvent)GetUpScreen.GetUpObjEvent("リセットボタン", "失敗"));
-		upreinfos.Add((IObjEvent)GetUpScreen.GetUpObjEvent("リセットボタン", "成功"));
-		upreinfos.Add((IObjEvent)GetUpScreen.GetUpObjEvent("テンキー", "登録完了"));
+		uprebuttons.Add(GetUpScreen.GetUpObjEvent("テンキー", "カバー"));
+		uprebuttons.Add(GetUpScreen.GetUpObjEvent("テンキー", "リセットボタン"));
+		uprebuttons.Add(GetUpScreen.GetUpObjEvent("リセットボタン", "カバー"));
+		uprebuttons.Add(GetUpScreen.GetUpObjEvent("リセットボタン", "ボタン"));
+		upreinfos.Add(GetUpScreen.GetUpObjEvent("リセットボタン", "失敗"));
+		upreinfos.Add(GetUpScreen.GetUpObjEvent("リセットボタン", "成功"));
+		upreinfos.Add(GetUpScreen.GetUpObjEvent("テンキー", "登録完了"));
 		tenkeyobj = GetBgObj.GetBgObjEvent("扉", "テンキー");
 		tenkey = GetUpScreen.GetUpObjComponent<Tenkey.Texture2D.Tenkey2DSprite>("テンキー");
 		tenkey.Init(TenkeyCheck);

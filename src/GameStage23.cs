@@ -46,8 +46,8 @@ public class GameStage23 : BaseGameManager
 	protected override IEnumerator IInit()
 	{
 		yield return this.StartCoroutine(base.IInit());
-		itemglass.Add((IObjEvent)GetBgObj.GetBgObjEvent("ベッド", "虫眼鏡"));
-		itemglass.Add((IObjEvent)GetUpScreen.GetUpObjEvent("壁の穴", "虫眼鏡"));
+		itemglass.Add(GetBgObj.GetBgObjEvent("ベッド", "虫眼鏡"));
+		itemglass.Add(GetUpScreen.GetUpObjEvent("壁の穴", "虫眼鏡"));
 		itemdriver = GetUpScreen.GetUpObjEvent("机の真ん中の引き出し", "ドライバー");
 		upmap_glass = GetUpScreen.GetUpObjEvent("地図", "虫眼鏡");
 		tenkeyobj = GetBgObj.GetBgObjEvent("扉", "テンキー");
