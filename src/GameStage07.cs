@@ -187,7 +187,7 @@ public class GameStage07 : BaseGameManager
     {
         if (!isbgropedown) return;
         Vector3 pos = InputEventTrigger.UpTapPoint + offset;
-        pos.z = pos.z = upbills[setbillindex].GetTransform.position.z;
+        pos.z = upbills[setbillindex].GetTransform.position.z;
         Bounds upskybound = upskylight.GetColl2D.bounds;
         // Clamps so the bill's edges stay within the skylight collider bounds; for example, with
         // max.x 2 and half width 0.5, x is capped at 1.5.

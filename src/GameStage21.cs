@@ -155,10 +155,7 @@ public class GameStage21 : BaseGameManager
 
 	#region Tenkey
 	void TenkeyCheck(List<int> pushedkeys){
-		var check = false;
-		check = pushedkeys.ListEqual (answers);
-
-		if (check) {
+		if (pushedkeys.ListEqual (answers)) {
 			//入力不可能
 			EventLock(UI.ToolBarType.All,true);
 			tenkey.IsAnswer = true;

@@ -52,41 +52,37 @@ public class GameStage22 : BaseGameManager
 		upclocks = new List<IObjEvent>();
 		upvalves = new List<UpObjEvent>();
 		valvecounts = new List<int>();
-		var list = new List<int>();
-		list.Add(0);
-		list.Add(0);
-		list.Add(0);
-		list.Add(1);
-		list.Add(1);
-		list.Add(0);
-		valveanswers = list;
+		valveanswers = new List<int>();
+		valveanswers.Add(0);
+		valveanswers.Add(0);
+		valveanswers.Add(0);
+		valveanswers.Add(1);
+		valveanswers.Add(1);
+		valveanswers.Add(0);
 		upscrews = new List<TweenObj>();
 		uprebuttons = new List<IObjEvent>();
 		upreinfos = new List<IObjEvent>();
-		list = new List<int>();
-		list.Add(9);
-		list.Add(1);
-		list.Add(4);
-		list.Add(2);
-		answers = list;
+		answers = new List<int>();
+		answers.Add(9);
+		answers.Add(1);
+		answers.Add(4);
+		answers.Add(2);
 		maxcount = 3;
 	}
 
 	protected override IEnumerator IInit()
 	{
-		yield return this.StartCoroutine(base.IInit());
+		yield return StartCoroutine(base.IInit());
 		itemcoin = GetUpScreen.GetUpObjEvent("トイレタンク", "コイン");
 		itemclocks.Add(GetBgObj.GetBgObjEvent("机", "時計"));
 		itemclocks.Add(GetUpScreen.GetUpObjEvent("机", "時計"));
 		upclocks.Add(GetUpScreen.GetUpObjEvent("時計(アイテム)", "表"));
 		upclocks.Add(GetUpScreen.GetUpObjEvent("時計(アイテム)", "裏"));
-		UpObjEvent upobj = GetUpScreen.GetUpObjEvent("時計(アイテム)", "蓋");
-		tweenclocklid = new TweenObj(upobj);
-		this.tweenclocklid.SetFinishEvent(TweenObjExtention.TweenerType.Alpha, ClockLidTweenFinish);
-		var upvalve = GetUpScreen.GetUpObjEvent("配管", "バルブ");
-		this.upvalves.Add(upvalve);
-		this.upvalves.Add(GetUpScreen.GetUpObjEvent("配管", "左回転"));
-		this.upvalves.Add(GetUpScreen.GetUpObjEvent("配管", "右回転"));
+		tweenclocklid = new TweenObj(GetUpScreen.GetUpObjEvent("時計(アイテム)", "蓋"));
+		tweenclocklid.SetFinishEvent(TweenObjExtention.TweenerType.Alpha, ClockLidTweenFinish);
+		upvalves.Add(GetUpScreen.GetUpObjEvent("配管", "バルブ"));
+		upvalves.Add(GetUpScreen.GetUpObjEvent("配管", "左回転"));
+		upvalves.Add(GetUpScreen.GetUpObjEvent("配管", "右回転"));
 		tweenturbidity = new TweenObj(GetUpScreen.GetUpObjEvent("トイレタンク", "汚水"));
 		tweenturbidity.SetFinishEvent(TweenObjExtention.TweenerType.Alpha, TurbidityTweenFinish);
 		upscrews.Add(new TweenObj(GetUpScreen.GetUpObjEvent("リセットボタン", "ネジ左")));
@@ -145,7 +141,7 @@ public class GameStage22 : BaseGameManager
 
 	protected override IEnumerator IFadeEnd()
 	{
-		yield return this.StartCoroutine(base.IFadeEnd());
+		yield return StartCoroutine(base.IFadeEnd());
 	}
 
 	protected override void EscapeDoorOpen(bool isfirst = true)
@@ -177,7 +173,7 @@ public class GameStage22 : BaseGameManager
 			{
 				answers.Add(pushedkeys[i]);
 			}
-			this.StartCoroutine(IEntryKey());
+			StartCoroutine(IEntryKey());
 		}
 		else
 		{
@@ -267,7 +263,7 @@ public class GameStage22 : BaseGameManager
 
 	private void ClockLidTweenFinish()
 	{
-		this.StartCoroutine(IClockLidTweenFinish());
+		StartCoroutine(IClockLidTweenFinish());
 	}
 
 	private IEnumerator IClockLidTweenFinish()
@@ -294,8 +290,8 @@ public class GameStage22 : BaseGameManager
 		GetUIManager.GetTextWindow.OnClose();
 		EventLock(ToolBarType.All, true);
 		// Records 1 for a right turn and 0 for a left turn, matching the encoding of valveanswers.
-		this.valvecounts.Add((!isleft) ? 1 : 0);
-		this.StartCoroutine(IValveRote(isleft));
+		valvecounts.Add((!isleft) ? 1 : 0);
+		StartCoroutine(IValveRote(isleft));
 		AudioController.Play("valve");
 	}
 
@@ -355,7 +351,7 @@ public class GameStage22 : BaseGameManager
 
 	public void TurbidityTweenFinish()
 	{
-		this.StartCoroutine(ITurbidityTweenFinish());
+		StartCoroutine(ITurbidityTweenFinish());
 	}
 
 	private IEnumerator ITurbidityTweenFinish()

@@ -30,22 +30,20 @@ public class GameStage23 : BaseGameManager
 	public GameStage23() : base()
 	{
 		itemglass = new List<IObjEvent>();
-		var list = new List<int>();
-		list.Add(7);
-		list.Add(9);
-		list.Add(0);
-		dooranswers = list;
-		list = new List<int>();
-		list.Add(6);
-		list.Add(5);
-		list.Add(7);
-		list.Add(0);
-		draweranswers = list;
+		dooranswers = new List<int>();
+		dooranswers.Add(7);
+		dooranswers.Add(9);
+		dooranswers.Add(0);
+		draweranswers = new List<int>();
+		draweranswers.Add(6);
+		draweranswers.Add(5);
+		draweranswers.Add(7);
+		draweranswers.Add(0);
 	}
 
 	protected override IEnumerator IInit()
 	{
-		yield return this.StartCoroutine(base.IInit());
+		yield return StartCoroutine(base.IInit());
 		itemglass.Add(GetBgObj.GetBgObjEvent("ベッド", "虫眼鏡"));
 		itemglass.Add(GetUpScreen.GetUpObjEvent("壁の穴", "虫眼鏡"));
 		itemdriver = GetUpScreen.GetUpObjEvent("机の真ん中の引き出し", "ドライバー");
@@ -105,7 +103,7 @@ public class GameStage23 : BaseGameManager
 
 	protected override IEnumerator IFadeEnd()
 	{
-		yield return this.StartCoroutine(base.IFadeEnd());
+		yield return StartCoroutine(base.IFadeEnd());
 	}
 
 	protected override void EscapeDoorOpen(bool isfirst = true)
