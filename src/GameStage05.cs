@@ -37,8 +37,8 @@ public class GameStage05 : BaseGameManager {
 		envelopes.Add (GetUpScreen.GetUpObjEvent ("封筒(アイテム)", "手紙入り"));
 		UpObj upenvelope = GetUpScreen.GetUpObj ("封筒(アイテム)");
 		upenvelope.SetShowEvent (() => {
-			var testdialog = envelopes[2].IsActive ? "封筒+手紙" : "封筒";
-			TextWindowShow ("ステージ5", testdialog);
+			var dialogue = envelopes[2].IsActive ? "封筒+手紙" : "封筒";
+			TextWindowShow ("ステージ5", dialogue);
 		});
 
 		UpObj upletter = GetUpScreen.GetUpObj ("手紙(アイテム)");

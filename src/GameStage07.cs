@@ -27,7 +27,7 @@ public class GameStage07 : BaseGameManager
     #region//扉のオブジェクト以外
 
     #region//お札
-    bool isbgropedown = false;
+    bool isbilldrag = false;
     int setbillindex = 0;
     Vector3 tappoint, offset;
     #endregion
@@ -177,15 +177,15 @@ public class GameStage07 : BaseGameManager
             SetBill(2);
             return;
         }
-        if (isbgropedown) return;
-        isbgropedown = true;
+        if (isbilldrag) return;
+        isbilldrag = true;
         tappoint = InputEventTrigger.UpTapPoint;
         // The offset keeps the bill from jumping so its center lies under the finger.
         offset = upbills[setbillindex].GetTransform.position - tappoint;
     }
     public void OnBill_Drag()
     {
-        if (!isbgropedown) return;
+        if (!isbilldrag) return;
         Vector3 pos = InputEventTrigger.UpTapPoint + offset;
         pos.z = upbills[setbillindex].GetTransform.position.z;
         Bounds upskybound = upskylight.GetColl2D.bounds;
@@ -211,7 +211,7 @@ public class GameStage07 : BaseGameManager
     }
     public void OnBill_Release()
     {
-        isbgropedown = false;
+        isbilldrag = false;
     }
     #endregion
     #region//テンキー

@@ -188,19 +188,19 @@ public class GameStage09 : BaseGameManager
 		trashbox_toppoint = bg_trashboxs[ 0 ].GetTransform.position;
 
 		//アップのネジを取ったか
-		GameObject obj = GetUpScreen.GetUpObjEvent( "空気口", "ネジ左上" ).CacheGameObject;
+		GameObject screw = GetUpScreen.GetUpObjEvent( "空気口", "ネジ左上" ).CacheGameObject;
 		// Screws are added in the order top-left, bottom-left, top-right, bottom-right, which must
 		// match the screw_index values set by the tap handlers (0 to 3).
-		screws.Add( new TweenObj( obj ) );
+		screws.Add( new TweenObj( screw ) );
 
-		obj = GetUpScreen.GetUpObjEvent( "空気口", "ネジ左下" ).CacheGameObject;
-		screws.Add( new TweenObj( obj ) );
+		screw = GetUpScreen.GetUpObjEvent( "空気口", "ネジ左下" ).CacheGameObject;
+		screws.Add( new TweenObj( screw ) );
 
-		obj = GetUpScreen.GetUpObjEvent( "空気口", "ネジ右上" ).CacheGameObject;
-		screws.Add( new TweenObj( obj ) );
+		screw = GetUpScreen.GetUpObjEvent( "空気口", "ネジ右上" ).CacheGameObject;
+		screws.Add( new TweenObj( screw ) );
 
-		obj = GetUpScreen.GetUpObjEvent( "空気口", "ネジ右下" ).CacheGameObject;
-		screws.Add( new TweenObj( obj ) );
+		screw = GetUpScreen.GetUpObjEvent( "空気口", "ネジ右下" ).CacheGameObject;
+		screws.Add( new TweenObj( screw ) );
 
 		for ( int i = 0; i < screws.Count; i++ )
 		{
@@ -255,8 +255,8 @@ public class GameStage09 : BaseGameManager
 		{
 			TextWindowShow( "ステージ10", "鍵" );
 		} );
-		UpObj upbattery = GetUpScreen.GetUpObj( "コイン(アイテム)" );
-		upbattery.AddShowEvent( () =>
+		UpObj upcoin = GetUpScreen.GetUpObj( "コイン(アイテム)" );
+		upcoin.AddShowEvent( () =>
 		{
 			// Face 0 hidden means the coin is showing its back; this matches the text chosen in
 			// OnCoin.

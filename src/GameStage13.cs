@@ -42,8 +42,8 @@ public class GameStage13 : BaseGameManager
 
         // Children of the range object set the horizontal limits of the match drag: [0] is the
         // left bound and [1] the right. At least two children are required.
-        var temps = GetUpScreen.GetUpObjEvent("マッチ箱(アイテム)", "マッチ棒範囲").GetTransform.GetAllChildren<Transform>(true);
-        temps.ForEach((temp) => upmatch_ranges.Add(temp));
+        var rangemarkers = GetUpScreen.GetUpObjEvent("マッチ箱(アイテム)", "マッチ棒範囲").GetTransform.GetAllChildren<Transform>(true);
+        rangemarkers.ForEach((marker) => upmatch_ranges.Add(marker));
         upmatch_check = GetUpScreen.GetUpObjComponent<Collider2D>("マッチ箱(アイテム)", "マッチ棒チェック");
 
         tweenmatch = new TweenObj(GetUpScreen.GetUpObjEvent("配管", "マッチ棒"));

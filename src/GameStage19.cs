@@ -81,10 +81,10 @@ public class GameStage19 : BaseGameManager
         cuttercipher = GetUpScreen.GetUpObjEvent("カッター(アイテム)", "暗号");
         // The children of "移動範囲" are read by index in OnCutterLeverDrag. At least three children
         // are needed, in this order: left end, right end, cipher threshold.
-        List<Transform> temps = GetUpScreen.GetUpObjEvent("カッター(アイテム)", "移動範囲").CacheTransform.GetAllChildren<Transform>(true);
-        for(int i = 0; i < temps.Count; i++)
+        List<Transform> rangemarkers = GetUpScreen.GetUpObjEvent("カッター(アイテム)", "移動範囲").CacheTransform.GetAllChildren<Transform>(true);
+        for(int i = 0; i < rangemarkers.Count; i++)
         {
-            leverranges.Add(temps[i]);
+            leverranges.Add(rangemarkers[i]);
         }
         UpObj uporanment = GetUpScreen.GetUpObj("置物(アイテム)");
         uporanment.SetCloseEvent(() =>

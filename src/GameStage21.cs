@@ -116,8 +116,8 @@ public class GameStage21 : BaseGameManager
 			var texttag = !uppencils [0].IsActive ? "鉛筆削った" : "鉛筆折れてる";
 			TextWindowShow ("ステージ21", texttag);
 		});
-		var itemup_sharpener = GetUpScreen.GetUpObj ("ノート(アイテム)");
-		itemup_sharpener.AddShowEvent (() => {
+		var itemup_note = GetUpScreen.GetUpObj ("ノート(アイテム)");
+		itemup_note.AddShowEvent (() => {
 			if (upnotes [0].IsActive) {
 				TextWindowShow ("ステージ21", "ノート_1p");
 			} else if (upnotes [1].IsActive) {
@@ -127,8 +127,8 @@ public class GameStage21 : BaseGameManager
 				TextWindowShow ("ステージ21", _tag);
 			}
 		});
-		var itemup_note = GetUpScreen.GetUpObj ("鉛筆削り(アイテム)");
-		itemup_note.AddShowEvent (() => {
+		var itemup_sharpener = GetUpScreen.GetUpObj ("鉛筆削り(アイテム)");
+		itemup_sharpener.AddShowEvent (() => {
 			TextWindowShow ("ステージ21", "鉛筆削り");
 		});
 

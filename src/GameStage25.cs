@@ -57,7 +57,7 @@ public class GameStage25 : BaseGameManager
 	/// <summary>
 	/// Spanner drawer code.
 	/// </summary>
-	List<int> spaper_answers = new List<int>() { 2, 1, 5 };
+	List<int> spanner_answers = new List<int>() { 2, 1, 5 };
 
 	#region Initialize
 	protected override IEnumerator IInit()
@@ -345,7 +345,7 @@ public class GameStage25 : BaseGameManager
 				});
 			});
 		}
-		else if (pushedkeys.ListEqual(spaper_answers) && !Session.GetBoolean("スパナ正解"))
+		else if (pushedkeys.ListEqual(spanner_answers) && !Session.GetBoolean("スパナ正解"))
 		{
 			Session.SetBoolean("スパナ正解", true);
 			EventLock(ToolBarType.All, true);
