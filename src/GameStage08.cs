@@ -76,7 +76,7 @@ public class GameStage08 : BaseGameManager
         yield return StartCoroutine(base.IFadeEnd());
     }
     /// <summary>
-    /// Unlike the other stages, there is no base call here; a tap before clearing only runs the
+    /// Unlike most stages, there is no base call here; a tap before clearing only runs the
     /// door's tap event.
     /// </summary>
     protected override void EscapeDoorOpen(bool isfirst = true)

@@ -730,7 +730,7 @@ public class GameStage09 : BaseGameManager
 		keyhole_hitcounts.Add( index );
 		up_keyholecolls[ index ].Scaling();
 
-		// The correct order is down, left, up, right, using the same index order as the buttons.
+		// The correct order is left, right, up, down, using the same index order as the buttons.
 		if ( keyhole_hitcounts.Count == answers.Count )
 		{
 			if ( !MyExtention.ListEqual( keyhole_hitcounts, answers ) )

@@ -237,8 +237,8 @@ public class GameStage24 : BaseGameManager
 	#endregion
 	private void BoxTenkeyCheck(List<int> pushedkeys)
 	{
-		// The answer is the status time plus 50, with colons removed. For example "12:30" becomes
-		// "1230", so the digits must be typed in that order.
+		// The answer is the status time plus 50 minutes, with colons removed. For example at 11:40
+		// it is "12:30", so 1,2,3,0 must be typed in that order.
 		string checkday = GetUIManager.GetStatus.GetAddTime(50).Replace(":", string.Empty);
 		string checkkey = pushedkeys.Join();
 		if (checkkey == checkday)
