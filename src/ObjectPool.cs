@@ -79,7 +79,7 @@ public class ObjectPool : Singleton<ObjectPool>
             }
         }
 
-        temp = (GameObject)Instantiate(prefab, position, rotation);
+        temp = Instantiate(prefab, position, rotation);
         temp.transform.parent = this.transform;
         pool.Add(temp);
 

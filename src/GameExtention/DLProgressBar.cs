@@ -17,7 +17,7 @@ namespace GameExtention{
 		public void ProgressUpdate(int count,int maxcount){
 			// Progress reaches 100% at count = maxcount - 1; for example, count 4 of 5 shows
 			// 100.00%. With a maxcount of 1 the only item is the last, so it shows 100.00%.
-			float progress = maxcount > 1 ? (float)count / (float)(maxcount - 1) : 1f;
+			float progress = maxcount > 1 ? (float)count / (maxcount - 1) : 1f;
 			if(progresslabel != null){
 				progresslabel.text = progress.ToString("0.00%");
 			}
