@@ -136,12 +136,8 @@ public class BaseCamera : BaseObject {
 
     public bool IsFxProUse()
     {
-        bool isfxpro = false;
-
 		// Example: API level 17 picks Unity bloom, and level 18 picks FxPro.
-		isfxpro = DeviceInfo.GetAndroidAPILevel >= 18;
-
-        return isfxpro;
+		return DeviceInfo.GetAndroidAPILevel >= 18;
     }
 
     public void ImageEffectDisable()

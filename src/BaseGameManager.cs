@@ -63,7 +63,6 @@ public class BaseGameManager : Singleton<BaseGameManager>
 			Singleton<AdManager>.Instance.BannerShow("上段バナー");
 			Singleton<AdManager>.Instance.BannerShow("下段バナー");
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -103,7 +102,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
 		}
 		Scene ui_scene = SceneMerge.GetScene("UI");
 		// The UI manager is taken from the root object named "UI Root" in the merged UI scene.
-		GameObject uiobj = ui_scene.GetRootGameObjects().Where((GameObject obj) => obj.name == "UI Root").FirstOrDefault<GameObject>();
+		GameObject uiobj = ui_scene.GetRootGameObjects().Where(obj => obj.name == "UI Root").FirstOrDefault();
 		if (uiobj != null)
 		{
 			this.GetUIManager = uiobj.GetComponent<UIManager>();
@@ -111,7 +110,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
 		if (this.GetUIManager != null)
 		{
 			this.GetUIManager.Init(Singleton<BaseGameManager>.Instance);
-			this.GetUIManager.ToolBar.SetBgMoveDelegate(new UIToolBar.BgMoveDelegate(this.BgMovedEvent));
+			this.GetUIManager.ToolBar.SetBgMoveDelegate(this.BgMovedEvent);
 		}
 		this.GetUpScreen = base.transform.GetComponentInChildren<UpScreenManager>(true);
 		if (this.GetUpScreen != null)
@@ -126,7 +125,7 @@ public class BaseGameManager : Singleton<BaseGameManager>
 		this.GetItem = base.transform.GetComponentInChildren<ItemManager>(true);
 		if (this.GetItem != null)
 		{
-			this.GetItem.Init(Singleton<BaseGameManager>.Instance, new ItemBox.ItemUpDelegate(this.ItemUpEvent));
+			this.GetItem.Init(Singleton<BaseGameManager>.Instance, this.ItemUpEvent);
 		}
 		this.GetObjReference = base.transform.GetComponent<ObjReferenceGroup>();
 		if (this.GetObjReference != null)
@@ -135,7 +134,6 @@ public class BaseGameManager : Singleton<BaseGameManager>
 		}
 		this.GameInit();
 		yield return null;
-		yield break;
 	}
 
 	/// <summary>
@@ -156,7 +154,6 @@ public class BaseGameManager : Singleton<BaseGameManager>
 		this.IsInit = true;
 		yield return this.TextWindowShow(SceneMerge.GetActiveSceneID("ステージ"), "ステージ開始");
 		this.EventLock(ToolBarType.All, false);
-		yield break;
 	}
 
 	/// <summary>
@@ -260,7 +257,6 @@ public class BaseGameManager : Singleton<BaseGameManager>
 			yield return base.StartCoroutine(this.escapedoor_event);
 		}
 		this.GetEscapeDoor.Open(isfirst);
-		yield break;
 	}
 
 	/// <summary>

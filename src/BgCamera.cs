@@ -115,21 +115,13 @@ public class BgCamera : BaseCamera {
 
     bool IsGaussEnable()
     {
-        bool isgaussenable = true;
-
-        bool isandroid = false;
-
-        bool isiphone4 = false;
-
-		isandroid = DeviceInfo.GetAndroidAPILevel >= 18;
+		bool isandroid = DeviceInfo.GetAndroidAPILevel >= 18;
 
 		// True unless the iPhone type string contains "iPhone4"; e.g. a device whose type contains
 		// it and whose API level is below 18 gets false.
-		isiphone4 = !DeviceInfo.GetiPhoneType.Contains("iPhone4");
+		bool isiphone4 = !DeviceInfo.GetiPhoneType.Contains("iPhone4");
 
-        isgaussenable = isandroid || isiphone4;
-
-        return isgaussenable;
+        return isandroid || isiphone4;
     }
     #endregion
 }

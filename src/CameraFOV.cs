@@ -7,13 +7,13 @@ public class CameraFOV : MonoBehaviour
 	{
 		if (viewcamera == null)
 		{
-			viewcamera = base.gameObject.GetComponent<Camera>();
+			viewcamera = gameObject.GetComponent<Camera>();
 		}
 	}
 
 	private void Start()
 	{
-		this.UpdateFOV();
+		UpdateFOV();
 	}
 
 	private void UpdateFOV()

@@ -452,8 +452,7 @@ public static class MyExtention
 
     public static Vector3 ScreenPos(this Transform _this, Camera camera)
     {
-        var screenpos = camera.WorldToScreenPoint(_this.position);
-        return screenpos;
+        return camera.WorldToScreenPoint(_this.position);
     }
 
     /// <summary>
@@ -712,16 +711,14 @@ public static class MyExtention
         decimal hour = Math.Floor(_this / (60 * 60));
         decimal minute = Math.Floor((_this - hour * 60 * 60) / 60);
         decimal second = Math.Floor(_this % 60);
-        var result = string.Format("{0:00}:{1:00}:{2:00}", hour, minute, second);
-        return result;
+        return string.Format("{0:00}:{1:00}:{2:00}", hour, minute, second);
     }
 
     public static string CountToMinutesTime(this decimal _this)
     {
         decimal minute = Math.Floor(_this / 60);
         decimal second = Math.Floor(_this % 60);
-        var result = string.Format("{0:00}:{1:00}", minute, second);
-        return result;
+        return string.Format("{0:00}:{1:00}", minute, second);
     }
 
     public static string CountToTime(this double _this)
@@ -729,15 +726,13 @@ public static class MyExtention
         double hour = Math.Floor(_this / (60 * 60));
         double minute = Math.Floor((_this - hour * 60 * 60) / 60);
         double second = Math.Floor(_this % 60);
-        var result = string.Format("{0:00}:{1:00}:{2:00}", hour, minute, second);
-        return result;
+        return string.Format("{0:00}:{1:00}:{2:00}", hour, minute, second);
     }
 
     public static string CountToMinutesTime(this double _this)
     {
         double minute = Math.Floor(_this / 60);
         double second = Math.Floor(_this % 60);
-        var result = string.Format("{0:00}:{1:00}", minute, second);
-        return result;
+        return string.Format("{0:00}:{1:00}", minute, second);
     }
 }

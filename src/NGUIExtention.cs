@@ -243,8 +243,7 @@ public static class NGUIExtention
 		// widget's scale.
 		var width = self.GetLocalRight() - self.GetLocalLeft();
 		var height = self.GetLocalTop() - self.GetLocalBottom();
-		var rect = new Rect(self.GetLocalLeft(), self.GetLocalBottom(), width, height);
-		return rect;
+		return new Rect(self.GetLocalLeft(), self.GetLocalBottom(), width, height);
 	}
     #endregion
 }

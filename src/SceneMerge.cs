@@ -92,7 +92,7 @@ public class SceneMerge : Singleton<SceneMerge> {
 		sceneidstr = sceneid.ToString();
 
 		if(!string.IsNullOrEmpty(format)){
-			sceneidstr = GetActiveSceneID().ToString(format);
+			sceneidstr = sceneid.ToString(format);
 		}
 
 		return PublicMethod.StringBuild(addname,sceneidstr);
@@ -127,11 +127,9 @@ public class SceneMerge : Singleton<SceneMerge> {
 	private int _StageSceneCount(){
 
 		//シーンデータからStageのカウントを取得し返す
-		int count = scenedata.SceneInfos.Count(stage => stage.name.Contains("Stage") && !stage.name.Contains("00"));
-
 		// Counts entries whose name contains Stage but not 00, so Stage00, Stage01 and Stage02
 		// give 2; enable flags are not checked here.
-		return count;
+		return scenedata.SceneInfos.Count(stage => stage.name.Contains("Stage") && !stage.name.Contains("00"));
 	}
 
 	/// <summary>

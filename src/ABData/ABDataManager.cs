@@ -20,7 +20,7 @@ namespace ABData {
 		/// </summary>
 		public Coroutine Init()
 		{
-			var list = base.gameObject.GetComponentsInChildren<ABDataToSprite>().OrderBy(t => t.name).ToList();
+			var list = gameObject.GetComponentsInChildren<ABDataToSprite>().OrderBy(t => t.name).ToList();
 			list.ForEach(temp=>sprites.Add(temp));
 			return StartCoroutine(IInit());
 		}

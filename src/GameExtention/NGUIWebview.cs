@@ -196,9 +196,7 @@ namespace GameExtention{
 				return string.Empty;
 			}
 
-			string aid = string.Empty;
-
-			aid = "YOUR_APP_ID";
+			string aid = "YOUR_APP_ID";
 
 			string data = PublicMethod.StringBuild("?os=","android","&aid=",aid);
 
