@@ -119,9 +119,9 @@ public class BgCamera : BaseCamera {
 
 		// True unless the iPhone type string contains "iPhone4"; e.g. a device whose type contains
 		// it and whose API level is below 18 gets false.
-		bool isiphone4 = !DeviceInfo.GetiPhoneType.Contains("iPhone4");
+		bool isnotiphone4 = !DeviceInfo.GetiPhoneType.Contains("iPhone4");
 
-        return isandroid || isiphone4;
+        return isandroid || isnotiphone4;
     }
     #endregion
 }

@@ -109,12 +109,12 @@ public class CameraFade : Singleton<CameraFade>
 	{
 		get
 		{
-			bool next = false;
+			bool isactive = false;
 
 			if (loading_label != null)
-				next = loading_label.gameObject.activeSelf;
+				isactive = loading_label.gameObject.activeSelf;
 
-			return next;
+			return isactive;
 		}
 		private set
 		{

@@ -19,11 +19,11 @@ public class PrisonEffect : MonoBehaviour
 		// "d2" pads to two digits, so stage 7 becomes "07": ones digit 7 in stageid[0], tens digit
 		// 0 in stageid[1].
 		string id =  SceneMerge.GetActiveSceneID ().ToString ("d2");
-		int num1, num2;
-		int.TryParse (id [1].ToString(), out num1);
-		int.TryParse (id [0].ToString(), out num2);
-		stageid [0].sprite = numbers [num1];
-		stageid [1].sprite = numbers [num2];
+		int ones, tens;
+		int.TryParse (id [1].ToString(), out ones);
+		int.TryParse (id [0].ToString(), out tens);
+		stageid [0].sprite = numbers [ones];
+		stageid [1].sprite = numbers [tens];
 	}
 
 	public Coroutine AnimaEffect()
