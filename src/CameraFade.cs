@@ -333,7 +333,7 @@ public class CameraFade : Singleton<CameraFade>
 		
 		if(fadesprites.Count > index)
 		{
-			ischangetexutre = true;
+			ischangetexture = true;
 			fadeimage.sprite = fadesprites [index];
 		}
 	}
@@ -366,8 +366,8 @@ public class CameraFade : Singleton<CameraFade>
 
 	void FadeTextureInit()
 	{
-		if (ischangetexutre) {
-			ischangetexutre = false;
+		if (ischangetexture) {
+			ischangetexture = false;
 			fadeimage.sprite = normalsoprite;
 		}
 	}
@@ -581,7 +581,7 @@ public class CameraFade : Singleton<CameraFade>
 	}
 
 
-	bool ischangetexutre;
+	bool ischangetexture;
 	static Color initfadercolor;
 
 

@@ -21,10 +21,10 @@ public static class MyExtention
         return temp.ToString();
     }
 
-    public static void SetActive(this ParticleSystem particle, bool isactibve, bool withchildren = false)
+    public static void SetActive(this ParticleSystem particle, bool isactive, bool withchildren = false)
     {
-        particle.gameObject.SetActive(isactibve);
-        if (isactibve)
+        particle.gameObject.SetActive(isactive);
+        if (isactive)
         {
             particle.Play(withchildren);
         }

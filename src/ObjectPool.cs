@@ -111,7 +111,7 @@ public class ObjectPool : Singleton<ObjectPool>
         for (;;)
         {
             yield return new WaitForSeconds(interval);
-            RemoveOnject(PrepareCount);
+            RemoveObject(PrepareCount);
         }
     }
 
@@ -120,7 +120,7 @@ public class ObjectPool : Singleton<ObjectPool>
     /// それ以外は残しておく
     /// </summary>
     /// <param name="max"></param>
-    void RemoveOnject(int max)
+    void RemoveObject(int max)
     {
         // Removes only inactive objects and at most Count minus max of them, so active objects
         // push a pool above max until they are released.

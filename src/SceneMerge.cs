@@ -147,7 +147,7 @@ public class SceneMerge : Singleton<SceneMerge> {
 		}
 
 		//Stage名生成
-		string nextsatge = PublicMethod.StringBuild("Stage",(stageid + 1).ToString("d2"));
+		string nextstage = PublicMethod.StringBuild("Stage",(stageid + 1).ToString("d2"));
 
 		//ActiveなStageデータ
 		List<SceneData.SceneInfo> scenes = scenedata.SceneInfos.Where(info=> info.iseneble).ToList();
@@ -155,9 +155,9 @@ public class SceneMerge : Singleton<SceneMerge> {
 		// The next name is padded to two digits, so Stage09 leads to Stage10. It is returned only
 		// when exactly one enabled entry has that name, so a missing, disabled or duplicated entry
 		// gives Home.
-		if (scenes.Count(info=> info.name == nextsatge) == 1)
+		if (scenes.Count(info=> info.name == nextstage) == 1)
         {
-            return nextsatge;
+            return nextstage;
         }
 
         return "Home";

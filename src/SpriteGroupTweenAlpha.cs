@@ -22,12 +22,12 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
         StartCoroutine(IPlay(_interval, _from, _to));
     }
 
-    public Coroutine Play(float interval, float startfrom, float tartget)
+    public Coroutine Play(float interval, float startfrom, float target)
     {
-		return StartCoroutine(IPlay(interval, startfrom, tartget));
+		return StartCoroutine(IPlay(interval, startfrom, target));
     }
 
-    IEnumerator IPlay(float interval, float startfrom, float tartget)
+    IEnumerator IPlay(float interval, float startfrom, float target)
     {
         float starttime = Time.realtimeSinceStartup;
 
@@ -49,7 +49,7 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
         {
 			for (int i = 0; i < tween_groups.Count; i++)
 			{
-				var alpha = Mathf.Lerp(startfrom, tartget, (diff / interval));
+				var alpha = Mathf.Lerp(startfrom, target, (diff / interval));
 
 				tween_groups[i].SetColor(alpha);
 			}
@@ -63,9 +63,9 @@ public class SpriteGroupTweenAlpha : MonoBehaviour
 		{
 			// Snapping to the target fixes the last lerp, which can stop short; a target at or
 			// below 0 also hides the sprites.
-			tween_groups[i].SetColor(tartget);
+			tween_groups[i].SetColor(target);
 
-			if (tartget <= 0) tween_groups[i].SetActive(false);
+			if (target <= 0) tween_groups[i].SetActive(false);
 
 		}
 

@@ -20,7 +20,7 @@ namespace GameExtention{
 		/// <summary>
 		/// Callers can yield the returned Coroutine to wait until loading has finished.
 		/// </summary>
-		public static Coroutine AysncLoad(){
+		public static Coroutine AsyncLoad(){
 			return Instance._Init();
 		}
 

@@ -186,23 +186,23 @@ namespace GameExtention
 
 		/// <summary>
 		/// Each flag in type is tested on its own, so a value such as Position | Alpha plays both
-		/// tweeners in the same direction. Passing forword as false plays them backwards.
+		/// tweeners in the same direction. Passing forward as false plays them backwards.
 		/// </summary>
-		public void Play(TweenObjExtention.TweenerType type, bool forword=true){
+		public void Play(TweenObjExtention.TweenerType type, bool forward=true){
 			if(type.HasFlag(TweenObjExtention.TweenerType.Position) && !this.TweenNullCheck(this.pos)){
-				this.Play(this.pos, forword);
+				this.Play(this.pos, forward);
 			}
 			if(type.HasFlag(TweenObjExtention.TweenerType.Rotation) && !this.TweenNullCheck(this.rota)){
-				this.Play(this.rota, forword);
+				this.Play(this.rota, forward);
 			}
 			if(type.HasFlag(TweenObjExtention.TweenerType.Scale) && !this.TweenNullCheck(this.scale)){
-				this.Play(this.scale, forword);
+				this.Play(this.scale, forward);
 			}
 			if(type.HasFlag(TweenObjExtention.TweenerType.Alpha) && !this.TweenNullCheck(this.alpha)){
-				this.Play(this.alpha, forword);
+				this.Play(this.alpha, forward);
 			}
 			if(type.HasFlag(TweenObjExtention.TweenerType.Color) && !this.TweenNullCheck(this.color)){
-				this.Play(this.color, forword);
+				this.Play(this.color, forward);
 			}
 		}
 
@@ -273,13 +273,13 @@ namespace GameExtention
 			}
 		}
 
-		private void Play(UITweener tween, bool forword){
+		private void Play(UITweener tween, bool forward){
 			// Only activeSelf is checked, so a tweener under an inactive parent is not turned on
 			// here.
 			if(!tween.gameObject.activeSelf){
 				tween.SetActive(true);
 			}
-			tween.Play(forword);
+			tween.Play(forward);
 		}
 
 		/// <summary>

@@ -40,7 +40,7 @@ namespace GameTests
 			bar.ProgressUpdate(0, 1);
 			Assert.Equal("100.00%", label.text);
 
-			AssetBundleUtility.AysncLoad();
+			AssetBundleUtility.AsyncLoad();
 			Assert.Equal("http://assets.example/escapeprison2/import/AssetBundles/", AssetBundleManager.BaseDownloadingURL);
 			Assert.True(EngineHost.RunUntil(() => AssetBundleUtility.IsLoaded, 1f));
 			Assert.True(body.activeSelf);
@@ -56,7 +56,7 @@ namespace GameTests
 			Assert.Same(wall, AssetBundleUtility.GetAsset("wall"));
 			Assert.Same(door, AssetBundleUtility.GetAsset("door"));
 			Assert.Null(AssetBundleUtility.GetAsset("floor"));
-			AssetBundleUtility.AysncLoad();
+			AssetBundleUtility.AsyncLoad();
 			Assert.Contains("アセットバンドルの読み込みは既に終了しています。", EngineHost.Logs);
 			Assert.Empty(EngineHost.Errors);
 		}
