@@ -26,11 +26,11 @@ public class SA_IdFactory {
 	}
 
 
+	private static System.Random random = new System.Random();
+
 	/// <summary>
 	/// Draws eight characters, each chosen at random from the 36 upper-case letters and digits.
 	/// </summary>
-	private static System.Random random = new System.Random();
-
 	public static string RandomString {
 		get {
 			
