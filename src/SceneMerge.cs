@@ -92,7 +92,7 @@ public class SceneMerge : Singleton<SceneMerge> {
 		sceneidstr = sceneid.ToString();
 
 		if(!string.IsNullOrEmpty(format)){
-			sceneidstr = GetActiveSceneID().ToString(format);
+			sceneidstr = sceneid.ToString(format);
 		}
 
 		return PublicMethod.StringBuild(addname,sceneidstr);
@@ -127,11 +127,9 @@ public class SceneMerge : Singleton<SceneMerge> {
 	private int _StageSceneCount(){
 
 		//シーンデータからStageのカウントを取得し返す
-		int count = scenedata.SceneInfos.Count(stage => stage.name.Contains("Stage") && !stage.name.Contains("00"));
-
 		// Counts entries whose name contains Stage but not 00, so Stage00, Stage01 and Stage02
 		// give 2; enable flags are not checked here.
-		return count;
+		return scenedata.SceneInfos.Count(stage => stage.name.Contains("Stage") && !stage.name.Contains("00"));
 	}
 
 	/// <summary>
@@ -149,7 +147,7 @@ public class SceneMerge : Singleton<SceneMerge> {
 		}
 
 		//Stage名生成
-		string nextsatge = PublicMethod.StringBuild("Stage",(stageid + 1).ToString("d2"));
+		string nextstage = PublicMethod.StringBuild("Stage",(stageid + 1).ToString("d2"));
 
 		//ActiveなStageデータ
 		List<SceneData.SceneInfo> scenes = scenedata.SceneInfos.Where(info=> info.iseneble).ToList();
@@ -157,9 +155,9 @@ public class SceneMerge : Singleton<SceneMerge> {
 		// The next name is padded to two digits, so Stage09 leads to Stage10. It is returned only
 		// when exactly one enabled entry has that name, so a missing, disabled or duplicated entry
 		// gives Home.
-		if (scenes.Count(info=> info.name == nextsatge) == 1)
+		if (scenes.Count(info=> info.name == nextstage) == 1)
         {
-            return nextsatge;
+            return nextstage;
         }
 
         return "Home";
